@@ -1,0 +1,30 @@
+using System;
+using Xamarin.Forms;
+
+namespace TorvoNex.Views
+{
+    public partial class MainPage : ContentPage
+    {
+        public MainPage()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// Empty input returns an empty string.
+        /// </summary>
+        string ConvertToStrikethrough(string stringToChange)
+        {
+            var ret = "";
+            var stringSize = stringToChange;
+
+            foreach (char c in stringSize)
+            {
+                // U+0336 strikes through the character before it, so it follows each char.
+                ret = ret + String.Format("{0}\u0336", c);
+            }
+
+            return ret;
+        }
+    }
+}
