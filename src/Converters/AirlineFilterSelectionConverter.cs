@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using Prism;
 using Prism.Ioc;
-using TorvoNex.Views.Airport;
 using Xamarin.Forms;
 
 namespace TorvoNex.Converters

@@ -94,7 +94,7 @@ namespace TorvoNex.ViewModels
             _navigationService = navigationService;
             _dialogService = dialogService;
 
-            _api = RestService.For<IGrassAPI>(Services.Constants.API_ENDPOINT);
+            _api = RestService.For<IGrassAPI>(Services.Constants.API_ENDPOINT, new RefitSettings(new NewtonsoftJsonContentSerializer()));
 
 
             if (DesignMode.IsDesignModeEnabled)

@@ -12,9 +12,7 @@ using Prism.Navigation;
 using Prism.Services;
 using TorvoNex.Models.APIModels;
 using TorvoNex.Models.APIModels.Product;
-using TorvoNex.Models.APIModels.Users;
 using TorvoNex.Models.SPPD;
-using TorvoNex.Models.User;
 using TorvoNex.Services;
 using TorvoNex.Services.API;
 using TorvoNex.Utils;
@@ -42,7 +40,7 @@ namespace TorvoNex.ViewModels
         {
             _navigationService = navigationService;
             _pageDialogService = pageDialogService;
-            _api = RestService.For<IGrassAPI>(Constants.API_ENDPOINT);
+            _api = RestService.For<IGrassAPI>(Constants.API_ENDPOINT, new RefitSettings(new NewtonsoftJsonContentSerializer()));
             
         }
 

@@ -9,7 +9,6 @@ using TorvoNex.Models.APIModels.Train;
 using TorvoNex.Models.Train;
 using TorvoNex.Utils;
 using TorvoNex.ViewModels.Flight;
-using TorvoNex.ViewModels.Popup;
 using TorvoNex.ViewModels.Train;
 using System;
 using Xamarin.Forms;
@@ -19,7 +18,6 @@ using static TorvoNex.Services.Constants;
 using static TorvoNex.Models.APIModels.Constantos;
 using Prism.Navigation.Xaml;
 using static TorvoNex.Models.Train.TrainScheduleResponse;
-using TorvoNex.Models.APIModels.ArticleResponse;
 
 namespace TorvoNex.ViewModels
 {

@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using TorvoNex.Models.Attributes;
 using Xamarin.Essentials;
 
 namespace TorvoNex.Models.Flight

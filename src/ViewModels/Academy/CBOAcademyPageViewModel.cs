@@ -48,7 +48,7 @@ namespace TorvoNex.ViewModels.Academy
         {
             _navigationService = navigationService;
             _dialogService = dialogService;
-            _api = RestService.For<IGrassAPI>("https://script.google.com/macros/s/YOUR_SCRIPT_ID");
+            _api = RestService.For<IGrassAPI>("https://script.google.com/macros/s/YOUR_SCRIPT_ID", new RefitSettings(new NewtonsoftJsonContentSerializer()));
         }
 
         private void ExtractTags(List<CBOContent> data)

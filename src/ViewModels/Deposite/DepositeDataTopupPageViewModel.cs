@@ -40,7 +40,7 @@ namespace TorvoNex.ViewModels.Deposite
         {
             this._navigationService = navigationService;
             _dialogService = dialogService;
-            _api = RestService.For<IGrassAPI>(Constants.API_ENDPOINT);
+            _api = RestService.For<IGrassAPI>(Constants.API_ENDPOINT, new RefitSettings(new NewtonsoftJsonContentSerializer()));
 
             // Sample data for the designer preview only. At runtime the list comes from
             // LoadTranscReports.

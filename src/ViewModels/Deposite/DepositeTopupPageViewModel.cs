@@ -33,7 +33,7 @@ namespace TorvoNex.ViewModels.Deposite
         {
             this._navigationService = navigationService;
             _dialogService = dialogService;
-            _api = RestService.For<IGrassAPI>(Constants.API_ENDPOINT);
+            _api = RestService.For<IGrassAPI>(Constants.API_ENDPOINT, new RefitSettings(new NewtonsoftJsonContentSerializer()));
             Title = "Topup Saldo";
 
             // Sample accounts for the designer preview only.

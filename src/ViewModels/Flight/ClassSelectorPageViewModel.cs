@@ -40,7 +40,7 @@ namespace TorvoNex.ViewModels.Flight
         {
             _navigationService = navigationService;
             _dialogService = dialogService;
-            _api = RestService.For<IGrassAPI>(Constants.API_ENDPOINT);
+            _api = RestService.For<IGrassAPI>(Constants.API_ENDPOINT, new RefitSettings(new NewtonsoftJsonContentSerializer()));
             _ct = new CancellationTokenSource();
             // The page stays busy until OnNavigatedTo has loaded the classes. In the designer it
             // is turned off at once.

@@ -57,7 +57,7 @@ namespace TorvoNex.ViewModels.Flight
             TikcetResults = new ObservableCollection<FlightTicket>();
             TransitFilter = new CustomObservableCollection<AirlineFilter>(FlightSearchPageViewModel.Clone(DummyData.TransitFilters));
             TransitFilterClone = FlightSearchPageViewModel.Clone(DummyData.TransitFilters);
-            _api = Refit.RestService.For<IGrassAPI>(Constants.API_ENDPOINT);
+            _api = Refit.RestService.For<IGrassAPI>(Constants.API_ENDPOINT, new Refit.RefitSettings(new Refit.NewtonsoftJsonContentSerializer()));
         }
 
         void getSchedule()

@@ -11,7 +11,6 @@ using TorvoNex.Models.APIModels.Login;
 using Xamarin.Essentials;
 using Prism.Services;
 using TorvoNex.Resources;
-using TorvoNex.NetworkServices;
 
 namespace TorvoNex.ViewModels.Flight
 {

@@ -3,7 +3,6 @@ using Prism.Commands;
 using Prism.Mvvm;
 using Prism.Services;
 using TorvoNex.Models.Flight;
-using TorvoNex.ViewPages;
 using TorvoNex.Services;
 using System;
 using TorvoNex.Views.Flight;

@@ -3,9 +3,7 @@ using System.Net;
 using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
-using TorvoNex.Models.APIModels.Home;
 using TorvoNex.Models.APIModels.Hotel;
-using TorvoNex.Models.APIModels.Payment;
 using TorvoNex.Services;
 using TorvoNex.Services.API;
 using Newtonsoft.Json;
@@ -48,7 +46,7 @@ namespace TorvoNex.ViewModels.Hotel
             _dialogService = dialogService;
             _navigationService = navigationService;
             this.IsBusy = true;
-            _api = RestService.For<IGrassAPI>(Constants.API_ENDPOINT);
+            _api = RestService.For<IGrassAPI>(Constants.API_ENDPOINT, new RefitSettings(new NewtonsoftJsonContentSerializer()));
             // In the designer there is no navigation and no service call, so a fixed sample
             // booking is bound instead and the busy flag is cleared.
             if (DesignMode.IsDesignModeEnabled)

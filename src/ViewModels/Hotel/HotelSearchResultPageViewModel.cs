@@ -45,7 +45,7 @@ namespace TorvoNex.ViewModels.Hotel
             _dialogService = dialogService;
 
             // init api
-            _api = RestService.For<IGrassAPI>(Constants.API_ENDPOINT);
+            _api = RestService.For<IGrassAPI>(Constants.API_ENDPOINT, new RefitSettings(new NewtonsoftJsonContentSerializer()));
 
             // Stays busy from construction until the first load started in OnNavigatedTo finishes.
             // In design mode a built-in sample response fills the list instead.

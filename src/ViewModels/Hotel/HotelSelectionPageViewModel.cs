@@ -53,7 +53,7 @@ namespace TorvoNex.ViewModels.Hotel
 
             // The Refit client is built here against Constants.API_ENDPOINT2, not supplied through
             // the constructor.
-            _api2 = RestService.For<IGrassAPI>(Constants.API_ENDPOINT2);
+            _api2 = RestService.For<IGrassAPI>(Constants.API_ENDPOINT2, new RefitSettings(new NewtonsoftJsonContentSerializer()));
 
             // In the designer the list is filled from inline sample data so the layout can be
             // previewed without a network call.

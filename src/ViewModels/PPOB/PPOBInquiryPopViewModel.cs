@@ -50,7 +50,7 @@ namespace TorvoNex.ViewModels.PPOB
         {
             _navigationService = navigationService;
             _dialogService = dialogService;
-             _api = RestService.For<IGrassAPI>(Constants.API_ENDPOINT);
+             _api = RestService.For<IGrassAPI>(Constants.API_ENDPOINT, new RefitSettings(new NewtonsoftJsonContentSerializer()));
             _ct = new CancellationTokenSource();
             // Sample inquiry so the designer has data to bind. It never runs on a device.
             if (DesignMode.IsDesignModeEnabled)

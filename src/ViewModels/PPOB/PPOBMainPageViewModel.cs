@@ -38,7 +38,7 @@ namespace TorvoNex.ViewModels.PPOB
             IsBusy = true;
             _ct = new CancellationTokenSource();
 
-            _api = RestService.For<IGrassAPI>(Constants.API_ENDPOINT);
+            _api = RestService.For<IGrassAPI>(Constants.API_ENDPOINT, new RefitSettings(new NewtonsoftJsonContentSerializer()));
             // Sample list for the designer only, with the top-up entry inserted at index 0.
             if (DesignMode.IsDesignModeEnabled)
             {

@@ -36,7 +36,7 @@ namespace TorvoNex.ViewModels.SPPD
             _navigationService = navigationService;
             _dialogService = dialogService;
 
-            _api = RestService.For<IGrassAPI>(Constants.API_ENDPOINT);
+            _api = RestService.For<IGrassAPI>(Constants.API_ENDPOINT, new RefitSettings(new NewtonsoftJsonContentSerializer()));
 
             // Designer preview only. The live load at the end of the constructor still runs and
             // replaces this list.
@@ -239,7 +239,7 @@ namespace TorvoNex.ViewModels.SPPD
             // Stop then Start restarts the 3-second delay. Another change within that window
             // postpones the load, so a series of picker changes ends in one request.
             _st.Stop();
-            _st.Start();
+            _st.Start(false);
         }
 
 
@@ -258,7 +258,7 @@ namespace TorvoNex.ViewModels.SPPD
 
 
             _st.Stop();
-            _st.Start();
+            _st.Start(false);
 
         }
 

@@ -39,7 +39,7 @@ namespace TorvoNex.ViewModels.SubAgent
         {
             _dialogService = dialogService;
             _navigationService = navigationService;
-            _api = RestService.For<IGrassAPI>(Constants.API_ENDPOINT);
+            _api = RestService.For<IGrassAPI>(Constants.API_ENDPOINT, new RefitSettings(new NewtonsoftJsonContentSerializer()));
 
             // The sample list only feeds the designer preview. LoadSubAgentLists below still runs
             // in design mode and replaces the sample if a response arrives.

@@ -1,6 +1,5 @@
 using Prism.Navigation;
 using TorvoNex.Controls;
-using TorvoNex.Helpers;
 using TorvoNex.Models;
 using TorvoNex.ViewModels;
 using System;

@@ -1,4 +1,3 @@
-using TorvoNex.Models.Api.Connect;
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using TorvoNex.Controls;
-using TorvoNex.Controls.TutorialView;
+using static TorvoNex.Controls.TutorialView;
 using Rg.Plugins.Popup.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -8,7 +8,6 @@ using Devices = Xamarin.Forms.Device;
 using Geolocation = Xamarin.Essentials.Geolocation;
 using System.Collections.ObjectModel;
 using TorvoNex.Models.Flight;
-using static TorvoNex.Utils.Log;
 using Location = Xamarin.Essentials.Location;
 using TorvoNex.Controls;
 using static TorvoNex.Controls.TutorialView;

@@ -1,7 +1,6 @@
 using FFImageLoading.Forms;
 using Prism.Unity;
 using TorvoNex.Models;
-using TorvoNex.SharedLibraries.Extensions;
 using System;
 using System.Threading.Tasks;
 using Xamarin.Forms;

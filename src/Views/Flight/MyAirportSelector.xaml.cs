@@ -134,7 +134,7 @@ namespace TorvoNex.Views.Flight
                 return;
             }
 
-            _api = RestService.For<IGrassAPI>(Constants.API_ENDPOINT2);
+            _api = RestService.For<IGrassAPI>(Constants.API_ENDPOINT2, new RefitSettings(new NewtonsoftJsonContentSerializer()));
             
             try
             {

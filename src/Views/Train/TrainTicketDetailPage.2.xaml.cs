@@ -1,12 +1,9 @@
 using AiForms.Layouts;
 using Prism.Mvvm;
 using Rg.Plugins.Popup.Services;
-using TorvoNex.Attributes;
 using TorvoNex.Controls;
 using TorvoNex.Converters;
 using TorvoNex.Extensions;
-using TorvoNex.Helpers;
-using TorvoNex.Services.Wellelix;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,12 +1,9 @@
 using Prism.Navigation;
-using TorvoNex.Manager;
 using TorvoNex.Services;
 using TorvoNex.Resources;
-using TorvoNex.Utilities;
 using TorvoNex.Models.Train;
 using Xamarin.Forms;
 using TorvoNex.ViewModels.Train;
-using TorvoNex.Views.Train.TicketControls;
 namespace TorvoNex.Views.Train
 {
     public partial class TrainTicketDetailPage : ContentPage

@@ -112,7 +112,7 @@ namespace TorvoNex.Models.APIModels.Flight
         /// </summary>
         [JsonIgnore]
         public string DepDateLabel
-            => Flight == FlightModes.One_way? string.Format("{0}", DepartDate.ToString("dd MMM yy")) : string.Format("{0}\n{1}"
+            => Flight == FlightModes.OneWay? string.Format("{0}", DepartDate.ToString("dd MMM yy")) : string.Format("{0}\n{1}"
                 , DepartDate.ToString("dd MMM yy")
                 , ReturnDate?.ToString("dd MMM yy"));
 

@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace TorvoNex.Controls
+{
+    /// <summary>
+    /// Adds nothing to DatePicker; only its own type sets it apart (no border needs a renderer).
+    /// </summary>
+    public class DatePickerBorderless : DatePicker
+    {
+    }
+}
