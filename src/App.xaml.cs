@@ -4,22 +4,22 @@ using Prism;
 using Prism.Ioc;
 using TorvoNex.ViewModels;
 using TorvoNex.ViewModels.Academy;
-using TorvoNex.ViewModels.Associate;
+// using TorvoNex.ViewModels.Associate; // not yet in the build
 using TorvoNex.ViewModels.Dashboard;
 using TorvoNex.ViewModels.Deposite;
 using TorvoNex.ViewModels.Ekit;
 using TorvoNex.ViewModels.Flight;
-using TorvoNex.ViewModels.Help;
+// using TorvoNex.ViewModels.Help; // not yet in the build
 using TorvoNex.ViewModels.Hotel;
 using TorvoNex.ViewModels.PPOB;
-using TorvoNex.ViewModels.Product;
-using TorvoNex.ViewModels.SPPD;
-using TorvoNex.ViewModels.SubAgent;
-using TorvoNex.ViewModels.Tours;
+// using TorvoNex.ViewModels.Product; // not yet in the build
+// using TorvoNex.ViewModels.SPPD; // not yet in the build
+// using TorvoNex.ViewModels.SubAgent; // not yet in the build
+// using TorvoNex.ViewModels.Tours; // not yet in the build
 using TorvoNex.ViewModels.Train;
 using TorvoNex.Views;
-using TorvoNex.Views.Academy;
-using TorvoNex.Views.Ekit;
+// using TorvoNex.Views.Academy; // not yet in the build
+// using TorvoNex.Views.Ekit; // not yet in the build
 using TorvoNex.Views.Associate;
 using TorvoNex.Views.Dashboard;
 using TorvoNex.Views.Deposite;
@@ -35,7 +35,7 @@ using TorvoNex.Views.Tours;
 using Prism.Navigation;
 using TorvoNex.Services;
 
-using TorvoNex.Views.Travel;
+// using TorvoNex.Views.Travel; // not yet in the build
 using TorvoNex.ViewModels.Travel;
 using TorvoNex.Resources;
 using TorvoNex.Views.Train;
@@ -48,8 +48,8 @@ using Microsoft.AppCenter.Push;
 using Newtonsoft.Json;
 using Plugin.Multilingual;
 using TorvoNex.Views.Help;
-using TorvoNex.ViewModels.Help;
-using TorvoNex.Views.Academy;
+// using TorvoNex.ViewModels.Help; // not yet in the build
+// using TorvoNex.Views.Academy; // not yet in the build
 using TorvoNex.ViewModels.Academy;
 using Prism.Unity;
 using Prism.Plugin.Popups;
@@ -274,139 +274,139 @@ namespace TorvoNex
 
       // NavigationPage is needed for the "NavigationPage/..." start URIs used in OnInitialized.
       containerRegistry.RegisterForNavigation<NavigationPage>();
-      containerRegistry.RegisterForNavigation<DummyPopupPage, DummyPopupPageViewModel>();
+      // containerRegistry.RegisterForNavigation<DummyPopupPage, DummyPopupPageViewModel>(); // not yet in the build
 
-      containerRegistry.RegisterForNavigation<MainPage>();
+      // containerRegistry.RegisterForNavigation<MainPage>(); // not yet in the build
       containerRegistry.RegisterForNavigation<NoInternetPage>();
-      containerRegistry.RegisterForNavigation<PhotoViewSlider, PhotoViewSliderViewModel>();
-      containerRegistry.RegisterForNavigation<ContactUsPage, ContactUsPageViewModel>();
-      containerRegistry.RegisterForNavigation<PhotoShowPage, PhotoShowPageViewModel>();
-      containerRegistry.RegisterForNavigation<PhotoShowPageiOS, PhotoShowPageiOSViewModel>();
+      // containerRegistry.RegisterForNavigation<PhotoViewSlider, PhotoViewSliderViewModel>(); // not yet in the build
+      // containerRegistry.RegisterForNavigation<ContactUsPage, ContactUsPageViewModel>(); // not yet in the build
+      // containerRegistry.RegisterForNavigation<PhotoShowPage, PhotoShowPageViewModel>(); // not yet in the build
+      // containerRegistry.RegisterForNavigation<PhotoShowPageiOS, PhotoShowPageiOSViewModel>(); // not yet in the build
 
       containerRegistry.RegisterForNavigation<FlightSearchPage, FlightSearchPageViewModel>();
-      containerRegistry.RegisterForNavigation<AirportSelectionPage, AirportSelectionPageViewModel>();
-      containerRegistry.RegisterForNavigation<CalendarSelectorPage, CalendarSelectorPageViewModel>();
+      // containerRegistry.RegisterForNavigation<AirportSelectionPage, AirportSelectionPageViewModel>(); // not yet in the build
+      // containerRegistry.RegisterForNavigation<CalendarSelectorPage, CalendarSelectorPageViewModel>(); // not yet in the build
 
-      containerRegistry.RegisterForNavigation<FlightSearchResult, FlightSearchResultViewModel>();
+      // containerRegistry.RegisterForNavigation<FlightSearchResult, FlightSearchResultViewModel>(); // not yet in the build
       containerRegistry.RegisterForNavigation<LoginPage, LoginPageViewModel>();
 
       containerRegistry.RegisterForNavigation<DashboardTabbed, DashboardTabbedViewModel>();
       containerRegistry.RegisterForNavigation<TabHomePage, TabHomePageViewModel>();
       containerRegistry.RegisterForNavigation<ChatWithCSPage>();
 
-      containerRegistry.RegisterForNavigation<LeaderProfilePage, LeaderProfilePageViewModel>();
-      containerRegistry.RegisterForNavigation<LeaderListPage, LeaderListPageViewModel>();
-      containerRegistry.RegisterForNavigation<BusinesseCardMakerPage>();
+      // containerRegistry.RegisterForNavigation<LeaderProfilePage, LeaderProfilePageViewModel>(); // not yet in the build
+      // containerRegistry.RegisterForNavigation<LeaderListPage, LeaderListPageViewModel>(); // not yet in the build
+      // containerRegistry.RegisterForNavigation<BusinesseCardMakerPage>(); // not yet in the build
 
       // Travel stuffs
-      containerRegistry.RegisterForNavigation<TravelMenuPage, TravelMenuPageViewModel>();
-      containerRegistry.RegisterForNavigation<ClassSelectorPage, ClassSelectorPageViewModel>();
+      // containerRegistry.RegisterForNavigation<TravelMenuPage, TravelMenuPageViewModel>(); // not yet in the build
+      // containerRegistry.RegisterForNavigation<ClassSelectorPage, ClassSelectorPageViewModel>(); // not yet in the build
 
       // TRANSACTION STUFF
-      containerRegistry.RegisterForNavigation<PulsaInquiryPage, PulsaInquiryPageViewModel>();
-      containerRegistry.RegisterForNavigation<PurcaseConfirmationPage, PurcaseConfirmationPageViewModel>();
-      containerRegistry.RegisterForNavigation<PurchaseHistoryPage, PurchaseHistoryPageViewModel>();
+      // containerRegistry.RegisterForNavigation<PulsaInquiryPage, PulsaInquiryPageViewModel>(); // not yet in the build
+      // containerRegistry.RegisterForNavigation<PurcaseConfirmationPage, PurcaseConfirmationPageViewModel>(); // not yet in the build
+      // containerRegistry.RegisterForNavigation<PurchaseHistoryPage, PurchaseHistoryPageViewModel>(); // not yet in the build
 
       // REPORT STUFF
-      containerRegistry.RegisterForNavigation<FlightReportPage, FlightReportPageViewModel>();
-      containerRegistry.RegisterForNavigation<FlightDetailReportPage, FlightDetailReportPageViewModel>();
+      // containerRegistry.RegisterForNavigation<FlightReportPage, FlightReportPageViewModel>(); // not yet in the build
+      // containerRegistry.RegisterForNavigation<FlightDetailReportPage, FlightDetailReportPageViewModel>(); // not yet in the build
 
       // PPOB
-      containerRegistry.RegisterForNavigation<PPOBInquiryPage, PPOBInquiryPageViewModel>();
-      containerRegistry.RegisterForNavigation<PPOBInquiryPop, PPOBInquiryPopViewModel>();
-      containerRegistry.RegisterForNavigation<PPOBTransDetail, PPOBTransDetailViewModel>();
-      containerRegistry.RegisterForNavigation<TransDetailPop, TransDetailPopViewModel>();
+      // containerRegistry.RegisterForNavigation<PPOBInquiryPage, PPOBInquiryPageViewModel>(); // not yet in the build
+      // containerRegistry.RegisterForNavigation<PPOBInquiryPop, PPOBInquiryPopViewModel>(); // not yet in the build
+      // containerRegistry.RegisterForNavigation<PPOBTransDetail, PPOBTransDetailViewModel>(); // not yet in the build
+      // containerRegistry.RegisterForNavigation<TransDetailPop, TransDetailPopViewModel>(); // not yet in the build
 
       // HOTEL STUFFS
-      containerRegistry.RegisterForNavigation<HotelRoomSelectorPage, HotelRoomSelectorPageViewModel>();
+      // containerRegistry.RegisterForNavigation<HotelRoomSelectorPage, HotelRoomSelectorPageViewModel>(); // not yet in the build
 
 
-      containerRegistry.RegisterForNavigation<HotelReportPage, HotelReportPageViewModel>();
+      // containerRegistry.RegisterForNavigation<HotelReportPage, HotelReportPageViewModel>(); // not yet in the build
       // TRAIN REPORT
-      containerRegistry.RegisterForNavigation<TrainReportPage, TrainReportPageViewModel>();
+      // containerRegistry.RegisterForNavigation<TrainReportPage, TrainReportPageViewModel>(); // not yet in the build
       // Campaign
-      containerRegistry.RegisterForNavigation<CampaignDialog, CampaignDialogViewModel>();
+      // containerRegistry.RegisterForNavigation<CampaignDialog, CampaignDialogViewModel>(); // not yet in the build
 
       // SUB Associate
-      containerRegistry.RegisterForNavigation<SubAgentListPage, SubAgentListPageViewModel>();
-      containerRegistry.RegisterForNavigation<SubAgentEditPage, SubAgentEditPageViewModel>();
-      containerRegistry.RegisterForNavigation<FreeUserRegPage, FreeUserRegPageViewModel>();
+      // containerRegistry.RegisterForNavigation<SubAgentListPage, SubAgentListPageViewModel>(); // not yet in the build
+      // containerRegistry.RegisterForNavigation<SubAgentEditPage, SubAgentEditPageViewModel>(); // not yet in the build
+      // containerRegistry.RegisterForNavigation<FreeUserRegPage, FreeUserRegPageViewModel>(); // not yet in the build
 
       // PRODUCT
-      containerRegistry.RegisterForNavigation<ProductCheckoutPage, ProductCheckoutPageViewModel>();
-      containerRegistry.RegisterForNavigation<LocationSelectorPage, LocationSelectorPageViewModel>();
-      containerRegistry.RegisterForNavigation<CourierSelectorPage, CourierSelectorPageViewModel>();
+      // containerRegistry.RegisterForNavigation<ProductCheckoutPage, ProductCheckoutPageViewModel>(); // not yet in the build
+      // containerRegistry.RegisterForNavigation<LocationSelectorPage, LocationSelectorPageViewModel>(); // not yet in the build
+      // containerRegistry.RegisterForNavigation<CourierSelectorPage, CourierSelectorPageViewModel>(); // not yet in the build
 
-      containerRegistry.RegisterForNavigation<CartDetailPage, CartDetailPageViewModel>();
-      containerRegistry.RegisterForNavigation<ProductReportPage, ProductReportPageViewModel>();
-      containerRegistry.RegisterForNavigation<ProductReportDetailPage, ProductReportDetailPageViewModel>();
-      containerRegistry.RegisterForNavigation<FlightTicketDetail, FlightTicketDetailViewModel>();
-      containerRegistry.RegisterForNavigation<NewsMainPage, NewsMainPageViewModel>();
+      // containerRegistry.RegisterForNavigation<CartDetailPage, CartDetailPageViewModel>(); // not yet in the build
+      // containerRegistry.RegisterForNavigation<ProductReportPage, ProductReportPageViewModel>(); // not yet in the build
+      // containerRegistry.RegisterForNavigation<ProductReportDetailPage, ProductReportDetailPageViewModel>(); // not yet in the build
+      // containerRegistry.RegisterForNavigation<FlightTicketDetail, FlightTicketDetailViewModel>(); // not yet in the build
+      // containerRegistry.RegisterForNavigation<NewsMainPage, NewsMainPageViewModel>(); // not yet in the build
 
       containerRegistry.RegisterForNavigation<TabWellelixHomePage, TabWellelixHomePageViewModel>();
-      containerRegistry.RegisterForNavigation<TopupDetailPage, TopupDetailPageViewModel>();
+      // containerRegistry.RegisterForNavigation<TopupDetailPage, TopupDetailPageViewModel>(); // not yet in the build
 
       containerRegistry.RegisterForNavigation<HotelReportDetailPage, HotelReportDetailPageViewModel>();
-      containerRegistry.RegisterForNavigation<TrainTicketDetailPage, TrainTicketDetailPageViewModel>();
-      containerRegistry.RegisterForNavigation<MyProductListPage, MyProductListPageViewModel>();
+      // containerRegistry.RegisterForNavigation<TrainTicketDetailPage, TrainTicketDetailPageViewModel>(); // not yet in the build
+      // containerRegistry.RegisterForNavigation<MyProductListPage, MyProductListPageViewModel>(); // not yet in the build
 
-      containerRegistry.RegisterForNavigation<CBOToolsPage, CBOToolsPageViewModel>();
-      containerRegistry.RegisterForNavigation<CBOAgendaPage, CBOAgendaPageViewModel>();
-      containerRegistry.RegisterForNavigation<CBOMotivasiPage, CBOMotivasiPageViewModel>();
+      // containerRegistry.RegisterForNavigation<CBOToolsPage, CBOToolsPageViewModel>(); // not yet in the build
+      // containerRegistry.RegisterForNavigation<CBOAgendaPage, CBOAgendaPageViewModel>(); // not yet in the build
+      // containerRegistry.RegisterForNavigation<CBOMotivasiPage, CBOMotivasiPageViewModel>(); // not yet in the build
 
-      containerRegistry.RegisterForNavigation<AcademyHomePage, AcademyHomePageViewModel>();
+      // containerRegistry.RegisterForNavigation<AcademyHomePage, AcademyHomePageViewModel>(); // not yet in the build
 
-      containerRegistry.RegisterForNavigation<FlightSummaryPage, FlightSummaryPageViewModel>();
-      containerRegistry.RegisterForNavigation<FlightContactFiller, FlightContactFillerViewModel>();
-      containerRegistry.RegisterForNavigation<FlightTravelerFiller, FlightTravelerFillerViewModel>();
+      // containerRegistry.RegisterForNavigation<FlightSummaryPage, FlightSummaryPageViewModel>(); // not yet in the build
+      // containerRegistry.RegisterForNavigation<FlightContactFiller, FlightContactFillerViewModel>(); // not yet in the build
+      // containerRegistry.RegisterForNavigation<FlightTravelerFiller, FlightTravelerFillerViewModel>(); // not yet in the build
 
-      containerRegistry.RegisterForNavigation<TrainSearchPage, TrainSearchPageViewModel>();
-      containerRegistry.RegisterForNavigation<StationSelectionPage, StationSelectionPageViewModel>();
-      containerRegistry.RegisterForNavigation<TrainSearchResult, TrainSearchResultViewModel>();
-      containerRegistry.RegisterForNavigation<SeatSelectorPage, SeatSelectorPageViewModel>();
-      containerRegistry.RegisterForNavigation<TrainTravelerFiller, TrainTravelerFillerViewModel>();
-      containerRegistry.RegisterForNavigation<TrainSummaryPage, TrainSummaryPageViewModel>();
+      // containerRegistry.RegisterForNavigation<TrainSearchPage, TrainSearchPageViewModel>(); // not yet in the build
+      // containerRegistry.RegisterForNavigation<StationSelectionPage, StationSelectionPageViewModel>(); // not yet in the build
+      // containerRegistry.RegisterForNavigation<TrainSearchResult, TrainSearchResultViewModel>(); // not yet in the build
+      // containerRegistry.RegisterForNavigation<SeatSelectorPage, SeatSelectorPageViewModel>(); // not yet in the build
+      // containerRegistry.RegisterForNavigation<TrainTravelerFiller, TrainTravelerFillerViewModel>(); // not yet in the build
+      // containerRegistry.RegisterForNavigation<TrainSummaryPage, TrainSummaryPageViewModel>(); // not yet in the build
 
-      containerRegistry.RegisterForNavigation<PPOBMainPage, PPOBMainPageViewModel>();
+      // containerRegistry.RegisterForNavigation<PPOBMainPage, PPOBMainPageViewModel>(); // not yet in the build
 
-      containerRegistry.RegisterForNavigation<TabAssociatePage, TabAssociatePageViewModel>();
-      containerRegistry.RegisterForNavigation<ProductListPage, ProductListPageViewModel>();
+      // containerRegistry.RegisterForNavigation<TabAssociatePage, TabAssociatePageViewModel>(); // not yet in the build
+      // containerRegistry.RegisterForNavigation<ProductListPage, ProductListPageViewModel>(); // not yet in the build
 
-      containerRegistry.RegisterForNavigation<ProductDetailPage, ProductDetailPageViewModel>();
-      containerRegistry.RegisterForNavigation<FlightsDetailPage, FlightsDetailPageViewModel>();
+      // containerRegistry.RegisterForNavigation<ProductDetailPage, ProductDetailPageViewModel>(); // not yet in the build
+      // containerRegistry.RegisterForNavigation<FlightsDetailPage, FlightsDetailPageViewModel>(); // not yet in the build
 
-      containerRegistry.RegisterForNavigation<AssociatePointPage, AssociatePointPageViewModel>();
-      containerRegistry.RegisterForNavigation<AssociateGenealogyPage, AssociateGenealogyPageViewModel>();
-      containerRegistry.RegisterForNavigation<AssociateReferalPage, AssociateReferalPageViewModel>();
-      containerRegistry.RegisterForNavigation<AssociateRewardPage, AssociateRewardPageViewModel>();
-      containerRegistry.RegisterForNavigation<AssociateEtikPage>();
-      containerRegistry.RegisterForNavigation<AssociateBonusPage, AssociateBonusPageViewModel>();
-      containerRegistry.RegisterForNavigation<CBOAcademyPage, CBOAcademyPageViewModel>();
-      containerRegistry.RegisterForNavigation<EkitPage, EkitPageViewModel>();
+      // containerRegistry.RegisterForNavigation<AssociatePointPage, AssociatePointPageViewModel>(); // not yet in the build
+      // containerRegistry.RegisterForNavigation<AssociateGenealogyPage, AssociateGenealogyPageViewModel>(); // not yet in the build
+      // containerRegistry.RegisterForNavigation<AssociateReferalPage, AssociateReferalPageViewModel>(); // not yet in the build
+      // containerRegistry.RegisterForNavigation<AssociateRewardPage, AssociateRewardPageViewModel>(); // not yet in the build
+      // containerRegistry.RegisterForNavigation<AssociateEtikPage>(); // not yet in the build
+      // containerRegistry.RegisterForNavigation<AssociateBonusPage, AssociateBonusPageViewModel>(); // not yet in the build
+      // containerRegistry.RegisterForNavigation<CBOAcademyPage, CBOAcademyPageViewModel>(); // not yet in the build
+      // containerRegistry.RegisterForNavigation<EkitPage, EkitPageViewModel>(); // not yet in the build
 
-      containerRegistry.RegisterForNavigation<HotelSearchPage, HotelSearchPageViewModel>();
+      // containerRegistry.RegisterForNavigation<HotelSearchPage, HotelSearchPageViewModel>(); // not yet in the build
       containerRegistry.RegisterForNavigation<TabReportPage, TabReportPageViewModel>();
 
-      containerRegistry.RegisterForNavigation<TabMainPage, TabMainPageViewModel>();
+      // containerRegistry.RegisterForNavigation<TabMainPage, TabMainPageViewModel>(); // not yet in the build
       containerRegistry.RegisterForNavigation<TabDepositPage, TabDepositPageViewModel>();
-      containerRegistry.RegisterForNavigation<DepositeTopupPage, DepositeTopupPageViewModel>();
-      containerRegistry.RegisterForNavigation<DepositeBukuSaldoPage, DepositeBukuSaldoPageViewModel>();
+      // containerRegistry.RegisterForNavigation<DepositeTopupPage, DepositeTopupPageViewModel>(); // not yet in the build
+      // containerRegistry.RegisterForNavigation<DepositeBukuSaldoPage, DepositeBukuSaldoPageViewModel>(); // not yet in the build
       containerRegistry.RegisterForNavigation<DepositeDataTopupPage, DepositeDataTopupPageViewModel>();
 
       containerRegistry.RegisterForNavigation<HotelSelectionPage, HotelSelectionPageViewModel>();
-      containerRegistry.RegisterForNavigation<HotelSearchResultPage, HotelSearchResultPageViewModel>();
-      containerRegistry.RegisterForNavigation<HotelDetailPage, HotelDetailPageViewModel>();
+      // containerRegistry.RegisterForNavigation<HotelSearchResultPage, HotelSearchResultPageViewModel>(); // not yet in the build
+      // containerRegistry.RegisterForNavigation<HotelDetailPage, HotelDetailPageViewModel>(); // not yet in the build
 
-      containerRegistry.RegisterForNavigation<MySPPDPage, MySPPDPageViewModel>();
-      containerRegistry.RegisterForNavigation<RegisterPage, RegisterPageViewModel>();
+      // containerRegistry.RegisterForNavigation<MySPPDPage, MySPPDPageViewModel>(); // not yet in the build
+      // containerRegistry.RegisterForNavigation<RegisterPage, RegisterPageViewModel>(); // not yet in the build
 
       // MySDDP
 
-      containerRegistry.RegisterForNavigation<SppdAirlinePage, SppdAirlinePageViewModel>();
+      // containerRegistry.RegisterForNavigation<SppdAirlinePage, SppdAirlinePageViewModel>(); // not yet in the build
 
-      containerRegistry.RegisterForNavigation<TourMainPage, TourMainPageViewModel>();
-      containerRegistry.RegisterForNavigation<TourDetailPage, TourDetailPageViewModel>();
-      containerRegistry.RegisterForNavigation<TourIssuedPage, TourIssuedPageViewModel>();
+      // containerRegistry.RegisterForNavigation<TourMainPage, TourMainPageViewModel>(); // not yet in the build
+      // containerRegistry.RegisterForNavigation<TourDetailPage, TourDetailPageViewModel>(); // not yet in the build
+      // containerRegistry.RegisterForNavigation<TourIssuedPage, TourIssuedPageViewModel>(); // not yet in the build
 
     }
   }

@@ -63,14 +63,14 @@ namespace TorvoNex.ViewModels
             try
             {
                 IsBusy = true;
-                IGrassAPI grasspai = RestService.For<IGrassAPI>(Services.Constants.API_ENDPOINT);
+                IGrassAPI grasspai = RestService.For<IGrassAPI>(Services.Constants.API_ENDPOINT, new RefitSettings(new NewtonsoftJsonContentSerializer()));
                 var logTokenStatus = await grasspai.GetToken();
                 Console.WriteLine("TOKEN received");
                 var rawUser = new UserLogin()
                 {
                     Username = UserIdField, Password = UserPassField, GrantType = GrantTypes.Login,
                 };
-                rawUser.DeviceId = DependencyService.Get<ILocalFileProvider>().DeviceId();
+                rawUser.DeviceId = DependencyService.Get<ILocalFileProvider>()?.DeviceId() ?? rawUser.DeviceId;
                 Console.WriteLine("LOGIN: " + rawUser.Username);
 
                 // The login call depends on the token from the first call, sent as a Bearer
@@ -107,7 +107,7 @@ namespace TorvoNex.ViewModels
             }
             catch (TaskCanceledException)
             {
-                
+                IsBusy = false;
             }
             catch (HttpRequestException httpEx)
             {

@@ -41,6 +41,9 @@ namespace TorvoNex.ViewModels.Dashboard
             {
               _navigationService.NavigateAsync(e);
             });
+
+            // The session is renewed each time the dashboard starts.
+            RefreshToken();
           
 
         }
@@ -66,11 +69,11 @@ namespace TorvoNex.ViewModels.Dashboard
                 Console.WriteLine("REQ: " + param.GrantType);
                 if (location != null)
                 {
-                    param.Latitude = param.Latitude;
-                    param.Longitude = param.Longitude;
+                    param.Latitude = location.Latitude.ToString(System.Globalization.CultureInfo.InvariantCulture);
+                    param.Longitude = location.Longitude.ToString(System.Globalization.CultureInfo.InvariantCulture);
                 }
 
-                var lostservice = RestService.For<IGrassAPI>(Constants.API_ENDPOINT);
+                var lostservice = RestService.For<IGrassAPI>(Constants.API_ENDPOINT, new RefitSettings(new NewtonsoftJsonContentSerializer()));
                 LoginModel loginres = await lostservice.Login(param, Constants.Authorization);
                 if (loginres.Status.Code == 200)
                 {
@@ -82,10 +85,11 @@ namespace TorvoNex.ViewModels.Dashboard
                 else
                 {
                     await _dialogService.DisplayAlertAsync("KESALAHAN", $"{loginres.Status.Message[0]}", "OK");
-                    // Only a message containing "kadaluarsa" leads back to login. Any other
-                    // non-200 message is just shown, and the stored login is kept.
+                    // Only a message containing "kadaluarsa" clears the stored login and leads back to
+                    // login. Any other non-200 message is just shown, and the stored login is kept.
                     if (loginres.Status.Message[0].Contains($"kadaluarsa"))
                     {
+                        Constants.ClearLogin();
                         // The login page is pushed before the dashboard page is removed, so the
                         // navigation stack is never left empty.
                         await Prism.PrismApplicationBase.Current.MainPage.Navigation.PushAsync(new LoginPage());

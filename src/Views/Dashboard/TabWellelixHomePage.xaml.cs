@@ -1,4 +1,5 @@
-using TorvoNex.Controls.TutorialView;
+using TorvoNex.Controls;
+using static TorvoNex.Controls.TutorialView;
 using TorvoNex.Services;
 using TorvoNex.ViewModels.Dashboard;
 using Rg.Plugins.Popup.Extensions;
@@ -15,7 +16,7 @@ namespace TorvoNex.Views.Dashboard
     {
         /// <summary>
         /// Static, so one flag is shared by every instance of this page; the spin loop started by a
-        /// tap keeps running until some code sets it to false.
+        /// tap runs until the balance refresh sets it to false.
         /// </summary>
         public static bool IsRotateAnimationRunning { get; set; }
         public TabWellelixHomePage()
@@ -52,6 +53,7 @@ namespace TorvoNex.Views.Dashboard
         }
         private void SaldoRefresh_Tapped(object sender, System.EventArgs e)
         {
+            if (IsRotateAnimationRunning) return;
             IsRotateAnimationRunning = true;
             var rot_image = (Image)sender;
             int rot = 0;

@@ -1,4 +1,5 @@
 using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
 using TorvoNex.Services;
 using System;
 using Xamarin.Essentials;
@@ -22,6 +23,7 @@ namespace TorvoNex.Models.APIModels.Login
     public class UserLogin
     {
         [JsonProperty("grant_type")]
+        [JsonConverter(typeof(StringEnumConverter))]
         public GrantTypes GrantType { get; set; }
 
         [JsonProperty("username")]

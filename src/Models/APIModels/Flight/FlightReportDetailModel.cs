@@ -1,0 +1,219 @@
+namespace TorvoNex.Models.APIModels.Flight
+{
+    using Newtonsoft.Json;
+    using TorvoNex.Models.Flight;
+    using TorvoNex.Services;
+    using System;
+    using System.Collections.Generic;
+    using System.Linq;
+
+    /// <summary>
+    /// Reply of /airlines/reports/detail; the path to the transaction is details.transactions
+    /// (one object, not a list).
+    /// </summary>
+    public class FlightReportDetailModel
+    {
+        [JsonProperty("status")]
+        public StatusDom Status { get; set; }
+
+        [JsonProperty("details")]
+        public FlightReportDetails Details { get; set; }
+    }
+
+    public class FlightReportDetails
+    {
+        [JsonProperty("transactions")]
+        public ReportTransaction Transactions { get; set; }
+    }
+
+    /// <summary>
+    /// One flight transaction in full: the report row's fields plus buyer, bookings (one per
+    /// airline booking, each with its itineraries) and passengers.
+    /// </summary>
+    public class ReportTransaction : FlightReportItem
+    {
+        /// <summary>
+        /// The contact of the booking: name, email, phone (bound by name, as in FlightContact).
+        /// </summary>
+        [JsonProperty("buyer")]
+        public FlightContact Buyer { get; set; }
+
+        [JsonProperty("booking")]
+        public List<ReportBooking> Booking { get; set; }
+
+        [JsonProperty("passengers")]
+        public List<ReportPassenger> Passengers { get; set; }
+    }
+
+    /// <summary>
+    /// One airline booking of a transaction. Its dates stay text because unused ones carry
+    /// placeholders such as "1970-01-01".
+    /// </summary>
+    public class ReportBooking
+    {
+        [JsonProperty("id")]
+        public long Id { get; set; }
+
+        [JsonProperty("airlines_transaction_id")]
+        public long AirlinesTransactionId { get; set; }
+
+        [JsonProperty("airlines_code")]
+        public string AirlinesCode { get; set; }
+
+        [JsonProperty("origin")]
+        public string Origin { get; set; }
+
+        [JsonProperty("destination")]
+        public string Destination { get; set; }
+
+        [JsonProperty("paxpaid")]
+        public double Paxpaid { get; set; }
+
+        [JsonProperty("status")]
+        public string Status { get; set; }
+
+        [JsonProperty("nta")]
+        public double Nta { get; set; }
+
+        [JsonProperty("nra")]
+        public double Nra { get; set; }
+
+        [JsonProperty("segments")]
+        public long Segments { get; set; }
+
+        [JsonProperty("pr")]
+        public double Pr { get; set; }
+
+        [JsonProperty("departure_date")]
+        public string DepartureDate { get; set; }
+
+        [JsonProperty("return_date")]
+        public string ReturnDate { get; set; }
+
+        [JsonProperty("departure_etd")]
+        public string DepartureEtd { get; set; }
+
+        [JsonProperty("departure_eta")]
+        public string DepartureEta { get; set; }
+
+        [JsonProperty("return_etd")]
+        public string ReturnEtd { get; set; }
+
+        [JsonProperty("return_eta")]
+        public string ReturnEta { get; set; }
+
+        [JsonProperty("transaction_commission")]
+        public TransactionCommission TransactionCommission { get; set; }
+
+        [JsonProperty("itineraries")]
+        public List<ReportItinerary> Itineraries { get; set; }
+    }
+
+    /// <summary>
+    /// One flown leg of a booking.
+    /// </summary>
+    public class ReportItinerary
+    {
+        [JsonProperty("id")]
+        public long Id { get; set; }
+
+        [JsonProperty("airlines_booking_id")]
+        public long AirlinesBookingId { get; set; }
+
+        [JsonProperty("pnr")]
+        public string Pnr { get; set; }
+
+        /// <summary>
+        /// "d" for a departing leg, "r" for a return leg.
+        /// </summary>
+        [JsonProperty("depart_return_id")]
+        public string DepartReturnId { get; set; }
+
+        [JsonProperty("leg")]
+        public long Leg { get; set; }
+
+        [JsonProperty("flight_number")]
+        public string FlightNumber { get; set; }
+
+        [JsonProperty("class")]
+        public string Class { get; set; }
+
+        /// <summary>
+        /// Airport codes of departure and arrival.
+        /// </summary>
+        [JsonProperty("std")]
+        public string Std { get; set; }
+
+        [JsonProperty("sta")]
+        public string Sta { get; set; }
+
+        [JsonProperty("etd")]
+        public DateTimeOffset Etd { get; set; }
+
+        [JsonProperty("eta")]
+        public DateTimeOffset Eta { get; set; }
+
+        [JsonProperty("stop")]
+        public long Stop { get; set; }
+
+        /// <summary>
+        /// Not in the reply: the price and commission of this leg, for the detail page to fill.
+        /// </summary>
+        public double TotalPrice { get; set; }
+        public TransactionCommission Commission { get; set; }
+
+        /// <summary>
+        /// The airline code is the first two characters of FlightNumber, e.g. "QG681" gives "QG".
+        /// </summary>
+        public string AirlineCode =>
+            FlightNumber != null && FlightNumber.Length >= 2 ? FlightNumber.Substring(0, 2) : FlightNumber;
+
+        public string AirlineLogo => $"https://www.gstatic.com/flights/airline_logos/70px/{AirlineCode}.png";
+
+        /// <summary>
+        /// Falls back to the raw code when the looked-up name is null.
+        /// </summary>
+        public string AirlineName =>
+            Constants.AirlineNames.FirstOrDefault(x => x.a.Equals(AirlineCode)).n ?? AirlineCode;
+    }
+
+    public class ReportPassenger
+    {
+        [JsonProperty("id")]
+        public long Id { get; set; }
+
+        [JsonProperty("airlines_transaction_id")]
+        public long AirlinesTransactionId { get; set; }
+
+        /// <summary>
+        /// "adt", "chd" or "inf".
+        /// </summary>
+        [JsonProperty("type")]
+        public string Type { get; set; }
+
+        [JsonProperty("title")]
+        public string Title { get; set; }
+
+        [JsonProperty("first_name")]
+        public string FirstName { get; set; }
+
+        [JsonProperty("last_name")]
+        public string LastName { get; set; }
+
+        /// <summary>
+        /// Text, because an unknown date comes as "0000-00-00".
+        /// </summary>
+        [JsonProperty("birth_date")]
+        public string BirthDate { get; set; }
+
+        [JsonProperty("national")]
+        public string National { get; set; }
+
+        /// <summary>
+        /// Title, first and last name joined by spaces, skipping empty parts, e.g.
+        /// "MR Test Passenger".
+        /// </summary>
+        public string FullName =>
+            string.Join(" ", new[] { Title, FirstName, LastName }.Where(x => !string.IsNullOrWhiteSpace(x)).Select(x => x.Trim()));
+    }
+}

@@ -1,0 +1,171 @@
+// Stand-in for the TorvoNex app's REST backend: the run's memory of users, balances and tokens.
+//
+// data/users.json: {"users": [{"password": "...", "deposit": 1500000, "user": {<User as the app reads
+// it, without "deposit">}}]}. "deposit" is a whole number of rupiah; it is sent as "1500000.00", the
+// form the app's DepositTotal parses. A user whose "suspended" is "1" cannot log in; a user's
+// "upline" is the id of another user.
+
+using System.Globalization;
+using System.Security.Cryptography;
+using System.Text.Json.Nodes;
+
+namespace GrassApi;
+
+public sealed class Accounts
+{
+    public const long AccessSeconds = 3600;
+    static readonly TimeSpan RefreshLife = TimeSpan.FromDays(30);
+
+    public sealed class Account
+    {
+        public string Password;
+        public long Balance;
+        public JsonObject User;
+        public string Username => (string)User["username"];
+    }
+
+    public sealed class Session
+    {
+        public Account Account;
+        public string ClientId, ClientSecret, AccessToken, RefreshToken;
+        public DateTime AccessExpires, RefreshExpires;
+    }
+
+    /// <summary>A token from get_token: it lets one login through, with the client pair it was given.</summary>
+    public sealed class Guest
+    {
+        public string AccessToken, ClientId, ClientSecret;
+        public DateTime Expires;
+    }
+
+    readonly object gate = new();
+    readonly List<Account> accounts = new();
+    readonly Dictionary<string, Guest> guests = new();
+    readonly Dictionary<string, Session> byAccess = new();
+    readonly Dictionary<string, Session> byRefresh = new();
+
+    public Accounts(JsonObject data)
+    {
+        foreach (var u in data["users"].AsArray())
+            accounts.Add(new Account
+            {
+                Password = (string)u["password"],
+                Balance = (long)u["deposit"],
+                User = u["user"].AsObject(),
+            });
+    }
+
+    static string NewToken(int bytes = 24) => Convert.ToHexString(RandomNumberGenerator.GetBytes(bytes)).ToLowerInvariant();
+
+    public static string FormatDeposit(long balance) => balance.ToString(CultureInfo.InvariantCulture) + ".00";
+
+    public Account Find(string username) =>
+        accounts.FirstOrDefault(a => string.Equals(a.Username, username?.Trim(), StringComparison.OrdinalIgnoreCase));
+
+    public Account FindById(string id) =>
+        accounts.FirstOrDefault(a => a.User["id"]?.ToJsonString() == id);
+
+    public Guest NewGuest()
+    {
+        var g = new Guest
+        {
+            AccessToken = NewToken(),
+            ClientId = "tnx-" + NewToken(6),
+            ClientSecret = NewToken(16),
+            Expires = DateTime.UtcNow.AddSeconds(AccessSeconds),
+        };
+        lock (gate) guests[g.AccessToken] = g;
+        return g;
+    }
+
+    public Guest FindGuest(string token)
+    {
+        lock (gate)
+            return token != null && guests.TryGetValue(token, out var g) && g.Expires > DateTime.UtcNow ? g : null;
+    }
+
+    /// <summary>Opens a session for the account, using up the guest token and keeping its client pair.</summary>
+    public Session Login(Account account, Guest guest)
+    {
+        var s = new Session { Account = account, ClientId = guest.ClientId, ClientSecret = guest.ClientSecret };
+        lock (gate)
+        {
+            guests.Remove(guest.AccessToken);
+            Issue(s);
+        }
+        return s;
+    }
+
+    /// <summary>The live session of a refresh token, or null when unknown or past its life.</summary>
+    public Session FindByRefresh(string refreshToken)
+    {
+        lock (gate)
+            return refreshToken != null && byRefresh.TryGetValue(refreshToken, out var s) && s.RefreshExpires > DateTime.UtcNow ? s : null;
+    }
+
+    /// <summary>The session of a live access token, or null.</summary>
+    public Session FindByAccess(string accessToken)
+    {
+        lock (gate)
+            return accessToken != null && byAccess.TryGetValue(accessToken, out var s) && s.AccessExpires > DateTime.UtcNow ? s : null;
+    }
+
+    /// <summary>Gives the session new tokens; the old access and refresh tokens stop working.</summary>
+    public void Renew(Session s)
+    {
+        lock (gate)
+        {
+            byAccess.Remove(s.AccessToken);
+            byRefresh.Remove(s.RefreshToken);
+            Issue(s);
+        }
+    }
+
+    void Issue(Session s)
+    {
+        s.AccessToken = NewToken();
+        s.RefreshToken = NewToken();
+        s.AccessExpires = DateTime.UtcNow.AddSeconds(AccessSeconds);
+        s.RefreshExpires = DateTime.UtcNow.Add(RefreshLife);
+        byAccess[s.AccessToken] = s;
+        byRefresh[s.RefreshToken] = s;
+    }
+
+    /// <summary>Ends every session of the account; returns how many there were.</summary>
+    public int Expire(Account account)
+    {
+        lock (gate)
+        {
+            var ended = byRefresh.Values.Where(s => s.Account == account).ToList();
+            foreach (var s in ended)
+            {
+                byAccess.Remove(s.AccessToken);
+                byRefresh.Remove(s.RefreshToken);
+            }
+            return ended.Count;
+        }
+    }
+
+    public long Balance(Account account)
+    {
+        lock (gate) return account.Balance;
+    }
+
+    /// <summary>Adds amount to the balance unless it would fall below 0; returns the new balance or null.</summary>
+    public long? AddBalance(Account account, long amount)
+    {
+        lock (gate)
+        {
+            if (account.Balance + amount < 0) return null;
+            return account.Balance += amount;
+        }
+    }
+
+    /// <summary>The user as the app reads it, with the balance of now.</summary>
+    public JsonObject UserJson(Account account)
+    {
+        var user = account.User.DeepClone().AsObject();
+        user["deposit"] = FormatDeposit(Balance(account));
+        return user;
+    }
+}

@@ -1,0 +1,117 @@
+// Stand-in for the TorvoNex app's REST backend (the server behind IGrassAPI), for local runs and tests.
+//
+// Everything is under /rest (the app's base URL is e.g. http://127.0.0.1:5080/rest).
+// Each area has one file of routes and one data file in data/:
+//   Auth.cs      GET  /rest/get_token, POST /rest/get_access           data/users.json (with Accounts.cs)
+//   Deposits.cs  POST /rest/deposits/balance                            (balances from data/users.json)
+//   Banners.cs   GET  /rest/exec?banner=...                             data/banners.json
+// /rest/exec is shared by several app calls that differ only by their query key; the table in
+// MapExec below sends each key to its area.
+//
+// Test-only helpers (not part of the app's API):
+//   POST /rest/_stub/deposit {"username": "budi", "amount": 250000}
+//        adds amount (a whole number, may be negative) to the user's balance for this run; answers
+//        like /deposits/balance with the new balance. Unknown user: HTTP 404; bad amount or a balance
+//        that would go below 0: HTTP 400.
+//   POST /rest/_stub/expire {"username": "budi"}
+//        ends every session of the user, so its access tokens get status 401 and its refresh tokens
+//        the "kadaluarsa" answer.
+//
+// Conventions: app-level outcomes (wrong password, unknown token, expired session) come back as
+// HTTP 200 with the outcome in status.code (200, 400, 401, ...) and status.message[0] in Indonesian,
+// because that is what the app reads. Only a body that is not JSON gets HTTP 400, and an unknown
+// /exec query HTTP 404. Null fields are left out. Dates are "yyyy-MM-dd HH:mm" as the app's
+// JsonConvert.DefaultSettings expects. State (tokens, balances) lives for one server run; every
+// Start() begins again from the data files.
+
+using System.Text.Json;
+using System.Text.Json.Nodes;
+
+namespace GrassApi;
+
+public static class GrassApiServer
+{
+    public const string DefaultUrl = "http://127.0.0.1:5080";
+
+    /// <summary>Builds and starts (without blocking) the server; "http://127.0.0.1:0" picks a free port.</summary>
+    public static WebApplication Start(string url)
+    {
+        var builder = WebApplication.CreateBuilder(new WebApplicationOptions { ContentRootPath = AppContext.BaseDirectory });
+        builder.WebHost.UseUrls(url);
+        builder.Logging.SetMinimumLevel(LogLevel.Warning);
+        var app = builder.Build();
+
+        var rest = app.MapGroup("/rest");
+        var accounts = new Accounts(Json.Load("users.json"));
+        var banners = new Banners(Json.Load("banners.json"));
+        Auth.Map(rest, accounts, banners);
+        Deposits.Map(rest, accounts);
+        MapExec(rest, new Dictionary<string, Func<string, IResult>>
+        {
+            ["banner"] = banners.Exec,
+        });
+
+        app.StartAsync().GetAwaiter().GetResult();
+        return app;
+    }
+
+    /// <summary>The base URL the app would use, e.g. "http://127.0.0.1:41234/rest".</summary>
+    public static string BaseUrl(WebApplication app) => app.Urls.First().TrimEnd('/') + "/rest";
+
+    // GET /rest/exec?<key>=... : the first known query key picks the handler.
+    static void MapExec(RouteGroupBuilder rest, Dictionary<string, Func<string, IResult>> byKey)
+    {
+        rest.MapGet("/exec", (HttpRequest req) =>
+        {
+            foreach (var (key, handler) in byKey)
+                if (req.Query.ContainsKey(key))
+                    return handler(req.Query[key].ToString());
+            return Json.Reply(404, "Permintaan tidak dikenal", http: 404);
+        });
+    }
+}
+
+/// <summary>JSON helpers shared by the areas.</summary>
+public static class Json
+{
+    static readonly JsonSerializerOptions Options = new()
+    {
+        PropertyNamingPolicy = null,
+        DefaultIgnoreCondition = System.Text.Json.Serialization.JsonIgnoreCondition.WhenWritingNull,
+    };
+
+    public static string DataDir => Path.Combine(AppContext.BaseDirectory, "data");
+
+    public static JsonObject Load(string file) =>
+        JsonNode.Parse(File.ReadAllText(Path.Combine(DataDir, file))).AsObject();
+
+    /// <summary>{status{code, confirm, message[]}, details} — the envelope of every app reply.</summary>
+    public static IResult Reply(long code, string message, object details = null, int http = 200) =>
+        Results.Json(new
+        {
+            status = new { code, confirm = code == 200 ? "success" : "failed", message = new[] { message } },
+            details,
+        }, Options, statusCode: http);
+
+    /// <summary>The body as a JSON object; an empty body is {}; null when it is not a JSON object.</summary>
+    public static async Task<JsonObject> ReadBody(HttpRequest req)
+    {
+        using var reader = new StreamReader(req.Body);
+        var text = await reader.ReadToEndAsync();
+        if (string.IsNullOrWhiteSpace(text)) return new JsonObject();
+        try { return JsonNode.Parse(text) as JsonObject; }
+        catch (JsonException) { return null; }
+    }
+
+    /// <summary>A field as text whether it came as a string or a number; null when absent.</summary>
+    public static string Str(JsonObject o, string key) =>
+        o[key] is JsonValue v ? (v.TryGetValue(out string s) ? s : v.ToJsonString()) : null;
+
+    /// <summary>The token of an "Authorization: Bearer ..." header (a bare token is taken too).</summary>
+    public static string Bearer(HttpRequest req)
+    {
+        string h = req.Headers.Authorization.ToString().Trim();
+        if (h.StartsWith("Bearer ", StringComparison.OrdinalIgnoreCase)) h = h.Substring(7).Trim();
+        return h.Length == 0 ? null : h;
+    }
+}

@@ -1,0 +1,83 @@
+// The phone stand-in (a device): the device services the app gets from DependencyService, which
+// a platform head would give (toasts: IMessage; files and sharing: ILocalFileProvider). They print
+// what a person would see and keep files in PhoneHost.Folder. No network but this machine's own.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading.Tasks;
+using TorvoNex.Services;
+using Xamarin.Forms;
+
+namespace Phone
+{
+    public static partial class PhoneHost
+    {
+        sealed class Toast : IMessage
+        {
+            public void LongAlert(string message) => Say("[toast] " + message);
+            public void ShortAlert(string message) => Say("[toast] " + message);
+            public void Show(string message) => Say("[toast] " + message);
+            public void Hide() { }
+            public void PrintThis(string data) => Say("[print] " + data);
+        }
+
+        sealed class LocalFiles : ILocalFileProvider
+        {
+            static readonly HttpClient Http = new HttpClient();
+
+            // A 1 x 1 white PNG: the picture of a view, as no renderer draws one.
+            static readonly byte[] Png = Convert.FromBase64String(
+                "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4//8/AAX+Av4N70a4AAAAAElFTkSuQmCC");
+
+            public string DeviceId() =>
+                string.Concat(SHA256.HashData(Encoding.UTF8.GetBytes("torvonex-phone:" + Environment.MachineName))
+                    .Take(8).Select(b => b.ToString("x2")));
+
+            public string SetCachedFile(string path)
+            {
+                var folder = Path.Combine(Folder, "cache");
+                Directory.CreateDirectory(folder);
+                return Path.Combine(folder, Path.GetFileName(path));
+            }
+
+            public async Task<byte[]> SaveImageFromView(string path, View v)
+            {
+                var file = Path.IsPathRooted(path) ? path : SetCachedFile(path);
+                Directory.CreateDirectory(Path.GetDirectoryName(file));
+                await File.WriteAllBytesAsync(file, Png);
+                Say("[screenshot] " + file);
+                return Png;
+            }
+
+            public bool ShareImage(string path, string message = "")
+            {
+                Say("[share] " + path + (string.IsNullOrEmpty(message) ? "" : " " + message));
+                return true;
+            }
+
+            public bool ShareImageMulti(List<string> path, string message = "")
+            {
+                Say("[share] " + string.Join(", ", path ?? new List<string>()) + (string.IsNullOrEmpty(message) ? "" : " " + message));
+                return true;
+            }
+
+            // Downloads from this machine's own servers; anything else gets a placeholder file.
+            public async Task<string> SaveFileToDisk(string url, string fileName)
+            {
+                var folder = Path.Combine(Folder, "downloads");
+                Directory.CreateDirectory(folder);
+                var file = Path.Combine(folder, Path.GetFileName(fileName));
+                if (Uri.TryCreate(url, UriKind.Absolute, out var uri) && IsLoopback(uri))
+                    await File.WriteAllBytesAsync(file, await Http.GetByteArrayAsync(uri));
+                else
+                    await File.WriteAllTextAsync(file, "placeholder for " + url);
+                Say("[download] " + url + " -> " + file);
+                return file;
+            }
+        }
+    }
+}

@@ -1,0 +1,58 @@
+using System;
+using System.IO;
+using System.Linq;
+using GrassApi;
+using Microsoft.AspNetCore.Builder;
+using Phone;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace TorvoNex.Tests
+{
+    /// <summary>
+    /// A test that starts the app on the phone stand-in, against its own API stand-in on a free
+    /// loopback port, with an empty app storage.
+    /// </summary>
+    public abstract class PhoneTest : IDisposable
+    {
+        protected readonly WebApplication Server;
+        protected static readonly TimeSpan Wait = TimeSpan.FromSeconds(15);
+
+        protected PhoneTest()
+        {
+            PhoneHost.Install();
+            Server = GrassApiServer.Start("http://127.0.0.1:0");
+            Environment.SetEnvironmentVariable("TORVONEX_API", GrassApiServer.BaseUrl(Server));
+            Environment.SetEnvironmentVariable("TORVONEX_NETWORK", null);
+            if (File.Exists(PhoneHost.PropertiesFile))
+                File.Delete(PhoneHost.PropertiesFile);
+        }
+
+        protected static App StartApp()
+        {
+            var app = PhoneHost.Start(() => new App());
+            PhoneHost.Settle();
+            return app;
+        }
+
+        /// <summary>The page the user sees under any popup.</summary>
+        protected static Xamarin.Forms.Page MainPageTop() =>
+            PhoneHost.Run(() => ((Xamarin.Forms.NavigationPage)Xamarin.Forms.Application.Current.MainPage).CurrentPage);
+
+        protected static void Login(string user, string password)
+        {
+            Screen.Type("User Id", user);
+            Screen.Type("Password", password);
+            Screen.Tap("LOGIN");
+        }
+
+        protected static string LastAlert() => PhoneHost.Dialogs.LastOrDefault()?.Message;
+
+        public void Dispose()
+        {
+            Server.StopAsync().Wait();
+            ((IDisposable)Server).Dispose();
+        }
+    }
+}
