@@ -54,9 +54,6 @@ namespace TorvoNex.Models.APIModels.Flight
         [JsonProperty("id")]
         public long Id { get; set; }
 
-        [JsonProperty("airlines_transaction_id")]
-        public long AirlinesTransactionId { get; set; }
-
         [JsonProperty("airlines_code")]
         public string AirlinesCode { get; set; }
 
@@ -78,9 +75,6 @@ namespace TorvoNex.Models.APIModels.Flight
         [JsonProperty("nra")]
         public double Nra { get; set; }
 
-        [JsonProperty("segments")]
-        public long Segments { get; set; }
-
         [JsonProperty("pr")]
         public double Pr { get; set; }
 
@@ -89,18 +83,6 @@ namespace TorvoNex.Models.APIModels.Flight
 
         [JsonProperty("return_date")]
         public string ReturnDate { get; set; }
-
-        [JsonProperty("departure_etd")]
-        public string DepartureEtd { get; set; }
-
-        [JsonProperty("departure_eta")]
-        public string DepartureEta { get; set; }
-
-        [JsonProperty("return_etd")]
-        public string ReturnEtd { get; set; }
-
-        [JsonProperty("return_eta")]
-        public string ReturnEta { get; set; }
 
         [JsonProperty("transaction_commission")]
         public TransactionCommission TransactionCommission { get; set; }
@@ -128,9 +110,6 @@ namespace TorvoNex.Models.APIModels.Flight
         /// </summary>
         [JsonProperty("depart_return_id")]
         public string DepartReturnId { get; set; }
-
-        [JsonProperty("leg")]
-        public long Leg { get; set; }
 
         [JsonProperty("flight_number")]
         public string FlightNumber { get; set; }
@@ -182,9 +161,6 @@ namespace TorvoNex.Models.APIModels.Flight
         [JsonProperty("id")]
         public long Id { get; set; }
 
-        [JsonProperty("airlines_transaction_id")]
-        public long AirlinesTransactionId { get; set; }
-
         /// <summary>
         /// "adt", "chd" or "inf".
         /// </summary>
@@ -205,9 +181,6 @@ namespace TorvoNex.Models.APIModels.Flight
         /// </summary>
         [JsonProperty("birth_date")]
         public string BirthDate { get; set; }
-
-        [JsonProperty("national")]
-        public string National { get; set; }
 
         /// <summary>
         /// Title, first and last name joined by spaces, skipping empty parts, e.g.

@@ -29,15 +29,6 @@ namespace TorvoNex.Models.APIModels.Flight
         [JsonProperty("user_id")]
         public long UserId { get; set; }
 
-        [JsonProperty("buyer_id")]
-        public long BuyerId { get; set; }
-
-        /// <summary>
-        /// "O" one way, "R" round trip.
-        /// </summary>
-        [JsonProperty("trip_type_id")]
-        public string TripTypeId { get; set; }
-
         [JsonProperty("adt")]
         public long Adt { get; set; }
 
@@ -85,9 +76,6 @@ namespace TorvoNex.Models.APIModels.Flight
 
         [JsonProperty("commission")]
         public TransactionCommission Commission { get; set; }
-
-        [JsonProperty("first_flight_number")]
-        public string FirstFlightNumber { get; set; }
 
         public string AirlineLogo => $"https://www.gstatic.com/flights/airline_logos/70px/{AirlinesCode}.png";
 

@@ -39,39 +39,6 @@ namespace TorvoNex.Models.APIModels.Flight
         [JsonProperty("ac")]
         public string Ac { get; set; }
 
-        [JsonProperty("org")]
-        public string Org { get; set; }
-
-        [JsonProperty("des")]
-        public string Des { get; set; }
-
-        [JsonProperty("flight")]
-        public string Flight { get; set; }
-
-        /// <summary>
-        /// Kept as text, as in FareDetails: a one-way reply may carry an empty tgl_ret.
-        /// </summary>
-        [JsonProperty("tgl_dep")]
-        public string TglDep { get; set; }
-
-        [JsonProperty("tgl_ret")]
-        public string TglRet { get; set; }
-
-        [JsonProperty("adt")]
-        [JsonConverter(typeof(ParseStringConverter))]
-        public long Adt { get; set; }
-
-        [JsonProperty("chd")]
-        [JsonConverter(typeof(ParseStringConverter))]
-        public long Chd { get; set; }
-
-        [JsonProperty("inf")]
-        [JsonConverter(typeof(ParseStringConverter))]
-        public long Inf { get; set; }
-
-        [JsonProperty("cabin", NullValueHandling = NullValueHandling.Ignore)]
-        public string Cabin { get; set; }
-
         [JsonProperty("schedule")]
         public ScheduleDom Schedule { get; set; }
     }
@@ -94,22 +61,6 @@ namespace TorvoNex.Models.APIModels.Flight
     /// </summary>
     public class FlightObjDom
     {
-        [JsonProperty("ac", NullValueHandling = NullValueHandling.Ignore)]
-        public string Ac { get; set; }
-
-        [JsonProperty("food", NullValueHandling = NullValueHandling.Ignore)]
-        public bool Food { get; set; }
-
-        [JsonProperty("tax", NullValueHandling = NullValueHandling.Ignore)]
-        public bool Tax { get; set; }
-
-        [JsonProperty("baggage", NullValueHandling = NullValueHandling.Ignore)]
-        public string Baggage { get; set; }
-
-        [JsonProperty("durasi", NullValueHandling = NullValueHandling.Ignore)]
-        [JsonConverter(typeof(ParseStringConverter))]
-        public long Durasi { get; set; }
-
         [JsonProperty("Flights")]
         public List<FlightDom> Flights { get; set; }
 
