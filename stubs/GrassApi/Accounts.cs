@@ -4,6 +4,12 @@
 // it, without "deposit">}}]}. "deposit" is a whole number of rupiah; it is sent as "1500000.00", the
 // form the app's DepositTotal parses. A user whose "suspended" is "1" cannot log in; a user's
 // "upline" is the id of another user.
+//
+// Logins (username, client pair, access and refresh tokens, their expiries) outlive a run: they are
+// kept in torvonex-grassapi/logins.json under the system's temporary folder, read when Accounts is
+// built (dropping those of unknown users or past their refresh life) and written after every login,
+// renewal and expiry, so a phone that kept its login finds its session after a restart. Guest
+// tokens and balances stay per run.
 
 using System.Globalization;
 using System.Security.Cryptography;
@@ -44,6 +50,8 @@ public sealed class Accounts
     readonly Dictionary<string, Session> byAccess = new();
     readonly Dictionary<string, Session> byRefresh = new();
 
+    public static string LoginsFile => Path.Combine(Path.GetTempPath(), "torvonex-grassapi", "logins.json");
+
     public Accounts(JsonObject data)
     {
         foreach (var u in data["users"].AsArray())
@@ -53,6 +61,39 @@ public sealed class Accounts
                 Balance = (long)u["deposit"],
                 User = u["user"].AsObject(),
             });
+        LoadLogins();
+    }
+
+    sealed record SavedLogin(string Username, string ClientId, string ClientSecret, string AccessToken,
+        string RefreshToken, DateTime AccessExpires, DateTime RefreshExpires);
+
+    void LoadLogins()
+    {
+        if (!File.Exists(LoginsFile)) return;
+        List<SavedLogin> saved;
+        try { saved = System.Text.Json.JsonSerializer.Deserialize<List<SavedLogin>>(File.ReadAllText(LoginsFile)); }
+        catch (System.Text.Json.JsonException) { return; }
+        foreach (var l in saved ?? new List<SavedLogin>())
+        {
+            var account = Find(l.Username);
+            if (account == null || l.RefreshExpires <= DateTime.UtcNow) continue;
+            var s = new Session
+            {
+                Account = account, ClientId = l.ClientId, ClientSecret = l.ClientSecret, AccessToken = l.AccessToken,
+                RefreshToken = l.RefreshToken, AccessExpires = l.AccessExpires, RefreshExpires = l.RefreshExpires,
+            };
+            byAccess[s.AccessToken] = s;
+            byRefresh[s.RefreshToken] = s;
+        }
+    }
+
+    /// <summary>Writes the live logins; called holding the gate.</summary>
+    void SaveLogins()
+    {
+        var saved = byRefresh.Values.Select(s => new SavedLogin(s.Account.Username, s.ClientId, s.ClientSecret,
+            s.AccessToken, s.RefreshToken, s.AccessExpires, s.RefreshExpires)).ToList();
+        Directory.CreateDirectory(Path.GetDirectoryName(LoginsFile));
+        File.WriteAllText(LoginsFile, System.Text.Json.JsonSerializer.Serialize(saved));
     }
 
     static string NewToken(int bytes = 24) => Convert.ToHexString(RandomNumberGenerator.GetBytes(bytes)).ToLowerInvariant();
@@ -92,6 +133,7 @@ public sealed class Accounts
         {
             guests.Remove(guest.AccessToken);
             Issue(s);
+            SaveLogins();
         }
         return s;
     }
@@ -118,6 +160,7 @@ public sealed class Accounts
             byAccess.Remove(s.AccessToken);
             byRefresh.Remove(s.RefreshToken);
             Issue(s);
+            SaveLogins();
         }
     }
 
@@ -142,6 +185,7 @@ public sealed class Accounts
                 byAccess.Remove(s.AccessToken);
                 byRefresh.Remove(s.RefreshToken);
             }
+            SaveLogins();
             return ended.Count;
         }
     }

@@ -21,8 +21,9 @@
 // HTTP 200 with the outcome in status.code (200, 400, 401, ...) and status.message[0] in Indonesian,
 // because that is what the app reads. Only a body that is not JSON gets HTTP 400, and an unknown
 // /exec query HTTP 404. Null fields are left out. Dates are "yyyy-MM-dd HH:mm" as the app's
-// JsonConvert.DefaultSettings expects. State (tokens, balances) lives for one server run; every
-// Start() begins again from the data files.
+// JsonConvert.DefaultSettings expects. State (guest tokens, balances) lives for one server run;
+// every Start() begins again from the data files, but for the logins, which are kept across runs
+// in torvonex-grassapi/logins.json under the system's temporary folder (Accounts.cs).
 
 using System.Text.Json;
 using System.Text.Json.Nodes;

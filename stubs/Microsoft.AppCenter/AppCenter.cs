@@ -19,6 +19,13 @@ namespace Microsoft.AppCenter
             Console.WriteLine("[AppCenter] started with " + services.Length + " services");
         }
 
+        /// <summary>Not configured again, as in a new process (the phone stand-in calls it for each app it starts).</summary>
+        public static void Reset()
+        {
+            Configured = false;
+            Push.Push.Reset();
+        }
+
         public static Task<Guid?> GetInstallIdAsync()
         {
             _installId ??= Guid.NewGuid();
@@ -87,6 +94,9 @@ namespace Microsoft.AppCenter.Push
     public static class Push
     {
         public static event EventHandler<PushNotificationReceivedEventArgs> PushNotificationReceived;
+
+        /// <summary>Forgets the handlers of an earlier app (AppCenter.Reset).</summary>
+        internal static void Reset() => PushNotificationReceived = null;
 
         /// <summary>Delivers a notification, as the device's push service would.</summary>
         public static void Receive(PushNotificationReceivedEventArgs e)

@@ -244,7 +244,7 @@ namespace Phone
         }
 
         /// <summary>
-        /// Boots the phone with an app: Install, Reset, then on the main thread creates the app
+        /// Boots the phone with an app: Install, Reset (App Center too, as for a new process), then on the main thread creates the app
         /// (a Prism app runs its OnInitialized here), makes it Application.Current and queues OnStart.
         /// Pump afterwards (Settle / RunUntil) to let it run.
         /// </summary>
@@ -252,6 +252,7 @@ namespace Phone
         {
             Install();
             Reset();
+            Microsoft.AppCenter.AppCenter.Reset();
             var app = Run(() =>
             {
                 var a = createApp();

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using GrassApi;
 using Phone;
 using TorvoNex.Services;
 using TorvoNex.Views;
@@ -36,6 +37,13 @@ namespace TorvoNex.Tests
             StartApp();
             Assert.IsType<DashboardTabbed>(MainPageTop());
             Assert.Equal("Budi Santoso", PhoneHost.Run(() => Constants.Me.Name));
+
+            // A new API server (a restart) still knows the login the dashboard renews.
+            using var restarted = GrassApiServer.Start("http://127.0.0.1:0");
+            Environment.SetEnvironmentVariable("TORVONEX_API", GrassApiServer.BaseUrl(restarted));
+            StartApp();
+            Assert.IsType<DashboardTabbed>(MainPageTop());
+            Assert.Empty(PhoneHost.Dialogs);
         }
 
         [Fact]

@@ -13,14 +13,20 @@ namespace Prism.Navigation
 
         public static void Register(string name, Type pageType) => Pages[name] = pageType;
 
-        /// <summary>Creates a new page for a registered name; the page's view model comes by autowiring.</summary>
+        /// <summary>
+        /// Creates a new page for a registered name; the page's view model comes by autowiring, which
+        /// is switched on, as Prism does, when the page leaves AutowireViewModel unset.
+        /// </summary>
         public static Page CreatePage(string name)
         {
             if (!Pages.TryGetValue(name, out var pageType))
                 throw new ArgumentException($"No page is registered for navigation under the name '{name}'.", nameof(name));
             try
             {
-                return (Page)Activator.CreateInstance(pageType);
+                var page = (Page)Activator.CreateInstance(pageType);
+                if (Prism.Mvvm.ViewModelLocator.GetAutowireViewModel(page) == null)
+                    Prism.Mvvm.ViewModelLocator.SetAutowireViewModel(page, true);
+                return page;
             }
             catch (TargetInvocationException e) when (e.InnerException != null)
             {
