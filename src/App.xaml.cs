@@ -285,7 +285,7 @@ namespace TorvoNex
 
       containerRegistry.RegisterForNavigation<FlightSearchPage, FlightSearchPageViewModel>();
       // containerRegistry.RegisterForNavigation<AirportSelectionPage, AirportSelectionPageViewModel>(); // not yet in the build
-      // containerRegistry.RegisterForNavigation<CalendarSelectorPage, CalendarSelectorPageViewModel>(); // not yet in the build
+      containerRegistry.RegisterForNavigation<CalendarSelectorPage, CalendarSelectorPageViewModel>();
 
       // containerRegistry.RegisterForNavigation<FlightSearchResult, FlightSearchResultViewModel>(); // not yet in the build
       containerRegistry.RegisterForNavigation<LoginPage, LoginPageViewModel>();

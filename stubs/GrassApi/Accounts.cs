@@ -195,14 +195,29 @@ public sealed class Accounts
         lock (gate) return account.Balance;
     }
 
-    /// <summary>Adds amount to the balance unless it would fall below 0; returns the new balance or null.</summary>
-    public long? AddBalance(Account account, long amount)
+    /// <summary>One change of a balance in this run: the balance before, the amount (negative: a debit), its note "TYPE|ref|text".</summary>
+    public sealed record BalanceChange(long Id, Account Account, long Before, long Amount, string Note, DateTime At);
+
+    readonly List<BalanceChange> changes = new();
+
+    /// <summary>
+    /// Adds amount to the balance unless it would fall below 0, booking the change with its note
+    /// ("TYPE|ref|text", e.g. "PPOB|12|PLN 20.000 1234"); returns the new balance or null.
+    /// </summary>
+    public long? AddBalance(Account account, long amount, string note)
     {
         lock (gate)
         {
             if (account.Balance + amount < 0) return null;
+            changes.Add(new BalanceChange(changes.Count + 1, account, account.Balance, amount, note, DateTime.Now));
             return account.Balance += amount;
         }
+    }
+
+    /// <summary>The account's balance changes of this run, oldest first.</summary>
+    public List<BalanceChange> Changes(Account account)
+    {
+        lock (gate) return changes.Where(c => c.Account == account).ToList();
     }
 
     /// <summary>The user as the app reads it, with the balance of now.</summary>

@@ -29,7 +29,7 @@ public static class Deposits
             if (!long.TryParse(Json.Str(body, "amount"), System.Globalization.NumberStyles.AllowLeadingSign,
                     System.Globalization.CultureInfo.InvariantCulture, out long amount))
                 return Json.Reply(400, "amount harus bilangan bulat", http: 400);
-            var balance = accounts.AddBalance(account, amount);
+            var balance = accounts.AddBalance(account, amount, "TOPUP|stub|Tambah saldo");
             if (balance == null) return Json.Reply(400, "Saldo tidak mencukupi", http: 400);
             return Json.Reply(200, "Saldo deposit diperbarui", new { deposit = Accounts.FormatDeposit(balance.Value) });
         });

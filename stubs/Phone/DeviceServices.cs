@@ -1,5 +1,5 @@
 // The phone stand-in (a device): the device services the app gets from DependencyService, which
-// a platform head would give (toasts: IMessage; files and sharing: ILocalFileProvider). They print
+// a platform head would give (toasts: IMessage; files and sharing: ILocalFileProvider; maps: IMapsTool). They print
 // what a person would see and keep files in PhoneHost.Folder. No network but this machine's own.
 using System;
 using System.Collections.Generic;
@@ -25,6 +25,22 @@ namespace Phone
             public void PrintThis(string data) => Say("[print] " + data);
         }
 
+        /// <summary>The platform's maps: prints and records what it was asked to show.</summary>
+        sealed class Maps : IMapsTool
+        {
+            static void Show(string what)
+            {
+                OpenedUris.Add("maps:" + what);
+                Say("[maps] " + what);
+            }
+            public void NavigateTo(string lat, string lon) => Show($"navigate to {lat},{lon}");
+            public void ViewMap(string lat, string lon) => Show($"view {lat},{lon}");
+            public void SearchMap(string keyword, bool navigation = false, string label = null) =>
+                Show($"search {keyword}" + (navigation ? " (navigation)" : "") + (label == null ? "" : " [" + label + "]"));
+            public void StreetView(string lat, string lon) => Show($"street view {lat},{lon}");
+            public bool IsMapsInstalled() => true;
+        }
+
         sealed class LocalFiles : ILocalFileProvider
         {
             static readonly HttpClient Http = new HttpClient();
@@ -44,8 +60,14 @@ namespace Phone
                 return Path.Combine(folder, Path.GetFileName(path));
             }
 
+            // The picture of the view; written to the path too when one is given.
             public async Task<byte[]> SaveImageFromView(string path, View v)
             {
+                if (string.IsNullOrEmpty(path))
+                {
+                    Say("[screenshot]");
+                    return Png;
+                }
                 var file = Path.IsPathRooted(path) ? path : SetCachedFile(path);
                 Directory.CreateDirectory(Path.GetDirectoryName(file));
                 await File.WriteAllBytesAsync(file, Png);

@@ -51,6 +51,7 @@ namespace Phone
             DependencyService.RegisterSingleton<ISystemResourcesProvider>(new SystemResources());
             DependencyService.RegisterSingleton<IMessage>(new Toast());
             DependencyService.RegisterSingleton<ILocalFileProvider>(new LocalFiles());
+            DependencyService.RegisterSingleton<IMapsTool>(new Maps());
             DependencyService.RegisterSingleton<IDeserializer>(new AppProperties());
             InstallDialogs();
         }

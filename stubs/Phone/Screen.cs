@@ -52,7 +52,8 @@ namespace Phone
                 Said("tap " + hit.Line.Trim());
                 return hit.Tap();
             }
-            if (FindName(items, text) is View named && Visible(named) && TapGesture(named, out _) is Func<string> tap)
+            if (FindName(items, text) is View named && Visible(named)
+                && (TapGesture(named, out _) ?? GestureInside(named)) is Func<string> tap)
             {
                 Said("tap " + text);
                 return tap();
@@ -62,13 +63,12 @@ namespace Phone
             throw new ArgumentException($"'{text}' is not on the screen\n" + string.Join("\n", items.Select(i => i.Line)));
         });
 
-        /// <summary>Types into the entry, editor or search bar with this x:Name or placeholder (also picks a picker's item, sets a date "yyyy-MM-dd", a switch "on"/"off").</summary>
+        /// <summary>Types into the entry, editor or search bar with this x:Name or placeholder (also picks a picker's item, sets a date "yyyy-MM-dd", a switch "on"/"off", a stepper or slider's number, and picks a day "yyyy-MM-dd" on the app's calendar).</summary>
         public static string Type(string nameOrPlaceholder, string text) => PhoneHost.Run(() =>
         {
             var items = Items();
             var key = Norm(nameOrPlaceholder);
-            var fields = items.Where(i => i.Element is InputView || i.Element is Picker || i.Element is DatePicker
-                                          || i.Element is TimePicker || i.Element is Switch || i.Element is CheckBox).ToList();
+            var fields = items.Where(i => IsField(i.Element)).ToList();
             var element = FindName(items, nameOrPlaceholder) as Element;
             if (element == null || !fields.Any(f => f.Element == element))
                 element = (fields.FirstOrDefault(i => i.Keys.Any(k => Norm(k) == key))
@@ -87,6 +87,9 @@ namespace Phone
                 case TimePicker time: time.Time = TimeSpan.Parse(text, CultureInfo.InvariantCulture); break;
                 case Switch toggle: toggle.IsToggled = on; break;
                 case CheckBox check: check.IsChecked = on; break;
+                case Stepper stepper: stepper.Value = double.Parse(text, CultureInfo.InvariantCulture); break;
+                case Slider slider: slider.Value = double.Parse(text, CultureInfo.InvariantCulture); break;
+                case TorvoNex.Controls.CalenderView calendar: calendar.Invoke(DateTime.Parse(text, CultureInfo.InvariantCulture)); break;
                 default:
                     throw new ArgumentException($"No field '{nameOrPlaceholder}' on the screen\n" + string.Join("\n", items.Select(i => i.Line)));
             }
@@ -95,8 +98,20 @@ namespace Phone
 
         /// <summary>Whether a field with exactly this x:Name, placeholder or title is on the screen.</summary>
         public static bool HasField(string nameOrPlaceholder) => PhoneHost.Run(() =>
-            Items().Any(i => (i.Element is InputView || i.Element is Picker || i.Element is DatePicker || i.Element is TimePicker
-                              || i.Element is Switch || i.Element is CheckBox) && i.Keys.Any(k => Norm(k) == Norm(nameOrPlaceholder))));
+            Items().Any(i => IsField(i.Element) && i.Keys.Any(k => Norm(k) == Norm(nameOrPlaceholder))));
+
+        static bool IsField(Element e) => e is InputView || e is Picker || e is DatePicker || e is TimePicker || e is Switch
+            || e is CheckBox || e is Stepper || e is Slider || e is TorvoNex.Controls.CalenderView;
+
+        /// <summary>Scrolls every list on the screen through its rows: each row appears (ListView.ItemAppearing), in order.</summary>
+        public static string Scroll() => PhoneHost.Run(() =>
+        {
+            var lists = Items().Select(i => i.Element).OfType<Cell>().Select(c => c.Parent).OfType<ListView>().Distinct().ToList();
+            foreach (var list in lists)
+                foreach (var cell in list.TemplatedItems.ToList())
+                    list.SendCellAppearing(cell);
+            return Said("scroll");
+        });
 
         /// <summary>The hardware back button: closes the top popup (unless it says no), else asks the page in front, which pops its navigation.</summary>
         public static string Back() => PhoneHost.Run(() =>
@@ -217,7 +232,7 @@ namespace Phone
                             Tap = () => { tabs.CurrentPage = tab; return "tab selected"; } });
                     }
                 foreach (var tool in chain.SelectMany(p => p.ToolbarItems).Distinct())
-                    items.Add(new Item { Line = "Toolbar: " + tool.Text, Element = tool, Keys = new[] { tool.Text, tool.StyleId },
+                    items.Add(new Item { Line = "Toolbar: " + (tool.Text ?? Icon(tool)), Element = tool, Keys = new[] { tool.Text, tool.StyleId, Icon(tool) },
                         Tap = () =>
                         {
                             if (!tool.IsEnabled) return Said("nothing happens: the item is disabled");
@@ -225,10 +240,14 @@ namespace Phone
                             return "activated";
                         } });
             }
+            if (NavigationPage.GetTitleView(shown) is View titleView)
+                Walk(titleView, items, "");
             foreach (var child in shown.LogicalChildren.ToList())
                 Walk(child, items, "");
             return items;
         }
+
+        static string Icon(ToolbarItem tool) => (tool.IconImageSource as FileImageSource)?.File;
 
         static string PageName(Page page) =>
             (string.IsNullOrEmpty(page.Title) ? "" : page.Title + " ") + "(" + page.GetType().Name + ")";
@@ -267,7 +286,8 @@ namespace Phone
                     Add(items, $"{indent}Editor{Bracket(Name(editor.Placeholder, editor))}: {editor.Text}", editor, null, editor.Placeholder, editor.StyleId);
                     return;
                 case SearchBar search:
-                    Add(items, $"{indent}Search{Bracket(Name(search.Placeholder, search))}: {search.Text}", search, null, search.Placeholder, search.StyleId);
+                    Add(items, $"{indent}Search{Bracket(Name(search.Placeholder, search))}: {search.Text}", search,
+                        () => { ((ISearchBarController)search).OnSearchButtonPressed(); return "search pressed"; }, search.Placeholder, search.StyleId);
                     return;
                 case Button button:
                     var caption = OneLine(button.Text, button.TextTransform);
@@ -301,6 +321,15 @@ namespace Phone
                 case TimePicker time:
                     Add(items, $"{indent}Time{Bracket(time.StyleId)}: {time.Time:hh\\:mm}", time, null, time.StyleId);
                     return;
+                case Stepper stepper:
+                    Add(items, $"{indent}Stepper{Bracket(stepper.StyleId)}: {stepper.Value:0.##}", stepper, null, stepper.StyleId);
+                    return;
+                case Slider slider:
+                    Add(items, $"{indent}Slider{Bracket(slider.StyleId)}: {slider.Value:0.##}", slider, null, slider.StyleId);
+                    return;
+                case TorvoNex.Controls.CalenderView calendar:
+                    Add(items, $"{indent}Calendar{Bracket(calendar.StyleId)}: {calendar.CurrentSelected:yyyy-MM-dd}", calendar, null, calendar.StyleId);
+                    return;
                 case ActivityIndicator spinner:
                     if (spinner.IsRunning) Add(items, indent + "Busy", spinner, null);
                     return;
@@ -323,6 +352,19 @@ namespace Phone
                     var view = owner;
                     return () => { gesture.SendTapped(view); return "tapped"; };
                 }
+            }
+            return null;
+        }
+
+        /// <summary>The first TapGestureRecognizer inside the view (its shown descendants, depth first).</summary>
+        static Func<string> GestureInside(Element e)
+        {
+            foreach (var child in e.LogicalChildren)
+            {
+                if (child is VisualElement v && !v.IsVisible) continue;
+                if (child is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is TapGestureRecognizer gesture)
+                    return () => { gesture.SendTapped(view); return "tapped"; };
+                if (GestureInside(child) is Func<string> inner) return inner;
             }
             return null;
         }

@@ -26,6 +26,8 @@ namespace Prism.Navigation
                 var page = (Page)Activator.CreateInstance(pageType);
                 if (Prism.Mvvm.ViewModelLocator.GetAutowireViewModel(page) == null)
                     Prism.Mvvm.ViewModelLocator.SetAutowireViewModel(page, true);
+                if (page is NavigationPage navigation)
+                    navigation.Popped += (sender, e) => PageNavigationService.OnSystemGoBack(navigation, e.Page);
                 return page;
             }
             catch (TargetInvocationException e) when (e.InnerException != null)

@@ -162,7 +162,11 @@ namespace Prism.Navigation
                     closed = (Page)closed.Parent;
                 PageUtilities.OnNavigatedFrom(closed, parameters);
                 if (closed == navigation.CurrentPage)
-                    await navigation.PopAsync();
+                {
+                    _popping++;
+                    try { await navigation.PopAsync(); }
+                    finally { _popping--; }
+                }
                 else
                     navigation.Navigation.RemovePage(closed);
             }
@@ -179,6 +183,23 @@ namespace Prism.Navigation
 
             PageUtilities.OnNavigatedTo(_popups.Top ?? PageUtilities.GetTopPage(app.MainPage), parameters, newPages: false);
             PageUtilities.Destroy(closed);
+        }
+
+        static int _popping;
+
+        /// <summary>
+        /// A page popped from a NavigationPage that Prism created, not by this service (the device's
+        /// back button, or the app's own PopAsync): as Prism does, the popped page gets
+        /// OnNavigatedFrom and Destroy, the page now shown OnNavigatedTo.
+        /// </summary>
+        internal static void OnSystemGoBack(NavigationPage navigation, Page popped)
+        {
+            if (_popping > 0)
+                return;
+            var parameters = new NavigationParameters();
+            PageUtilities.OnNavigatedFrom(popped, parameters);
+            PageUtilities.OnNavigatedTo(navigation.CurrentPage, parameters, newPages: false);
+            PageUtilities.Destroy(popped);
         }
 
         /// <summary>Closes every popup; the page then on top gets OnNavigatedTo (for Prism.Plugin.Popups).</summary>
