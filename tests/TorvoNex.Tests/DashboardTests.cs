@@ -1,9 +1,5 @@
 using System.Linq;
-using System.Net.Http;
-using System.Text;
-using GrassApi;
 using Phone;
-using Rg.Plugins.Popup.Services;
 using TorvoNex.Services;
 using TorvoNex.Views;
 using TorvoNex.Views.Dashboard;
@@ -14,28 +10,12 @@ namespace TorvoNex.Tests
 {
     public class DashboardTests : PhoneTest
     {
-        DashboardTabbed LogInAsBudi()
-        {
-            StartApp();
-            Login("budi", "agen123");
-            Assert.True(PhoneHost.RunUntil(() => MainPageTop() is DashboardTabbed, Wait));
-            PhoneHost.Settle();
-            PhoneHost.Run(() => PopupNavigation.Instance.PopAllAsync());
-            return (DashboardTabbed)MainPageTop();
-        }
-
-        void PostToServer(string path, string json)
-        {
-            using var http = new HttpClient();
-            http.PostAsync(GrassApiServer.BaseUrl(Server) + path, new StringContent(json, Encoding.UTF8, "application/json")).Result.EnsureSuccessStatusCode();
-        }
-
         static string LabelText(Page page, string name) => PhoneHost.Run(() => page.FindByName<Label>(name).Text);
 
         [Fact]
         public void HomeTabShowsTheUsersNameRoleAndBalance()
         {
-            var home = LogInAsBudi().Children.OfType<TabWellelixHomePage>().Single();
+            var home = LogInAs().Children.OfType<TabWellelixHomePage>().Single();
 
             Assert.Equal("Budi Santoso", LabelText(home, "tutname"));
             Assert.Equal("Agen", LabelText(home, "tutrole"));
@@ -45,7 +25,7 @@ namespace TorvoNex.Tests
         [Fact]
         public void DepositTabRefreshShowsTheChangedBalance()
         {
-            LogInAsBudi();
+            LogInAs();
             Screen.Tap("Deposit");
             PostToServer("/_stub/deposit", "{\"username\":\"budi\",\"amount\":250000}");
 
@@ -57,7 +37,7 @@ namespace TorvoNex.Tests
         [Fact]
         public void ExpiredSessionGoesBackToLoginWithTheLoginCleared()
         {
-            LogInAsBudi();
+            LogInAs();
             PostToServer("/_stub/expire", "{\"username\":\"budi\"}");
 
             StartApp();

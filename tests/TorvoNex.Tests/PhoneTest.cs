@@ -49,6 +49,25 @@ namespace TorvoNex.Tests
 
         protected static string LastAlert() => PhoneHost.Dialogs.LastOrDefault()?.Message;
 
+        /// <summary>Starts the app, logs in, waits for the dashboard and closes its tutorial.</summary>
+        protected static TorvoNex.Views.Dashboard.DashboardTabbed LogInAs(string user = "budi", string password = "agen123")
+        {
+            StartApp();
+            Login(user, password);
+            Assert.True(PhoneHost.RunUntil(() => MainPageTop() is TorvoNex.Views.Dashboard.DashboardTabbed, Wait));
+            PhoneHost.Settle();
+            PhoneHost.Run(() => Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAllAsync());
+            return (TorvoNex.Views.Dashboard.DashboardTabbed)MainPageTop();
+        }
+
+        /// <summary>Posts JSON to the API stand-in (its test helpers under /_stub); fails on an HTTP error.</summary>
+        protected void PostToServer(string path, string json)
+        {
+            using var http = new System.Net.Http.HttpClient();
+            http.PostAsync(GrassApiServer.BaseUrl(Server) + path,
+                new System.Net.Http.StringContent(json, System.Text.Encoding.UTF8, "application/json")).Result.EnsureSuccessStatusCode();
+        }
+
         public void Dispose()
         {
             Server.StopAsync().Wait();
