@@ -15,7 +15,7 @@ using TorvoNex.ViewModels.PPOB;
 // using TorvoNex.ViewModels.Product; // not yet in the build
 // using TorvoNex.ViewModels.SPPD; // not yet in the build
 // using TorvoNex.ViewModels.SubAgent; // not yet in the build
-// using TorvoNex.ViewModels.Tours; // not yet in the build
+using TorvoNex.ViewModels.Tours;
 using TorvoNex.ViewModels.Train;
 using TorvoNex.Views;
 // using TorvoNex.Views.Academy; // not yet in the build
@@ -404,9 +404,9 @@ namespace TorvoNex
 
       // containerRegistry.RegisterForNavigation<SppdAirlinePage, SppdAirlinePageViewModel>(); // not yet in the build
 
-      // containerRegistry.RegisterForNavigation<TourMainPage, TourMainPageViewModel>(); // not yet in the build
-      // containerRegistry.RegisterForNavigation<TourDetailPage, TourDetailPageViewModel>(); // not yet in the build
-      // containerRegistry.RegisterForNavigation<TourIssuedPage, TourIssuedPageViewModel>(); // not yet in the build
+      containerRegistry.RegisterForNavigation<TourMainPage, TourMainPageViewModel>();
+      containerRegistry.RegisterForNavigation<TourDetailPage, TourDetailPageViewModel>();
+      containerRegistry.RegisterForNavigation<TourIssuedPage, TourIssuedPageViewModel>();
 
     }
   }

@@ -17,6 +17,7 @@ using TorvoNex.Models.SPPD;
 using TorvoNex.Models.Dashboard;
 using TorvoNex.Models.Flight;
 using TorvoNex.Models.Products;
+using TorvoNex.Models.Tours;
 
 namespace TorvoNex.Services.API
 {
@@ -286,6 +287,11 @@ namespace TorvoNex.Services.API
 
         [Get("/exec")]
         Task<CBOToolModel> GetAllCBOTools([AliasAs("cbo_tools")] string cc, CancellationToken cancellationToken);
+        #endregion
+
+        #region Tours
+        [Get("/tours")]
+        Task<TourModelSearching> GetTours([Header("Authorization")] string authorization, CancellationToken cancellationToken);
         #endregion
 
         #region Product
