@@ -344,7 +344,7 @@ namespace TorvoNex
       // containerRegistry.RegisterForNavigation<NewsMainPage, NewsMainPageViewModel>(); // not yet in the build
 
       containerRegistry.RegisterForNavigation<TabWellelixHomePage, TabWellelixHomePageViewModel>();
-      // containerRegistry.RegisterForNavigation<TopupDetailPage, TopupDetailPageViewModel>(); // not yet in the build
+      containerRegistry.RegisterForNavigation<TopupDetailPage, TopupDetailPageViewModel>();
 
       containerRegistry.RegisterForNavigation<HotelReportDetailPage, HotelReportDetailPageViewModel>();
       // containerRegistry.RegisterForNavigation<TrainTicketDetailPage, TrainTicketDetailPageViewModel>(); // not yet in the build
@@ -389,8 +389,8 @@ namespace TorvoNex
 
       // containerRegistry.RegisterForNavigation<TabMainPage, TabMainPageViewModel>(); // not yet in the build
       containerRegistry.RegisterForNavigation<TabDepositPage, TabDepositPageViewModel>();
-      // containerRegistry.RegisterForNavigation<DepositeTopupPage, DepositeTopupPageViewModel>(); // not yet in the build
-      // containerRegistry.RegisterForNavigation<DepositeBukuSaldoPage, DepositeBukuSaldoPageViewModel>(); // not yet in the build
+      containerRegistry.RegisterForNavigation<DepositeTopupPage, DepositeTopupPageViewModel>();
+      containerRegistry.RegisterForNavigation<DepositeBukuSaldoPage, DepositeBukuSaldoPageViewModel>();
       containerRegistry.RegisterForNavigation<DepositeDataTopupPage, DepositeDataTopupPageViewModel>();
 
       containerRegistry.RegisterForNavigation<HotelSelectionPage, HotelSelectionPageViewModel>();

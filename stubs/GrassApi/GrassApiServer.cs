@@ -4,6 +4,7 @@
 // Each area has one file of routes and one data file in data/:
 //   Auth.cs      GET  /rest/get_token, POST /rest/get_access           data/users.json (with Accounts.cs)
 //   Deposits.cs  POST /rest/deposits/balance                            (balances from data/users.json)
+//                POST /rest/deposits/{bank_lists,ticket,ticket/histories,ticket/cancel,histories}  data/banks.json
 //   Banners.cs   GET  /rest/exec?banner=...                             data/banners.json
 // /rest/exec is shared by several app calls that differ only by their query key; the table in
 // MapExec below sends each key to its area.
@@ -13,6 +14,8 @@
 //        adds amount (a whole number, may be negative) to the user's balance for this run; answers
 //        like /deposits/balance with the new balance. Unknown user: HTTP 404; bad amount or a balance
 //        that would go below 0: HTTP 400.
+//   POST /rest/_stub/topup/accept {"ticket_id": 1}
+//        a waiting top-up ticket becomes "accepted" and its nominal is added to the balance.
 //   POST /rest/_stub/expire {"username": "budi"}
 //        ends every session of the user, so its access tokens get status 401 and its refresh tokens
 //        the "kadaluarsa" answer.
@@ -46,7 +49,7 @@ public static class GrassApiServer
         var accounts = new Accounts(Json.Load("users.json"));
         var banners = new Banners(Json.Load("banners.json"));
         Auth.Map(rest, accounts, banners);
-        Deposits.Map(rest, accounts);
+        Deposits.Map(rest, accounts, Json.Load("banks.json"));
         MapExec(rest, new Dictionary<string, Func<string, IResult>>
         {
             ["banner"] = banners.Exec,

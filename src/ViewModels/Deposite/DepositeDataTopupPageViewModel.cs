@@ -261,7 +261,7 @@ namespace TorvoNex.ViewModels.Deposite
             _ct = new CancellationTokenSource();
             try
             {
-                var param = Tuple.Create(Constants.ClientId, ticket.Id);
+                var param = new { client_id = Constants.ClientId, ticket_id = ticket.Id };
                 var cd = await _api.TopupDepositeCancel(param, Constants.Authorization, _ct.Token);
                 if (cd.Status.Code == 200)
                 {
@@ -304,7 +304,7 @@ namespace TorvoNex.ViewModels.Deposite
             {
                 // Dates go out as day-only strings, so the time of day carried by DateTime.Now is
                 // dropped.
-                var param = Tuple.Create(Services.Constants.ClientId, FormDateFrom.ToString("yyyy-MM-dd"), FormDateTo.ToString("yyyy-MM-dd"));
+                var param = new { client_id = Services.Constants.ClientId, start_date = FormDateFrom.ToString("yyyy-MM-dd"), end_date = FormDateTo.ToString("yyyy-MM-dd") };
                 var dd = await _api.GetTopupTicketHistory(param, Constants.Authorization, _ct.Token);
                 // Newest first by CreatedAt. A new collection instance is assigned rather than
                 // mutating the old one, so the binding sees the change.

@@ -76,7 +76,7 @@ namespace TorvoNex.ViewModels.Deposite
 
             try
             {
-                var param = Tuple.Create(Constants.ClientId);
+                var param = new { client_id = Constants.ClientId };
                 var response = await _api.GetBankList(param, Constants.Authorization, ct.Token);
                 DependencyService.Get<IMessage>().Hide();
                 if (response.Status.Code != 200)
@@ -197,7 +197,7 @@ namespace TorvoNex.ViewModels.Deposite
             try
             {
                 // Amount is sent as Int64 and the bank id as a string.
-                var param = Tuple.Create(Constants.ClientId, Convert.ToInt64(Nominal), SelectedRek.Id + "", Catatan);
+                var param = new { client_id = Constants.ClientId, nominal = Convert.ToInt64(Nominal), bank_id = SelectedRek.Id + "", note = Catatan };
                 var tt = await _api.TopupDepositeRequest(param, Constants.Authorization, ct.Token);
                 if (tt.Status.Code != 200)
                 {

@@ -1,0 +1,12 @@
+using Xamarin.Forms;
+
+namespace TorvoNex.Views.Deposite
+{
+    public partial class DepositeTopupPage : ContentPage
+    {
+        public DepositeTopupPage()
+        {
+            InitializeComponent();
+        }
+    }
+}
