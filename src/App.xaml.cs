@@ -9,7 +9,7 @@ using TorvoNex.ViewModels.Dashboard;
 using TorvoNex.ViewModels.Deposite;
 using TorvoNex.ViewModels.Ekit;
 using TorvoNex.ViewModels.Flight;
-// using TorvoNex.ViewModels.Help; // not yet in the build
+using TorvoNex.ViewModels.Help;
 using TorvoNex.ViewModels.Hotel;
 using TorvoNex.ViewModels.PPOB;
 // using TorvoNex.ViewModels.Product; // not yet in the build
@@ -48,7 +48,7 @@ using Microsoft.AppCenter.Push;
 using Newtonsoft.Json;
 using Plugin.Multilingual;
 using TorvoNex.Views.Help;
-// using TorvoNex.ViewModels.Help; // not yet in the build
+using TorvoNex.ViewModels.Help;
 // using TorvoNex.Views.Academy; // not yet in the build
 using TorvoNex.ViewModels.Academy;
 using Prism.Unity;
@@ -274,14 +274,14 @@ namespace TorvoNex
 
       // NavigationPage is needed for the "NavigationPage/..." start URIs used in OnInitialized.
       containerRegistry.RegisterForNavigation<NavigationPage>();
-      // containerRegistry.RegisterForNavigation<DummyPopupPage, DummyPopupPageViewModel>(); // not yet in the build
+      containerRegistry.RegisterForNavigation<DummyPopupPage, DummyPopupPageViewModel>();
 
-      // containerRegistry.RegisterForNavigation<MainPage>(); // not yet in the build
+      containerRegistry.RegisterForNavigation<MainPage>();
       containerRegistry.RegisterForNavigation<NoInternetPage>();
-      // containerRegistry.RegisterForNavigation<PhotoViewSlider, PhotoViewSliderViewModel>(); // not yet in the build
-      // containerRegistry.RegisterForNavigation<ContactUsPage, ContactUsPageViewModel>(); // not yet in the build
-      // containerRegistry.RegisterForNavigation<PhotoShowPage, PhotoShowPageViewModel>(); // not yet in the build
-      // containerRegistry.RegisterForNavigation<PhotoShowPageiOS, PhotoShowPageiOSViewModel>(); // not yet in the build
+      containerRegistry.RegisterForNavigation<PhotoViewSlider, PhotoViewSliderViewModel>();
+      containerRegistry.RegisterForNavigation<ContactUsPage, ContactUsPageViewModel>();
+      containerRegistry.RegisterForNavigation<PhotoShowPage, PhotoShowPageViewModel>();
+      containerRegistry.RegisterForNavigation<PhotoShowPageiOS, PhotoShowPageiOSViewModel>();
 
       containerRegistry.RegisterForNavigation<FlightSearchPage, FlightSearchPageViewModel>();
       // containerRegistry.RegisterForNavigation<AirportSelectionPage, AirportSelectionPageViewModel>(); // not yet in the build
@@ -325,7 +325,7 @@ namespace TorvoNex
       // TRAIN REPORT
       // containerRegistry.RegisterForNavigation<TrainReportPage, TrainReportPageViewModel>(); // not yet in the build
       // Campaign
-      // containerRegistry.RegisterForNavigation<CampaignDialog, CampaignDialogViewModel>(); // not yet in the build
+      containerRegistry.RegisterForNavigation<CampaignDialog, CampaignDialogViewModel>();
 
       // SUB Associate
       // containerRegistry.RegisterForNavigation<SubAgentListPage, SubAgentListPageViewModel>(); // not yet in the build
@@ -387,7 +387,7 @@ namespace TorvoNex
       // containerRegistry.RegisterForNavigation<HotelSearchPage, HotelSearchPageViewModel>(); // not yet in the build
       containerRegistry.RegisterForNavigation<TabReportPage, TabReportPageViewModel>();
 
-      // containerRegistry.RegisterForNavigation<TabMainPage, TabMainPageViewModel>(); // not yet in the build
+      containerRegistry.RegisterForNavigation<TabMainPage, TabMainPageViewModel>();
       containerRegistry.RegisterForNavigation<TabDepositPage, TabDepositPageViewModel>();
       // containerRegistry.RegisterForNavigation<DepositeTopupPage, DepositeTopupPageViewModel>(); // not yet in the build
       // containerRegistry.RegisterForNavigation<DepositeBukuSaldoPage, DepositeBukuSaldoPageViewModel>(); // not yet in the build

@@ -47,6 +47,14 @@ namespace TorvoNex.Services
             };
 
             FlightTravelers = new List<FlightTraveler>();
+
+            // TabHomePage's Achievement row; a tapped picture opens PhotoViewSlider at its index.
+            Achievements = new List<string>
+            {
+                "https://img.torvonex.example/achievements/top-agent.jpg",
+                "https://img.torvonex.example/achievements/bali-trip.jpg",
+                "https://img.torvonex.example/achievements/award-night.jpg",
+            };
         }
     }
 }

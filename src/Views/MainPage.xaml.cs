@@ -1,13 +1,17 @@
 using System;
 using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
 
 namespace TorvoNex.Views
 {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MainPage : ContentPage
     {
         public MainPage()
         {
             InitializeComponent();
+            // Must follow InitializeComponent, which creates btnRefresh; the button starts hidden.
+            btnRefresh.IsVisible = false;
         }
 
         /// <summary>

@@ -1,0 +1,8 @@
+using Prism.Mvvm;
+
+namespace TorvoNex.ViewModels.Dashboard
+{
+    public class TabMainPageViewModel : BindableBase
+    {
+    }
+}
