@@ -303,19 +303,19 @@ namespace TorvoNex
       // containerRegistry.RegisterForNavigation<ClassSelectorPage, ClassSelectorPageViewModel>(); // not yet in the build
 
       // TRANSACTION STUFF
-      // containerRegistry.RegisterForNavigation<PulsaInquiryPage, PulsaInquiryPageViewModel>(); // not yet in the build
-      // containerRegistry.RegisterForNavigation<PurcaseConfirmationPage, PurcaseConfirmationPageViewModel>(); // not yet in the build
-      // containerRegistry.RegisterForNavigation<PurchaseHistoryPage, PurchaseHistoryPageViewModel>(); // not yet in the build
+      containerRegistry.RegisterForNavigation<PulsaInquiryPage, PulsaInquiryPageViewModel>();
+      containerRegistry.RegisterForNavigation<PurcaseConfirmationPage, PurcaseConfirmationPageViewModel>();
+      containerRegistry.RegisterForNavigation<PurchaseHistoryPage, PurchaseHistoryPageViewModel>();
 
       // REPORT STUFF
       // containerRegistry.RegisterForNavigation<FlightReportPage, FlightReportPageViewModel>(); // not yet in the build
       // containerRegistry.RegisterForNavigation<FlightDetailReportPage, FlightDetailReportPageViewModel>(); // not yet in the build
 
       // PPOB
-      // containerRegistry.RegisterForNavigation<PPOBInquiryPage, PPOBInquiryPageViewModel>(); // not yet in the build
-      // containerRegistry.RegisterForNavigation<PPOBInquiryPop, PPOBInquiryPopViewModel>(); // not yet in the build
-      // containerRegistry.RegisterForNavigation<PPOBTransDetail, PPOBTransDetailViewModel>(); // not yet in the build
-      // containerRegistry.RegisterForNavigation<TransDetailPop, TransDetailPopViewModel>(); // not yet in the build
+      containerRegistry.RegisterForNavigation<PPOBInquiryPage, PPOBInquiryPageViewModel>();
+      containerRegistry.RegisterForNavigation<PPOBInquiryPop, PPOBInquiryPopViewModel>();
+      containerRegistry.RegisterForNavigation<PPOBTransDetail, PPOBTransDetailViewModel>();
+      containerRegistry.RegisterForNavigation<TransDetailPop, TransDetailPopViewModel>();
 
       // HOTEL STUFFS
       // containerRegistry.RegisterForNavigation<HotelRoomSelectorPage, HotelRoomSelectorPageViewModel>(); // not yet in the build
@@ -367,7 +367,7 @@ namespace TorvoNex
       // containerRegistry.RegisterForNavigation<TrainTravelerFiller, TrainTravelerFillerViewModel>(); // not yet in the build
       // containerRegistry.RegisterForNavigation<TrainSummaryPage, TrainSummaryPageViewModel>(); // not yet in the build
 
-      // containerRegistry.RegisterForNavigation<PPOBMainPage, PPOBMainPageViewModel>(); // not yet in the build
+      containerRegistry.RegisterForNavigation<PPOBMainPage, PPOBMainPageViewModel>();
 
       // containerRegistry.RegisterForNavigation<TabAssociatePage, TabAssociatePageViewModel>(); // not yet in the build
       // containerRegistry.RegisterForNavigation<ProductListPage, ProductListPageViewModel>(); // not yet in the build

@@ -69,9 +69,10 @@ namespace TorvoNex.ViewModels.PPOB
             try
             {
                 var resp = await _api.GetPPOBServices(Constants.Authorization, _ct.Token);
-                // The server list replaces the collection wholesale. No top-up entry is added on
-                // this path.
+                // The server list replaces the collection wholesale, with the top-up entry inserted
+                // at index 0 as in the designer.
                 ServicesLists = new ObservableCollection<PProduct>(resp.Details);
+                ServicesLists.Insert(0, new PProduct { Id = 1000, Name = "Pulsa dan Paket Data", Code = "PPDA", Status = 1 });
                 Console.WriteLine("RESP: " + JsonConvert.SerializeObject(resp));
                 IsBusy = false;
             }
@@ -143,7 +144,7 @@ namespace TorvoNex.ViewModels.PPOB
                 // Every other service goes to the inquiry page, which reads the chosen service
                 // under PPOB_SERVICE.
                 para.Add(PPOBInquiryPageViewModel.PPOB_SERVICE, ppob);
-                await _navigationService.NavigateAsync(nameof(Views.PPOB.PPOBInquiryPage), para);
+                await _navigationService.NavigateAsync(nameof(Views.Flight.PPOBInquiryPage), para);
             }
         }
     }

@@ -2,7 +2,6 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 namespace TorvoNex.Views.Flight {
-	[XamlFilePath("Views/Flight/PPOBInquiryPage.xaml")]
 	public partial class PPOBInquiryPage : ContentPage {
 		public PPOBInquiryPage() {
 			InitializeComponent();

@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace TorvoNex.Views.PPOB
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class PPOBTransDetail : ContentPage
+    {
+        public PPOBTransDetail()
+        {
+            InitializeComponent();
+        }
+    }
+}
