@@ -7,6 +7,7 @@
 //                POST /rest/deposits/{bank_lists,ticket,ticket/histories,ticket/cancel,histories}  data/banks.json
 //   Banners.cs   GET  /rest/exec?banner=...                             data/banners.json
 //   Tours.cs     GET  /rest/tours                                       data/tours.json
+//   Ppob.cs      POST /rest/ppob/..., /rest/pulsa/...                   data/ppob.json, data/pulsa.json
 // /rest/exec is shared by several app calls that differ only by their query key; the table in
 // MapExec below sends each key to its area.
 //
@@ -52,6 +53,7 @@ public static class GrassApiServer
         Auth.Map(rest, accounts, banners);
         Deposits.Map(rest, accounts, Json.Load("banks.json"));
         Tours.Map(rest, accounts, Json.Load("tours.json"));
+        new Ppob(accounts, Json.Load("ppob.json"), Json.Load("pulsa.json")).Map(rest);
         MapExec(rest, new Dictionary<string, Func<string, IResult>>
         {
             ["banner"] = banners.Exec,
