@@ -14,7 +14,7 @@ using TorvoNex.ViewModels.Hotel;
 using TorvoNex.ViewModels.PPOB;
 // using TorvoNex.ViewModels.Product; // not yet in the build
 // using TorvoNex.ViewModels.SPPD; // not yet in the build
-// using TorvoNex.ViewModels.SubAgent; // not yet in the build
+using TorvoNex.ViewModels.SubAgent;
 // using TorvoNex.ViewModels.Tours; // not yet in the build
 using TorvoNex.ViewModels.Train;
 using TorvoNex.Views;
@@ -328,13 +328,12 @@ namespace TorvoNex
       // containerRegistry.RegisterForNavigation<CampaignDialog, CampaignDialogViewModel>(); // not yet in the build
 
       // SUB Associate
-      // containerRegistry.RegisterForNavigation<SubAgentListPage, SubAgentListPageViewModel>(); // not yet in the build
-      // containerRegistry.RegisterForNavigation<SubAgentEditPage, SubAgentEditPageViewModel>(); // not yet in the build
-      // containerRegistry.RegisterForNavigation<FreeUserRegPage, FreeUserRegPageViewModel>(); // not yet in the build
+      containerRegistry.RegisterForNavigation<SubAgentListPage, SubAgentListPageViewModel>();
+      containerRegistry.RegisterForNavigation<SubAgentEditPage, SubAgentEditPageViewModel>();
 
       // PRODUCT
       // containerRegistry.RegisterForNavigation<ProductCheckoutPage, ProductCheckoutPageViewModel>(); // not yet in the build
-      // containerRegistry.RegisterForNavigation<LocationSelectorPage, LocationSelectorPageViewModel>(); // not yet in the build
+      containerRegistry.RegisterForNavigation<LocationSelectorPage, LocationSelectorPageViewModel>();
       // containerRegistry.RegisterForNavigation<CourierSelectorPage, CourierSelectorPageViewModel>(); // not yet in the build
 
       // containerRegistry.RegisterForNavigation<CartDetailPage, CartDetailPageViewModel>(); // not yet in the build
@@ -398,7 +397,7 @@ namespace TorvoNex
       // containerRegistry.RegisterForNavigation<HotelDetailPage, HotelDetailPageViewModel>(); // not yet in the build
 
       // containerRegistry.RegisterForNavigation<MySPPDPage, MySPPDPageViewModel>(); // not yet in the build
-      // containerRegistry.RegisterForNavigation<RegisterPage, RegisterPageViewModel>(); // not yet in the build
+      containerRegistry.RegisterForNavigation<RegisterPage, RegisterPageViewModel>();
 
       // MySDDP
 

@@ -123,7 +123,6 @@ namespace TorvoNex.ViewModels
             IsBusy = true;
             try
             {
-                var f = new Encoders<string>(Services.Constants.ClientId);
 
                 List<LocationSelectorModel> d = null;
                 if (city == null && prov == null)

@@ -106,6 +106,24 @@ public sealed class Accounts
     public Account FindById(string id) =>
         accounts.FirstOrDefault(a => a.User["id"]?.ToJsonString() == id);
 
+    /// <summary>Every account, as they stand now.</summary>
+    public List<Account> All()
+    {
+        lock (gate) return accounts.ToList();
+    }
+
+    /// <summary>Adds an account for this run (balance 0), giving its user the next free id.</summary>
+    public Account Add(JsonObject user, string password)
+    {
+        lock (gate)
+        {
+            user["id"] = accounts.Max(a => (long)a.User["id"]) + 1;
+            var account = new Account { Password = password, User = user };
+            accounts.Add(account);
+            return account;
+        }
+    }
+
     public Guest NewGuest()
     {
         var g = new Guest

@@ -5,6 +5,8 @@
 //   Auth.cs      GET  /rest/get_token, POST /rest/get_access           data/users.json (with Accounts.cs)
 //   Deposits.cs  POST /rest/deposits/balance                            (balances from data/users.json)
 //   Banners.cs   GET  /rest/exec?banner=...                             data/banners.json
+//   Registration.cs  GET /rest/registration/{provinces,cities,subdistricts}, POST .../send  data/locations.json
+//   SubAgents.cs POST /rest/users/subagent[/registration|/configuration], /users/reset_device  (data/users.json)
 // /rest/exec is shared by several app calls that differ only by their query key; the table in
 // MapExec below sends each key to its area.
 //
@@ -47,6 +49,8 @@ public static class GrassApiServer
         var banners = new Banners(Json.Load("banners.json"));
         Auth.Map(rest, accounts, banners);
         Deposits.Map(rest, accounts);
+        Registration.Map(rest, accounts, Json.Load("locations.json"));
+        SubAgents.Map(rest, accounts);
         MapExec(rest, new Dictionary<string, Func<string, IResult>>
         {
             ["banner"] = banners.Exec,
