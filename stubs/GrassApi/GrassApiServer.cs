@@ -8,6 +8,8 @@
 //   Banners.cs   GET  /rest/exec?banner=...                             data/banners.json
 //   Tours.cs     GET  /rest/tours                                       data/tours.json
 //   Ppob.cs      POST /rest/ppob/..., /rest/pulsa/...                   data/ppob.json, data/pulsa.json
+//   Registration.cs  GET /rest/registration/{provinces,cities,subdistricts}, POST .../send  data/locations.json
+//   SubAgents.cs POST /rest/users/subagent[/registration|/configuration], /users/reset_device  (data/users.json)
 // /rest/exec is shared by several app calls that differ only by their query key; the table in
 // MapExec below sends each key to its area.
 //
@@ -54,6 +56,8 @@ public static class GrassApiServer
         Deposits.Map(rest, accounts, Json.Load("banks.json"));
         Tours.Map(rest, accounts, Json.Load("tours.json"));
         new Ppob(accounts, Json.Load("ppob.json"), Json.Load("pulsa.json")).Map(rest);
+        Registration.Map(rest, accounts, Json.Load("locations.json"));
+        SubAgents.Map(rest, accounts);
         MapExec(rest, new Dictionary<string, Func<string, IResult>>
         {
             ["banner"] = banners.Exec,
