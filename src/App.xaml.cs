@@ -35,7 +35,7 @@ using TorvoNex.Views.Tours;
 using Prism.Navigation;
 using TorvoNex.Services;
 
-// using TorvoNex.Views.Travel; // not yet in the build
+using TorvoNex.Views.Travel;
 using TorvoNex.ViewModels.Travel;
 using TorvoNex.Resources;
 using TorvoNex.Views.Train;
@@ -284,10 +284,10 @@ namespace TorvoNex
       // containerRegistry.RegisterForNavigation<PhotoShowPageiOS, PhotoShowPageiOSViewModel>(); // not yet in the build
 
       containerRegistry.RegisterForNavigation<FlightSearchPage, FlightSearchPageViewModel>();
-      // containerRegistry.RegisterForNavigation<AirportSelectionPage, AirportSelectionPageViewModel>(); // not yet in the build
+      containerRegistry.RegisterForNavigation<AirportSelectionPage, AirportSelectionPageViewModel>();
       containerRegistry.RegisterForNavigation<CalendarSelectorPage, CalendarSelectorPageViewModel>();
 
-      // containerRegistry.RegisterForNavigation<FlightSearchResult, FlightSearchResultViewModel>(); // not yet in the build
+      containerRegistry.RegisterForNavigation<FlightSearchResult, FlightSearchResultViewModel>();
       containerRegistry.RegisterForNavigation<LoginPage, LoginPageViewModel>();
 
       containerRegistry.RegisterForNavigation<DashboardTabbed, DashboardTabbedViewModel>();
@@ -299,7 +299,7 @@ namespace TorvoNex
       // containerRegistry.RegisterForNavigation<BusinesseCardMakerPage>(); // not yet in the build
 
       // Travel stuffs
-      // containerRegistry.RegisterForNavigation<TravelMenuPage, TravelMenuPageViewModel>(); // not yet in the build
+      containerRegistry.RegisterForNavigation<TravelMenuPage, TravelMenuPageViewModel>();
       // containerRegistry.RegisterForNavigation<ClassSelectorPage, ClassSelectorPageViewModel>(); // not yet in the build
 
       // TRANSACTION STUFF
@@ -373,7 +373,7 @@ namespace TorvoNex
       // containerRegistry.RegisterForNavigation<ProductListPage, ProductListPageViewModel>(); // not yet in the build
 
       // containerRegistry.RegisterForNavigation<ProductDetailPage, ProductDetailPageViewModel>(); // not yet in the build
-      // containerRegistry.RegisterForNavigation<FlightsDetailPage, FlightsDetailPageViewModel>(); // not yet in the build
+      containerRegistry.RegisterForNavigation<FlightsDetailPage, FlightsDetailPageViewModel>();
 
       // containerRegistry.RegisterForNavigation<AssociatePointPage, AssociatePointPageViewModel>(); // not yet in the build
       // containerRegistry.RegisterForNavigation<AssociateGenealogyPage, AssociateGenealogyPageViewModel>(); // not yet in the build

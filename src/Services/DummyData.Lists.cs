@@ -38,12 +38,13 @@ namespace TorvoNex.Services
                 new AirlineFilter { Name = "Durasi Terlama" },
             };
 
-            // Read by position: 0 every ticket, 1 with transit, 2 direct.
+            // Read by position: 0 every ticket, 1 with transit, 2 direct; all selected, as entry 0
+            // is selected only when every other entry is.
             TransitFilters = new List<AirlineFilter>
             {
                 new AirlineFilter { Name = AppResource.LabelAll, IsSelected = true },
-                new AirlineFilter { Name = AppResource.LabelTransit },
-                new AirlineFilter { Name = "Langsung" },
+                new AirlineFilter { Name = AppResource.LabelTransit, IsSelected = true },
+                new AirlineFilter { Name = "Langsung", IsSelected = true },
             };
 
             FlightTravelers = new List<FlightTraveler>();

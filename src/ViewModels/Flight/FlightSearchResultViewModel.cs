@@ -876,6 +876,7 @@ namespace TorvoNex.ViewModels.Flight
             // ticket, matching the default PriceRangePercent of 100.
             BudgetValue = Budget.Max;
             BudgetValueClone = Budget.Max;
+            SetHeader();
         }
 
         async void CariInternasional(SearchIntl searchIntl)
@@ -972,8 +973,21 @@ namespace TorvoNex.ViewModels.Flight
             };
             BudgetValue = Budget.Max;
             BudgetValueClone = Budget.Max;
-
+            SetHeader();
         }
+
+        /// <summary>
+        /// The header of a loaded list: its count, the airlines in it ("Semua Maskapai" is no
+        /// airline) and the first sort, which the loaded list is in.
+        /// </summary>
+        void SetHeader()
+        {
+            NumResults = TikcetResults.Count;
+            NumAirlines = AirlinesFilter.Count - 1;
+            SortByLabel = TicketSortBy[0].Name;
+            HeaderLabel = string.Format("Menampilkan {0} hasil dari {1} Maskapai, diurutkan berdasarkan {2}", NumResults, NumAirlines, SortByLabel);
+        }
+
         async System.Threading.Tasks.Task CariDomestik(SearchDomestic searchDomestic, string ac)
         {
             Title = "Pencarian Pergi";
@@ -984,18 +998,19 @@ namespace TorvoNex.ViewModels.Flight
 
             Console.WriteLine("=== SEARCHING " + ac + ",," + searchDomestic.Flight + ",, " + searchDomestic.DepartDate);
             _ct = new CancellationTokenSource();
+            var ct = _ct;
 
             try
             {
-                // This is a one-shot timer that cancels the request after 10 seconds. The
-                // cancellation ends in the TaskCanceledException handler, which still counts this
-                // airline as finished.
+                // This is a one-shot timer that cancels this airline's request after 10 seconds.
+                // The cancellation ends in the TaskCanceledException handler, which still counts
+                // this airline as finished.
                 Xamarin.Forms.Device.StartTimer(TimeSpan.FromSeconds(10), () =>
                 {
-                    _ct.Cancel();
+                    ct.Cancel();
                     return false; // True = Repeat again, False = Stop the timer
                 });
-                var response = await _api.GetScheduleDomestic(searchDomestic, Constants.Authorization, _ct.Token);
+                var response = await _api.GetScheduleDomestic(searchDomestic, Constants.Authorization, ct.Token);
                 string responseJson = await response.Content.ReadAsStringAsync();
 
                 Console.WriteLine("RES: " + responseJson);
@@ -1030,9 +1045,9 @@ namespace TorvoNex.ViewModels.Flight
                     }
 
                     AirlinesFilterClone = FlightSearchPageViewModel.Clone(AirlinesFilter.ToList());
-                    // Return tickets are collected only for round trips, and then the response
-                    // must carry a Return list.
-                    if (searchDomestic.Flight == FlightModes.RoundTrip)
+                    // Return tickets are collected only for round trips whose response carries a
+                    // Return list.
+                    if (searchDomestic.Flight == FlightModes.RoundTrip && responseCasted.Details.Schedule.Return != null)
                     {
                         Console.WriteLine("Return ticket populated");
                         foreach (var item in responseCasted.Details.Schedule.Return)
@@ -1100,10 +1115,7 @@ namespace TorvoNex.ViewModels.Flight
                 };
                 BudgetValue = Budget.Max;
                 BudgetValueClone = Budget.Max;
-                NumResults = TikcetResults.Count;
-                NumAirlines = AirlinesFilter.Count;
-                SortByLabel = TicketSortBy[0].Name;
-                HeaderLabel = string.Format("Menampilkan {0} hasil dari {1} Maskapai, diurutkan berdasarkan {2}", NumResults, NumAirlines, SortByLabel);
+                SetHeader();
             }
 
         }

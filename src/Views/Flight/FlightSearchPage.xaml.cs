@@ -18,7 +18,9 @@ namespace TorvoNex.Views.Flight
     public partial class FlightSearchPage : ContentPage
     {
         public static ObservableCollection<AirportGrouped> AirportData { get; set; }
+        // The airport lists loaded so far, domestic and international, kept for later visits.
         public static List<Airport> AirportsMaster { get; set; }
+        public static List<Airport> AirportsMasterIntl { get; set; }
         public static Location UserLocation { get; set; }
         public FlightSearchPage()
         {
@@ -36,16 +38,16 @@ namespace TorvoNex.Views.Flight
             QueryLocation();
             updateMax();
 
-            // Adults and children share a cap of 7. Once adults reach 7 the stepper is disabled
-            // and no other limits are recomputed. When children are at 6 or 7, the child maximum
-            // is frozen at its current value instead of being recalculated.
+            // Adults and children share a cap of 7. Once adults reach 7 no other limits are
+            // recomputed; the stepper stays enabled so adults can be lowered again. When children
+            // are at 6 or 7, the child maximum is frozen at its current value instead of being
+            // recalculated.
             StepperAdult.ValueChanged += (object sender, ValueChangedEventArgs arg) =>
             {
                 var availAdult = 7 - StepperAdult.Value;
                 var availChild = 7 - StepperChild.Value;
                 if (availAdult == 0)
                 {
-                    StepperAdult.IsEnabled = false;
                     return;
                 }
                 else
@@ -79,7 +81,6 @@ namespace TorvoNex.Views.Flight
                 var availChild = 7 - StepperChild.Value;
                 if (availAdult == 0)
                 {
-                    StepperAdult.IsEnabled = false;
                     return;
                 }
                 else
