@@ -10,6 +10,7 @@
 //   Ppob.cs      POST /rest/ppob/..., /rest/pulsa/...                   data/ppob.json, data/pulsa.json
 //   Registration.cs  GET /rest/registration/{provinces,cities,subdistricts}, POST .../send  data/locations.json
 //   SubAgents.cs POST /rest/users/subagent[/registration|/configuration], /users/reset_device  (data/users.json)
+//   Flights.cs   GET  /rest/airports/..., POST /rest/airlines/get_schedule  data/airports.json, data/flights.json
 // /rest/exec is shared by several app calls that differ only by their query key; the table in
 // MapExec below sends each key to its area.
 //
@@ -58,6 +59,7 @@ public static class GrassApiServer
         new Ppob(accounts, Json.Load("ppob.json"), Json.Load("pulsa.json")).Map(rest);
         Registration.Map(rest, accounts, Json.Load("locations.json"));
         SubAgents.Map(rest, accounts);
+        new Flights(Json.Load("airports.json"), Json.Load("flights.json")).Map(rest, accounts);
         MapExec(rest, new Dictionary<string, Func<string, IResult>>
         {
             ["banner"] = banners.Exec,
