@@ -4,12 +4,12 @@ using Prism;
 using Prism.Ioc;
 using TorvoNex.ViewModels;
 using TorvoNex.ViewModels.Academy;
-// using TorvoNex.ViewModels.Associate; // not yet in the build
+using TorvoNex.ViewModels.Associate;
 using TorvoNex.ViewModels.Dashboard;
 using TorvoNex.ViewModels.Deposite;
 using TorvoNex.ViewModels.Ekit;
 using TorvoNex.ViewModels.Flight;
-// using TorvoNex.ViewModels.Help; // not yet in the build
+using TorvoNex.ViewModels.Help;
 using TorvoNex.ViewModels.Hotel;
 using TorvoNex.ViewModels.PPOB;
 // using TorvoNex.ViewModels.Product; // not yet in the build
@@ -18,8 +18,8 @@ using TorvoNex.ViewModels.PPOB;
 using TorvoNex.ViewModels.Tours;
 using TorvoNex.ViewModels.Train;
 using TorvoNex.Views;
-// using TorvoNex.Views.Academy; // not yet in the build
-// using TorvoNex.Views.Ekit; // not yet in the build
+using TorvoNex.Views.Academy;
+using TorvoNex.Views.Ekit;
 using TorvoNex.Views.Associate;
 using TorvoNex.Views.Dashboard;
 using TorvoNex.Views.Deposite;
@@ -49,7 +49,7 @@ using Newtonsoft.Json;
 using Plugin.Multilingual;
 using TorvoNex.Views.Help;
 // using TorvoNex.ViewModels.Help; // not yet in the build
-// using TorvoNex.Views.Academy; // not yet in the build
+using TorvoNex.Views.Academy;
 using TorvoNex.ViewModels.Academy;
 using Prism.Unity;
 using Prism.Plugin.Popups;
@@ -294,9 +294,9 @@ namespace TorvoNex
       containerRegistry.RegisterForNavigation<TabHomePage, TabHomePageViewModel>();
       containerRegistry.RegisterForNavigation<ChatWithCSPage>();
 
-      // containerRegistry.RegisterForNavigation<LeaderProfilePage, LeaderProfilePageViewModel>(); // not yet in the build
-      // containerRegistry.RegisterForNavigation<LeaderListPage, LeaderListPageViewModel>(); // not yet in the build
-      // containerRegistry.RegisterForNavigation<BusinesseCardMakerPage>(); // not yet in the build
+      containerRegistry.RegisterForNavigation<LeaderProfilePage, LeaderProfilePageViewModel>();
+      containerRegistry.RegisterForNavigation<LeaderListPage, LeaderListPageViewModel>();
+      containerRegistry.RegisterForNavigation<BusinesseCardMakerPage>();
 
       // Travel stuffs
       // containerRegistry.RegisterForNavigation<TravelMenuPage, TravelMenuPageViewModel>(); // not yet in the build
@@ -341,7 +341,7 @@ namespace TorvoNex
       // containerRegistry.RegisterForNavigation<ProductReportPage, ProductReportPageViewModel>(); // not yet in the build
       // containerRegistry.RegisterForNavigation<ProductReportDetailPage, ProductReportDetailPageViewModel>(); // not yet in the build
       // containerRegistry.RegisterForNavigation<FlightTicketDetail, FlightTicketDetailViewModel>(); // not yet in the build
-      // containerRegistry.RegisterForNavigation<NewsMainPage, NewsMainPageViewModel>(); // not yet in the build
+      containerRegistry.RegisterForNavigation<NewsMainPage, NewsMainPageViewModel>();
 
       containerRegistry.RegisterForNavigation<TabWellelixHomePage, TabWellelixHomePageViewModel>();
       // containerRegistry.RegisterForNavigation<TopupDetailPage, TopupDetailPageViewModel>(); // not yet in the build
@@ -350,11 +350,11 @@ namespace TorvoNex
       // containerRegistry.RegisterForNavigation<TrainTicketDetailPage, TrainTicketDetailPageViewModel>(); // not yet in the build
       // containerRegistry.RegisterForNavigation<MyProductListPage, MyProductListPageViewModel>(); // not yet in the build
 
-      // containerRegistry.RegisterForNavigation<CBOToolsPage, CBOToolsPageViewModel>(); // not yet in the build
-      // containerRegistry.RegisterForNavigation<CBOAgendaPage, CBOAgendaPageViewModel>(); // not yet in the build
-      // containerRegistry.RegisterForNavigation<CBOMotivasiPage, CBOMotivasiPageViewModel>(); // not yet in the build
+      containerRegistry.RegisterForNavigation<CBOToolsPage, CBOToolsPageViewModel>();
+      containerRegistry.RegisterForNavigation<CBOAgendaPage, CBOAgendaPageViewModel>();
+      containerRegistry.RegisterForNavigation<CBOMotivasiPage, CBOMotivasiPageViewModel>();
 
-      // containerRegistry.RegisterForNavigation<AcademyHomePage, AcademyHomePageViewModel>(); // not yet in the build
+      containerRegistry.RegisterForNavigation<AcademyHomePage, AcademyHomePageViewModel>();
 
       // containerRegistry.RegisterForNavigation<FlightSummaryPage, FlightSummaryPageViewModel>(); // not yet in the build
       // containerRegistry.RegisterForNavigation<FlightContactFiller, FlightContactFillerViewModel>(); // not yet in the build
@@ -369,20 +369,20 @@ namespace TorvoNex
 
       // containerRegistry.RegisterForNavigation<PPOBMainPage, PPOBMainPageViewModel>(); // not yet in the build
 
-      // containerRegistry.RegisterForNavigation<TabAssociatePage, TabAssociatePageViewModel>(); // not yet in the build
+      containerRegistry.RegisterForNavigation<TabAssociatePage, TabAssociatePageViewModel>();
       // containerRegistry.RegisterForNavigation<ProductListPage, ProductListPageViewModel>(); // not yet in the build
 
       // containerRegistry.RegisterForNavigation<ProductDetailPage, ProductDetailPageViewModel>(); // not yet in the build
       // containerRegistry.RegisterForNavigation<FlightsDetailPage, FlightsDetailPageViewModel>(); // not yet in the build
 
-      // containerRegistry.RegisterForNavigation<AssociatePointPage, AssociatePointPageViewModel>(); // not yet in the build
-      // containerRegistry.RegisterForNavigation<AssociateGenealogyPage, AssociateGenealogyPageViewModel>(); // not yet in the build
-      // containerRegistry.RegisterForNavigation<AssociateReferalPage, AssociateReferalPageViewModel>(); // not yet in the build
-      // containerRegistry.RegisterForNavigation<AssociateRewardPage, AssociateRewardPageViewModel>(); // not yet in the build
-      // containerRegistry.RegisterForNavigation<AssociateEtikPage>(); // not yet in the build
-      // containerRegistry.RegisterForNavigation<AssociateBonusPage, AssociateBonusPageViewModel>(); // not yet in the build
-      // containerRegistry.RegisterForNavigation<CBOAcademyPage, CBOAcademyPageViewModel>(); // not yet in the build
-      // containerRegistry.RegisterForNavigation<EkitPage, EkitPageViewModel>(); // not yet in the build
+      containerRegistry.RegisterForNavigation<AssociatePointPage, AssociatePointPageViewModel>();
+      containerRegistry.RegisterForNavigation<AssociateGenealogyPage, AssociateGenealogyPageViewModel>();
+      containerRegistry.RegisterForNavigation<AssociateReferalPage, AssociateReferalPageViewModel>();
+      containerRegistry.RegisterForNavigation<AssociateRewardPage, AssociateRewardPageViewModel>();
+      containerRegistry.RegisterForNavigation<AssociateEtikPage>();
+      containerRegistry.RegisterForNavigation<AssociateBonusPage, AssociateBonusPageViewModel>();
+      containerRegistry.RegisterForNavigation<CBOAcademyPage, CBOAcademyPageViewModel>();
+      containerRegistry.RegisterForNavigation<EkitPage, EkitPageViewModel>();
 
       // containerRegistry.RegisterForNavigation<HotelSearchPage, HotelSearchPageViewModel>(); // not yet in the build
       containerRegistry.RegisterForNavigation<TabReportPage, TabReportPageViewModel>();

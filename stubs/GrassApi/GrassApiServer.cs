@@ -6,6 +6,8 @@
 //   Deposits.cs  POST /rest/deposits/balance                            (balances from data/users.json)
 //   Banners.cs   GET  /rest/exec?banner=...                             data/banners.json
 //   Tours.cs     GET  /rest/tours                                       data/tours.json
+//   Academy.cs   GET  /rest/exec?cbo_content=..., ?cbo_tools=...        data/academy.json
+//   News.cs      POST /rest/supports/news                               data/news.json
 // /rest/exec is shared by several app calls that differ only by their query key; the table in
 // MapExec below sends each key to its area.
 //
@@ -49,9 +51,13 @@ public static class GrassApiServer
         Auth.Map(rest, accounts, banners);
         Deposits.Map(rest, accounts);
         Tours.Map(rest, accounts, Json.Load("tours.json"));
+        News.Map(rest, accounts, Json.Load("news.json"));
+        var academy = new Academy(Json.Load("academy.json"));
         MapExec(rest, new Dictionary<string, Func<string, IResult>>
         {
             ["banner"] = banners.Exec,
+            ["cbo_content"] = academy.Contents,
+            ["cbo_tools"] = academy.Tools,
         });
 
         app.StartAsync().GetAwaiter().GetResult();

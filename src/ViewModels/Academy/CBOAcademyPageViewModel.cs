@@ -48,7 +48,9 @@ namespace TorvoNex.ViewModels.Academy
         {
             _navigationService = navigationService;
             _dialogService = dialogService;
-            _api = RestService.For<IGrassAPI>("https://script.google.com/macros/s/YOUR_SCRIPT_ID", new RefitSettings(new NewtonsoftJsonContentSerializer()));
+            // Refit hands a failed connection over unwrapped, as the HttpRequestException handler
+            // below expects.
+            _api = RestService.For<IGrassAPI>(Constants.API_ENDPOINT, new RefitSettings(new NewtonsoftJsonContentSerializer()) { TransportExceptionFactory = (request, e, ct) => e });
         }
 
         private void ExtractTags(List<CBOContent> data)

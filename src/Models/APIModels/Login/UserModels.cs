@@ -40,6 +40,9 @@ namespace TorvoNex.Models.APIModels.Login
         [JsonProperty("email")]
         public string Email { get; set; }
 
+        [JsonProperty("phone")]
+        public string Phone { get; set; }
+
         [JsonProperty("role")]
         public string Role { get; set; }
 

@@ -1,0 +1,8 @@
+using Prism.Mvvm;
+
+namespace TorvoNex.ViewModels.Associate
+{
+    public class AssociateRewardPageViewModel : BindableBase
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using Xamarin.Forms;
+
+namespace TorvoNex.Views.Academy
+{
+    public partial class CBOMotivasiPage : ContentPage
+    {
+        public CBOMotivasiPage()
+        {
+            InitializeComponent();
+        }
+    }
+}

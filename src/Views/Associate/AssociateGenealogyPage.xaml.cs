@@ -1,0 +1,12 @@
+using Xamarin.Forms;
+
+namespace TorvoNex.Views.Associate
+{
+    public partial class AssociateGenealogyPage : ContentPage
+    {
+        public AssociateGenealogyPage()
+        {
+            InitializeComponent();
+        }
+    }
+}
