@@ -11,6 +11,8 @@
 //   Registration.cs  GET /rest/registration/{provinces,cities,subdistricts}, POST .../send  data/locations.json
 //   SubAgents.cs POST /rest/users/subagent[/registration|/configuration], /users/reset_device  (data/users.json)
 //   Flights.cs   GET  /rest/airports/..., POST /rest/airlines/get_schedule  data/airports.json, data/flights.json
+//   Academy.cs   GET  /rest/exec?cbo_content=..., ?cbo_tools=...        data/academy.json
+//   News.cs      POST /rest/supports/news                               data/news.json
 // /rest/exec is shared by several app calls that differ only by their query key; the table in
 // MapExec below sends each key to its area.
 //
@@ -60,9 +62,13 @@ public static class GrassApiServer
         Registration.Map(rest, accounts, Json.Load("locations.json"));
         SubAgents.Map(rest, accounts);
         new Flights(Json.Load("airports.json"), Json.Load("flights.json")).Map(rest, accounts);
+        News.Map(rest, accounts, Json.Load("news.json"));
+        var academy = new Academy(Json.Load("academy.json"));
         MapExec(rest, new Dictionary<string, Func<string, IResult>>
         {
             ["banner"] = banners.Exec,
+            ["cbo_content"] = academy.Contents,
+            ["cbo_tools"] = academy.Tools,
         });
 
         app.StartAsync().GetAwaiter().GetResult();
