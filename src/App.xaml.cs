@@ -323,7 +323,7 @@ namespace TorvoNex
 
       // containerRegistry.RegisterForNavigation<HotelReportPage, HotelReportPageViewModel>(); // not yet in the build
       // TRAIN REPORT
-      // containerRegistry.RegisterForNavigation<TrainReportPage, TrainReportPageViewModel>(); // not yet in the build
+      containerRegistry.RegisterForNavigation<TrainReportPage, TrainReportPageViewModel>();
       // Campaign
       // containerRegistry.RegisterForNavigation<CampaignDialog, CampaignDialogViewModel>(); // not yet in the build
 
@@ -347,7 +347,7 @@ namespace TorvoNex
       // containerRegistry.RegisterForNavigation<TopupDetailPage, TopupDetailPageViewModel>(); // not yet in the build
 
       containerRegistry.RegisterForNavigation<HotelReportDetailPage, HotelReportDetailPageViewModel>();
-      // containerRegistry.RegisterForNavigation<TrainTicketDetailPage, TrainTicketDetailPageViewModel>(); // not yet in the build
+      containerRegistry.RegisterForNavigation<TrainTicketDetailPage, TrainTicketDetailPageViewModel>();
       // containerRegistry.RegisterForNavigation<MyProductListPage, MyProductListPageViewModel>(); // not yet in the build
 
       // containerRegistry.RegisterForNavigation<CBOToolsPage, CBOToolsPageViewModel>(); // not yet in the build
@@ -360,12 +360,12 @@ namespace TorvoNex
       // containerRegistry.RegisterForNavigation<FlightContactFiller, FlightContactFillerViewModel>(); // not yet in the build
       // containerRegistry.RegisterForNavigation<FlightTravelerFiller, FlightTravelerFillerViewModel>(); // not yet in the build
 
-      // containerRegistry.RegisterForNavigation<TrainSearchPage, TrainSearchPageViewModel>(); // not yet in the build
-      // containerRegistry.RegisterForNavigation<StationSelectionPage, StationSelectionPageViewModel>(); // not yet in the build
-      // containerRegistry.RegisterForNavigation<TrainSearchResult, TrainSearchResultViewModel>(); // not yet in the build
-      // containerRegistry.RegisterForNavigation<SeatSelectorPage, SeatSelectorPageViewModel>(); // not yet in the build
-      // containerRegistry.RegisterForNavigation<TrainTravelerFiller, TrainTravelerFillerViewModel>(); // not yet in the build
-      // containerRegistry.RegisterForNavigation<TrainSummaryPage, TrainSummaryPageViewModel>(); // not yet in the build
+      containerRegistry.RegisterForNavigation<TrainSearchPage, TrainSearchPageViewModel>();
+      containerRegistry.RegisterForNavigation<StationSelectionPage, StationSelectionPageViewModel>();
+      containerRegistry.RegisterForNavigation<TrainSearchResult, TrainSearchResultViewModel>();
+      containerRegistry.RegisterForNavigation<SeatSelectorPage, SeatSelectorPageViewModel>();
+      containerRegistry.RegisterForNavigation<TrainTravelerFiller, TrainTravelerFillerViewModel>();
+      containerRegistry.RegisterForNavigation<TrainSummaryPage, TrainSummaryPageViewModel>();
 
       // containerRegistry.RegisterForNavigation<PPOBMainPage, PPOBMainPageViewModel>(); // not yet in the build
 

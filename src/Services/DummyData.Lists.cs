@@ -47,6 +47,9 @@ namespace TorvoNex.Services
             };
 
             FlightTravelers = new List<FlightTraveler>();
+
+            // Codes of the stations the station picker shows under "Populer", in this order.
+            PopularSatationList = new List<string> { "GMR", "BD", "YK", "SGU" };
         }
     }
 }

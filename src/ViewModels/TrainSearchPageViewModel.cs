@@ -13,11 +13,8 @@ using TorvoNex.ViewModels.Train;
 using System;
 using Xamarin.Forms;
 using static TorvoNex.ViewModels.Flight.FlightSearchPageViewModel;
-using static TorvoNex.ViewModels.Popup.PassengerPopupPageViewModel;
 using static TorvoNex.Services.Constants;
-using static TorvoNex.Models.APIModels.Constantos;
 using Prism.Navigation.Xaml;
-using static TorvoNex.Models.Train.TrainScheduleResponse;
 
 namespace TorvoNex.ViewModels
 {
@@ -163,7 +160,7 @@ namespace TorvoNex.ViewModels
                 Org = IsReversed ? DestStation.StationCode : FromStation.StationCode,
                 Des = IsReversed ? FromStation.StationCode : DestStation.StationCode,
                 ClientId = ClientId,
-                Trip = IsRoundTrip ? TripModes.ROUNDTRIP : TripModes.ONEWAY,
+                Trip = IsRoundTrip ? TripModes.RoundTrip : TripModes.OneWay,
                 Adt = Passenger.Adult,
                 Chd = Passenger.Child,
                 Inf = Passenger.Baby,

@@ -162,7 +162,7 @@ namespace TorvoNex.Models.APIModels.Train
             {
                 // Hours and minutes of Eta minus Etd, e.g. 7 h 05 gives "7j5m".
                 var ts = Eta - Etd;
-                return $@"{ts.Hours}j{ts.Minutes}m";
+                return $@"{(int)ts.TotalHours}j{ts.Minutes}m";
             }
         }
     }

@@ -32,7 +32,7 @@ namespace TorvoNex.Models.APIModels.Train
 
         [JsonProperty("tgl_ret", NullValueHandling = NullValueHandling.Ignore)]
         [JsonConverter(typeof(YMDDateTimeConverter))]
-        public DateTimeOffset TglRet { get; set; }
+        public DateTimeOffset? TglRet { get; set; }
 
         /// <summary>
         /// Starts at 1 so that a new search always carries at least one adult.
