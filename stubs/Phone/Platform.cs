@@ -170,6 +170,13 @@ namespace Phone
                 }, false);
             }
             protected override void DisableTimer() { _on = false; _run++; }
+            /// <summary>Frames again after Reset dropped the timers, for the animations still running (else no animation ever ends).</summary>
+            internal void Rearm()
+            {
+                if (!_on) return;
+                _on = false;
+                EnableTimer();
+            }
         }
 
         /// <summary>The app's own storage (Application.Properties) in a folder of the phone.</summary>
