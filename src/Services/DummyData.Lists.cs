@@ -102,6 +102,8 @@ namespace TorvoNex.Services
                 "https://img.torvonex.example/achievements/bali-trip.jpg",
                 "https://img.torvonex.example/achievements/award-night.jpg",
             };
+            // Codes of the stations the station picker shows under "Populer", in this order.
+            PopularSatationList = new List<string> { "GMR", "BD", "YK", "SGU" };
         }
     }
 }

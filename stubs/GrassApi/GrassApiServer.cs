@@ -13,6 +13,7 @@
 //   Flights.cs   GET  /rest/airports/..., POST /rest/airlines/get_schedule  data/airports.json, data/flights.json
 //   Academy.cs   GET  /rest/exec?cbo_content=..., ?cbo_tools=...        data/academy.json
 //   News.cs      POST /rest/supports/news                               data/news.json
+//   Trains.cs    POST /rest/trains/..., GET /trains/receipt/{id}         data/trains.json
 // /rest/exec is shared by several app calls that differ only by their query key; the table in
 // MapExec below sends each key to its area.
 //
@@ -64,6 +65,7 @@ public static class GrassApiServer
         new Flights(Json.Load("airports.json"), Json.Load("flights.json")).Map(rest, accounts);
         News.Map(rest, accounts, Json.Load("news.json"));
         var academy = new Academy(Json.Load("academy.json"));
+        Trains.Map(app, rest, accounts);
         MapExec(rest, new Dictionary<string, Func<string, IResult>>
         {
             ["banner"] = banners.Exec,
