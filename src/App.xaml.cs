@@ -318,10 +318,10 @@ namespace TorvoNex
       // containerRegistry.RegisterForNavigation<TransDetailPop, TransDetailPopViewModel>(); // not yet in the build
 
       // HOTEL STUFFS
-      // containerRegistry.RegisterForNavigation<HotelRoomSelectorPage, HotelRoomSelectorPageViewModel>(); // not yet in the build
+      containerRegistry.RegisterForNavigation<HotelRoomSelectorPage, HotelRoomSelectorPageViewModel>();
 
 
-      // containerRegistry.RegisterForNavigation<HotelReportPage, HotelReportPageViewModel>(); // not yet in the build
+      containerRegistry.RegisterForNavigation<HotelReportPage, HotelReportPageViewModel>();
       // TRAIN REPORT
       // containerRegistry.RegisterForNavigation<TrainReportPage, TrainReportPageViewModel>(); // not yet in the build
       // Campaign
@@ -384,7 +384,7 @@ namespace TorvoNex
       // containerRegistry.RegisterForNavigation<CBOAcademyPage, CBOAcademyPageViewModel>(); // not yet in the build
       // containerRegistry.RegisterForNavigation<EkitPage, EkitPageViewModel>(); // not yet in the build
 
-      // containerRegistry.RegisterForNavigation<HotelSearchPage, HotelSearchPageViewModel>(); // not yet in the build
+      containerRegistry.RegisterForNavigation<HotelSearchPage, HotelSearchPageViewModel>();
       containerRegistry.RegisterForNavigation<TabReportPage, TabReportPageViewModel>();
 
       // containerRegistry.RegisterForNavigation<TabMainPage, TabMainPageViewModel>(); // not yet in the build
@@ -394,8 +394,8 @@ namespace TorvoNex
       containerRegistry.RegisterForNavigation<DepositeDataTopupPage, DepositeDataTopupPageViewModel>();
 
       containerRegistry.RegisterForNavigation<HotelSelectionPage, HotelSelectionPageViewModel>();
-      // containerRegistry.RegisterForNavigation<HotelSearchResultPage, HotelSearchResultPageViewModel>(); // not yet in the build
-      // containerRegistry.RegisterForNavigation<HotelDetailPage, HotelDetailPageViewModel>(); // not yet in the build
+      containerRegistry.RegisterForNavigation<HotelSearchResultPage, HotelSearchResultPageViewModel>();
+      containerRegistry.RegisterForNavigation<HotelDetailPage, HotelDetailPageViewModel>();
 
       // containerRegistry.RegisterForNavigation<MySPPDPage, MySPPDPageViewModel>(); // not yet in the build
       // containerRegistry.RegisterForNavigation<RegisterPage, RegisterPageViewModel>(); // not yet in the build

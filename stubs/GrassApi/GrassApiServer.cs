@@ -5,6 +5,7 @@
 //   Auth.cs      GET  /rest/get_token, POST /rest/get_access           data/users.json (with Accounts.cs)
 //   Deposits.cs  POST /rest/deposits/balance                            (balances from data/users.json)
 //   Banners.cs   GET  /rest/exec?banner=...                             data/banners.json
+//   Hotels.cs    GET  /rest/hotels/cities, POST /rest/hotels/..., GET /hotels/receipt/{id}  data/hotels.json
 // /rest/exec is shared by several app calls that differ only by their query key; the table in
 // MapExec below sends each key to its area.
 //
@@ -47,6 +48,7 @@ public static class GrassApiServer
         var banners = new Banners(Json.Load("banners.json"));
         Auth.Map(rest, accounts, banners);
         Deposits.Map(rest, accounts);
+        new Hotels(Json.Load("hotels.json"), accounts).Map(app, rest);
         MapExec(rest, new Dictionary<string, Func<string, IResult>>
         {
             ["banner"] = banners.Exec,

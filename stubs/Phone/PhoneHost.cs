@@ -236,6 +236,7 @@ namespace Phone
                 Timers.Clear();
                 _context = new MainContext(_context.Generation + 1);
             }
+            PhoneTicker.Restart();
             Run(() => Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAllAsync(false));
             Errors.Clear();
             Log.Clear();

@@ -156,8 +156,19 @@ namespace Phone
         /// <summary>Animation frames every 16 ms on the main thread while animations run; they do not keep Settle busy.</summary>
         sealed class PhoneTicker : Ticker
         {
+            static PhoneTicker _current;
             int _run;
             bool _on;
+            public PhoneTicker() => _current = this;
+
+            /// <summary>Re-arms the frames after Reset dropped the timers, so animations still running go on.</summary>
+            public static void Restart()
+            {
+                if (_current == null || !_current._on) return;
+                _current._on = false;
+                _current.EnableTimer();
+            }
+
             protected override void EnableTimer()
             {
                 if (_on) return;

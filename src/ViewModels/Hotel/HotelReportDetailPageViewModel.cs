@@ -154,6 +154,7 @@ namespace TorvoNex.ViewModels.Hotel
                 this._ct.Cancel();
             }
             this._ct = new CancellationTokenSource();
+            this.LoadingTitle = "Memuat Detail Transaksi";
             this.IsBusy = true;
             try
             {
@@ -161,7 +162,7 @@ namespace TorvoNex.ViewModels.Hotel
                 // logged just below.
                 var param = new
                 {
-                    clientId = Constants.ClientId,
+                    client_id = Constants.ClientId,
                     id = id
                 };
                 System.Console.WriteLine("LOADING DETAIL: " + JsonConvert.SerializeObject(param));
@@ -216,6 +217,14 @@ namespace TorvoNex.ViewModels.Hotel
                 await this._dialogService.DisplayAlertAsync("KESALAHAN","Tidak dapat terhubung ke Internet. " + ex.Message, "OK");
                 await this._navigationService.GoBackAsync();
             }
+        }
+
+        private string _loadingTitle;
+
+        public string LoadingTitle
+        {
+            get => _loadingTitle;
+            set => SetProperty(ref _loadingTitle, value);
         }
 
         public HotelReportTransactions CurrentTransaction

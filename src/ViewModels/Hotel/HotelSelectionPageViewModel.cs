@@ -236,7 +236,7 @@ namespace TorvoNex.ViewModels.Hotel
                 return;
             }
 
-            IsNotFound = hotelPage.ToList().Count <= 0;
+            IsNotFound = hotelPage.Sum(group => group.Count) <= 0;
             HotelList = new ObservableCollection<HotelGrouped>(hotelPage);
         }
 

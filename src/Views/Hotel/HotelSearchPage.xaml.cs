@@ -1,3 +1,4 @@
+using System;
 using Prism.Behaviors;
 using Prism.Mvvm;
 using TorvoNex.Controls;
@@ -9,6 +10,24 @@ namespace TorvoNex.Views.Hotel
 {
     public partial class HotelSearchPage : ContentPage
     {
+        Label tuttujuan, tuttglcheckin, tutdurasi, tuttamukamar, tuttipekamar, GuestLabel;
+        PickerBorderless NightPicker;
+        Button tutcaribtn;
+        Grid GuestPopDim;
+        StackLayout GuestPop;
+        Stepper StepperGuest, StepperGuestChild, StepperRoom;
+
+        public HotelSearchPage()
+        {
+            InitializeComponent();
+        }
+
+        void Show_Clicked(object sender, EventArgs e) => Utils.Utils.AnimatePopup(GuestPop, GuestPopDim, GuestLabel, true);
+
+        void Cancel_Clicked(object sender, EventArgs e) => Utils.Utils.AnimatePopup(GuestPop, GuestPopDim, GuestLabel, false);
+
+        void Done_Clicked(object sender, EventArgs e) => Utils.Utils.AnimatePopup(GuestPop, GuestPopDim, GuestLabel, false);
+
         /// <summary>
         /// Guest panel overlay is added last so it draws above the form.
         /// </summary>
