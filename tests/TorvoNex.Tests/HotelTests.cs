@@ -4,9 +4,9 @@ using System.Net.Http;
 using System.Text;
 using GrassApi;
 using Phone;
+using TorvoNex.Models.APIModels.Hotel;
 using TorvoNex.ViewModels.Hotel;
 using TorvoNex.Views;
-using TorvoNex.Views.Dashboard;
 using TorvoNex.Views.Hotel;
 using Xunit;
 
@@ -220,13 +220,17 @@ namespace TorvoNex.Tests
         public void UnknownReportIdAlertsAndGoesBack()
         {
             LogInAs();
-            Screen.Push("campaign_page=HotelReportDetailPage");
-            Settled("detail page");
-            var vm = PhoneHost.Run(() => (HotelReportDetailPageViewModel)MainPageTop().BindingContext);
-            PhoneHost.Run(() => vm.LoadDetailReport("999"));
+            Screen.Tap("Laporan");
+            Screen.Tap("Hotel");
+            Settled("report");
+            PhoneHost.Run(() => Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAllAsync());
+            var report = MainPageTop();
+            Assert.Contains("TIDAK ADA DATA", Screen.Describe());
+
+            PhoneHost.Run(() => ((HotelReportPageViewModel)report.BindingContext).OnTransClicked.Execute(new HotelReportDetail { Id = 999 }));
             Settled("unknown id");
             Assert.Equal("Transaksi tidak ditemukan", LastAlert());
-            Assert.IsType<DashboardTabbed>(MainPageTop());
+            Assert.Same(report, MainPageTop());
         }
     }
 }
