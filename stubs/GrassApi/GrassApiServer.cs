@@ -14,6 +14,7 @@
 //   Academy.cs   GET  /rest/exec?cbo_content=..., ?cbo_tools=...        data/academy.json
 //   News.cs      POST /rest/supports/news                               data/news.json
 //   Trains.cs    POST /rest/trains/..., GET /trains/receipt/{id}         data/trains.json
+//   Hotels.cs    GET  /rest/hotels/cities, POST /rest/hotels/..., GET /hotels/receipt/{id}  data/hotels.json
 // /rest/exec is shared by several app calls that differ only by their query key; the table in
 // MapExec below sends each key to its area.
 //
@@ -66,6 +67,7 @@ public static class GrassApiServer
         News.Map(rest, accounts, Json.Load("news.json"));
         var academy = new Academy(Json.Load("academy.json"));
         Trains.Map(app, rest, accounts);
+        new Hotels(Json.Load("hotels.json"), accounts).Map(app, rest);
         MapExec(rest, new Dictionary<string, Func<string, IResult>>
         {
             ["banner"] = banners.Exec,
