@@ -227,7 +227,7 @@ namespace Phone
             }
         }
 
-        /// <summary>Forgets queued work, timers, popups and the records of an app run; posts of the old app are dropped.</summary>
+        /// <summary>Forgets queued work, timers, popups, message subscribers and the records of an app run; posts of the old app are dropped.</summary>
         public static void Reset()
         {
             lock (QueueLock)
@@ -238,6 +238,9 @@ namespace Phone
             }
             (Xamarin.Forms.Internals.Ticker.Default as PhoneTicker)?.Rearm();
             Run(() => Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAllAsync(false));
+            // As in a new process, no message reaches the pages and view models of an earlier app.
+            typeof(MessagingCenter).GetMethod("ClearSubscribers", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(null, null);
             Errors.Clear();
             Log.Clear();
             OpenedUris.Clear();
