@@ -12,7 +12,7 @@ using TorvoNex.ViewModels.Flight;
 using TorvoNex.ViewModels.Help;
 using TorvoNex.ViewModels.Hotel;
 using TorvoNex.ViewModels.PPOB;
-// using TorvoNex.ViewModels.Product; // not yet in the build
+using TorvoNex.ViewModels.Product;
 // using TorvoNex.ViewModels.SPPD; // not yet in the build
 using TorvoNex.ViewModels.SubAgent;
 using TorvoNex.ViewModels.Tours;
@@ -332,13 +332,13 @@ namespace TorvoNex
       containerRegistry.RegisterForNavigation<SubAgentEditPage, SubAgentEditPageViewModel>();
 
       // PRODUCT
-      // containerRegistry.RegisterForNavigation<ProductCheckoutPage, ProductCheckoutPageViewModel>(); // not yet in the build
+      containerRegistry.RegisterForNavigation<ProductCheckoutPage, ProductCheckoutPageViewModel>();
       containerRegistry.RegisterForNavigation<LocationSelectorPage, LocationSelectorPageViewModel>();
-      // containerRegistry.RegisterForNavigation<CourierSelectorPage, CourierSelectorPageViewModel>(); // not yet in the build
+      containerRegistry.RegisterForNavigation<CourierSelectorPage, CourierSelectorPageViewModel>();
 
-      // containerRegistry.RegisterForNavigation<CartDetailPage, CartDetailPageViewModel>(); // not yet in the build
-      // containerRegistry.RegisterForNavigation<ProductReportPage, ProductReportPageViewModel>(); // not yet in the build
-      // containerRegistry.RegisterForNavigation<ProductReportDetailPage, ProductReportDetailPageViewModel>(); // not yet in the build
+      containerRegistry.RegisterForNavigation<CartDetailPage, CartDetailPageViewModel>();
+      containerRegistry.RegisterForNavigation<ProductReportPage, ProductReportPageViewModel>();
+      containerRegistry.RegisterForNavigation<ProductReportDetailPage, ProductReportDetailPageViewModel>();
       // containerRegistry.RegisterForNavigation<FlightTicketDetail, FlightTicketDetailViewModel>(); // not yet in the build
       // containerRegistry.RegisterForNavigation<NewsMainPage, NewsMainPageViewModel>(); // not yet in the build
 
@@ -347,7 +347,7 @@ namespace TorvoNex
 
       containerRegistry.RegisterForNavigation<HotelReportDetailPage, HotelReportDetailPageViewModel>();
       // containerRegistry.RegisterForNavigation<TrainTicketDetailPage, TrainTicketDetailPageViewModel>(); // not yet in the build
-      // containerRegistry.RegisterForNavigation<MyProductListPage, MyProductListPageViewModel>(); // not yet in the build
+      containerRegistry.RegisterForNavigation<MyProductListPage, MyProductListPageViewModel>();
 
       // containerRegistry.RegisterForNavigation<CBOToolsPage, CBOToolsPageViewModel>(); // not yet in the build
       // containerRegistry.RegisterForNavigation<CBOAgendaPage, CBOAgendaPageViewModel>(); // not yet in the build
@@ -369,9 +369,9 @@ namespace TorvoNex
       containerRegistry.RegisterForNavigation<PPOBMainPage, PPOBMainPageViewModel>();
 
       // containerRegistry.RegisterForNavigation<TabAssociatePage, TabAssociatePageViewModel>(); // not yet in the build
-      // containerRegistry.RegisterForNavigation<ProductListPage, ProductListPageViewModel>(); // not yet in the build
+      containerRegistry.RegisterForNavigation<ProductListPage, ProductListPageViewModel>();
 
-      // containerRegistry.RegisterForNavigation<ProductDetailPage, ProductDetailPageViewModel>(); // not yet in the build
+      containerRegistry.RegisterForNavigation<ProductDetailPage, ProductDetailPageViewModel>();
       // containerRegistry.RegisterForNavigation<FlightsDetailPage, FlightsDetailPageViewModel>(); // not yet in the build
 
       // containerRegistry.RegisterForNavigation<AssociatePointPage, AssociatePointPageViewModel>(); // not yet in the build

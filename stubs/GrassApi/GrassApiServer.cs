@@ -8,10 +8,13 @@
 //   Banners.cs   GET  /rest/exec?banner=...                             data/banners.json
 //   Tours.cs     GET  /rest/tours                                       data/tours.json
 //   Ppob.cs      POST /rest/ppob/..., /rest/pulsa/...                   data/ppob.json, data/pulsa.json
+//   Products.cs  GET /rest/exec (no other key), /rest/products, /rest/carts; POST /rest/products/show,
+//                /rest/carts, /rest/registration/cost, /rest/orders[/reports[/detail]]
+//                data/cbo_products.json, data/products.json, data/couriers.json (with data/locations.json)
 //   Registration.cs  GET /rest/registration/{provinces,cities,subdistricts}, POST .../send  data/locations.json
 //   SubAgents.cs POST /rest/users/subagent[/registration|/configuration], /users/reset_device  (data/users.json)
 // /rest/exec is shared by several app calls that differ only by their query key; the table in
-// MapExec below sends each key to its area.
+// MapExec below sends each key to its area, and a request with none of them to the key "".
 //
 // Test-only helpers (not part of the app's API):
 //   POST /rest/_stub/deposit {"username": "budi", "amount": 250000}
@@ -26,8 +29,8 @@
 //
 // Conventions: app-level outcomes (wrong password, unknown token, expired session) come back as
 // HTTP 200 with the outcome in status.code (200, 400, 401, ...) and status.message[0] in Indonesian,
-// because that is what the app reads. Only a body that is not JSON gets HTTP 400, and an unknown
-// /exec query HTTP 404. Null fields are left out. Dates are "yyyy-MM-dd HH:mm" as the app's
+// because that is what the app reads. Only a body that is not JSON gets HTTP 400.
+// Null fields are left out. Dates are "yyyy-MM-dd HH:mm" as the app's
 // JsonConvert.DefaultSettings expects. State (guest tokens, balances) lives for one server run;
 // every Start() begins again from the data files, but for the logins, which are kept across runs
 // in torvonex-grassapi/logins.json under the system's temporary folder (Accounts.cs).
@@ -56,10 +59,13 @@ public static class GrassApiServer
         Deposits.Map(rest, accounts, Json.Load("banks.json"));
         Tours.Map(rest, accounts, Json.Load("tours.json"));
         new Ppob(accounts, Json.Load("ppob.json"), Json.Load("pulsa.json")).Map(rest);
+        var products = new Products(accounts, Json.Load("cbo_products.json"), Json.Load("products.json"), Json.Load("couriers.json"), Json.Load("locations.json"));
+        products.Map(rest);
         Registration.Map(rest, accounts, Json.Load("locations.json"));
         SubAgents.Map(rest, accounts);
         MapExec(rest, new Dictionary<string, Func<string, IResult>>
         {
+            [""] = products.Catalogue,
             ["banner"] = banners.Exec,
         });
 
@@ -70,7 +76,7 @@ public static class GrassApiServer
     /// <summary>The base URL the app would use, e.g. "http://127.0.0.1:41234/rest".</summary>
     public static string BaseUrl(WebApplication app) => app.Urls.First().TrimEnd('/') + "/rest";
 
-    // GET /rest/exec?<key>=... : the first known query key picks the handler.
+    // GET /rest/exec?<key>=... : the first known query key picks the handler; none: the handler of "".
     static void MapExec(RouteGroupBuilder rest, Dictionary<string, Func<string, IResult>> byKey)
     {
         rest.MapGet("/exec", (HttpRequest req) =>
@@ -78,7 +84,7 @@ public static class GrassApiServer
             foreach (var (key, handler) in byKey)
                 if (req.Query.ContainsKey(key))
                     return handler(req.Query[key].ToString());
-            return Json.Reply(404, "Permintaan tidak dikenal", http: 404);
+            return byKey[""]("");
         });
     }
 }

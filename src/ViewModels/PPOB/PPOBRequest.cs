@@ -9,7 +9,7 @@ using TorvoNex.Utils;
 namespace TorvoNex.ViewModels.PPOB
 {
     /// <summary>
-    /// A request of the PPOB pages.
+    /// A request of the PPOB and product pages.
     /// </summary>
     internal static class PPOBRequest
     {

@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace TorvoNex.Views.Product
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ProductListPage : ContentPage
+    {
+        public ProductListPage()
+        {
+            InitializeComponent();
+        }
+    }
+}
