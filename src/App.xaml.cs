@@ -300,7 +300,7 @@ namespace TorvoNex
 
       // Travel stuffs
       containerRegistry.RegisterForNavigation<TravelMenuPage, TravelMenuPageViewModel>();
-      // containerRegistry.RegisterForNavigation<ClassSelectorPage, ClassSelectorPageViewModel>(); // not yet in the build
+      containerRegistry.RegisterForNavigation<ClassSelectorPage, ClassSelectorPageViewModel>();
 
       // TRANSACTION STUFF
       containerRegistry.RegisterForNavigation<PulsaInquiryPage, PulsaInquiryPageViewModel>();
@@ -339,7 +339,7 @@ namespace TorvoNex
       // containerRegistry.RegisterForNavigation<CartDetailPage, CartDetailPageViewModel>(); // not yet in the build
       // containerRegistry.RegisterForNavigation<ProductReportPage, ProductReportPageViewModel>(); // not yet in the build
       // containerRegistry.RegisterForNavigation<ProductReportDetailPage, ProductReportDetailPageViewModel>(); // not yet in the build
-      // containerRegistry.RegisterForNavigation<FlightTicketDetail, FlightTicketDetailViewModel>(); // not yet in the build
+      containerRegistry.RegisterForNavigation<FlightTicketDetail, FlightTicketDetailViewModel>();
       containerRegistry.RegisterForNavigation<NewsMainPage, NewsMainPageViewModel>();
 
       containerRegistry.RegisterForNavigation<TabWellelixHomePage, TabWellelixHomePageViewModel>();
@@ -355,9 +355,9 @@ namespace TorvoNex
 
       containerRegistry.RegisterForNavigation<AcademyHomePage, AcademyHomePageViewModel>();
 
-      // containerRegistry.RegisterForNavigation<FlightSummaryPage, FlightSummaryPageViewModel>(); // not yet in the build
-      // containerRegistry.RegisterForNavigation<FlightContactFiller, FlightContactFillerViewModel>(); // not yet in the build
-      // containerRegistry.RegisterForNavigation<FlightTravelerFiller, FlightTravelerFillerViewModel>(); // not yet in the build
+      containerRegistry.RegisterForNavigation<FlightSummaryPage, FlightSummaryPageViewModel>();
+      containerRegistry.RegisterForNavigation<FlightContactFiller, FlightContactFillerViewModel>();
+      containerRegistry.RegisterForNavigation<FlightTravelerFiller, FlightTravelerFillerViewModel>();
 
       containerRegistry.RegisterForNavigation<TrainSearchPage, TrainSearchPageViewModel>();
       containerRegistry.RegisterForNavigation<StationSelectionPage, StationSelectionPageViewModel>();

@@ -10,7 +10,8 @@
 //   Ppob.cs      POST /rest/ppob/..., /rest/pulsa/...                   data/ppob.json, data/pulsa.json
 //   Registration.cs  GET /rest/registration/{provinces,cities,subdistricts}, POST .../send  data/locations.json
 //   SubAgents.cs POST /rest/users/subagent[/registration|/configuration], /users/reset_device  (data/users.json)
-//   Flights.cs   GET  /rest/airports/..., POST /rest/airlines/get_schedule  data/airports.json, data/flights.json
+//   Flights.cs   GET  /rest/airports/..., POST /rest/airlines/{get_schedule,get_schedule_class,get_fare,booking,booking_issued}
+//                                                                       data/airports.json, data/flights.json
 //   Academy.cs   GET  /rest/exec?cbo_content=..., ?cbo_tools=...        data/academy.json
 //   News.cs      POST /rest/supports/news                               data/news.json
 //   Trains.cs    POST /rest/trains/..., GET /trains/receipt/{id}         data/trains.json

@@ -238,9 +238,11 @@ namespace Phone
             }
             (Xamarin.Forms.Internals.Ticker.Default as PhoneTicker)?.Rearm();
             Run(() => Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAllAsync(false));
-            // As in a new process, no message reaches the pages and view models of an earlier app.
+            // As in a new process, no message reaches the pages and view models of an earlier app; the
+            // phone's own dialog subscribers come back.
             typeof(MessagingCenter).GetMethod("ClearSubscribers", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)
                 .Invoke(null, null);
+            InstallDialogs();
             Errors.Clear();
             Log.Clear();
             OpenedUris.Clear();

@@ -336,6 +336,7 @@ namespace TorvoNex.ViewModels.Flight
                 // status code is checked.
                 if (driver.Status.Code != 200)
                 {
+                    IsBusy = false;
                     await _dialogService.DisplayAlertAsync("KESALAHAN",
                         driver.Status.Message[0] ?? "", "OK");
                 }

@@ -647,6 +647,13 @@ namespace TorvoNex.ViewModels.Flight
                     var response = await _api.GetFaresIntl(myCloneIntl1, Constants.Authorization, _ct.Token);
 
                     DependencyService.Get<IMessage>().Hide();
+                    // The quote reports a failure inside a successful HTTP reply: its own status
+                    // code is checked.
+                    if (response.Status.Code != 200)
+                    {
+                        await _dialogService.DisplayAlertAsync("KESALAHAN", response.Status.Message[0] ?? "", "OK");
+                        return;
+                    }
                     param.Add(FlightSummaryPageViewModel.FLIGHT_FARE, response);
                     await _navigationService.NavigateAsync("FlightSummaryPage", param);
                 }

@@ -15,11 +15,15 @@ using TorvoNex.Resources;
 namespace TorvoNex.ViewModels.Flight
 {
     /// <summary>
-    /// View model for the ticket detail screen. Its content always comes from the sample report
-    /// embedded in the constructor. Navigation parameters are never read.
+    /// View model for the ticket detail screen: the transaction handed in under TRANSACTION_KEY
+    /// (the booking reply's), its legs split into departing and return. Until then it shows the
+    /// sample report embedded in the constructor.
     /// </summary>
     public class FlightTicketDetailViewModel : BindableBase, INavigatedAware
     {
+        /// <summary>Navigation parameter key of the ReportTransaction to show.</summary>
+        public static readonly string TRANSACTION_KEY = "flight.ticket.transaction";
+
         private readonly IPageDialogService _dialogService;
         private readonly INavigationService _navigationService;
 
@@ -45,7 +49,15 @@ namespace TorvoNex.ViewModels.Flight
             const string dummy = "{    \"status\": {        \"code\": 200,        \"confirm\": \"success\",        \"message\": [            \"Berhasil mendapatkan detail report\"        ]    },    \"details\": {        \"transactions\": {            \"id\": 1691721,            \"user_id\": 2,            \"buyer_id\": 150,            \"trip_type_id\": \"R\",            \"adt\": 1,            \"chd\": 0,            \"inf\": 0,            \"total_fare\": 1548000,            \"created_at\": \"2018-10-16 19:08:41\",            \"updated_at\": \"2018-10-16 19:08:51\",            \"expired\": \"2018-10-16 21:54:40\",            \"device\": \"android\",            \"status\": \"booking\",            \"origin\": \"CGK\",            \"destination\": \"DPS\",            \"airlines_code\": \"JT\",            \"pnr\": \"PYXHJU\",            \"commission\": {                \"nrc\": 28000,                \"np\": 14,                \"fsb\": 47000,                \"member\": 47000            },            \"first_flight_number\": \"JT32\",            \"buyer\": {                \"name\": \"Sample Buyer\",                \"email\": \"sample.buyer@mail.example\",                \"phone\": \"08000000000\"            },            \"booking\": [                {                    \"id\": 151,                    \"airlines_transaction_id\": 1691721,                    \"airlines_code\": \"JT\",                    \"origin\": \"CGK\",                    \"destination\": \"DPS\",                    \"paxpaid\": 774000,                    \"status\": \"booking\",                    \"nta\": 724000,                    \"nra\": 50000,                    \"segments\": 1,                    \"pr\": 0,                    \"departure_date\": \"2018-10-17\",                    \"return_date\": \"1970-01-01\",                    \"departure_etd\": \"2018-10-17 07:20\",                    \"departure_eta\": \"2018-10-17 10:10\",                    \"return_etd\": \"1970-01-01 07:00\",                    \"return_eta\": \"1970-01-01 07:00\",                    \"transaction_commission\": {                        \"id\": 46,                        \"airlines_booking_id\": 151,                        \"nra\": 50000,                        \"pusat\": 12500,                        \"nrc\": 14000,                        \"np\": \"0.00000\",                        \"fsb\": 23500,                        \"member\": 23500,                        \"upline\": 0,                        \"share\": 0,                        \"created_at\": \"2018-10-16 19:08:51\",                        \"updated_at\": \"2018-10-16 19:08:51\"                    },                    \"itineraries\": [                        {                            \"id\": 189,                            \"airlines_booking_id\": 151,                            \"pnr\": \"PYXHJU\",                            \"depart_return_id\": \"d\",                            \"leg\": 1,                            \"flight_number\": \"JT32\",                            \"class\": \"N\",                            \"std\": \"CGK\",                            \"sta\": \"DPS\",                            \"etd\": \"2018-10-17 07:20:00\",                            \"eta\": \"2018-10-17 10:10:00\",                            \"stop\": 0                        }                    ]                },                {                    \"id\": 152,                    \"airlines_transaction_id\": 1691721,                    \"airlines_code\": \"QG\",                    \"origin\": \"DPS\",                    \"destination\": \"CGK\",                    \"paxpaid\": 774000,                    \"status\": \"booking\",                    \"nta\": 724000,                    \"nra\": 50000,                    \"segments\": 1,                    \"pr\": 0,                    \"departure_date\": \"1970-01-01\",                    \"return_date\": \"2018-10-23\",                    \"departure_etd\": \"1970-01-01 07:00\",                    \"departure_eta\": \"1970-01-01 07:00\",                    \"return_etd\": \"2018-10-23 16:10\",                    \"return_eta\": \"2018-10-23 17:00\",                    \"transaction_commission\": {                        \"id\": 47,                        \"airlines_booking_id\": 152,                        \"nra\": 50000,                        \"pusat\": 12500,                        \"nrc\": 14000,                        \"np\": \"0.00000\",                        \"fsb\": 23500,                        \"member\": 23500,                        \"upline\": 0,                        \"share\": 0,                        \"created_at\": \"2018-10-16 19:08:51\",                        \"updated_at\": \"2018-10-16 19:08:51\"                    },                    \"itineraries\": [                        {                            \"id\": 190,                            \"airlines_booking_id\": 152,                            \"pnr\": \"NHYKCQ\",                            \"depart_return_id\": \"r\",                            \"leg\": 1,                            \"flight_number\": \"QG681\",                            \"class\": \"H\",                            \"std\": \"DPS\",                            \"sta\": \"CGK\",                            \"etd\": \"2018-10-23 16:10:00\",                            \"eta\": \"2018-10-23 17:00:00\",                            \"stop\": 0                        },{                            \"id\": 192,                            \"airlines_booking_id\": 153,                            \"pnr\": \"JANTVK\",                            \"depart_return_id\": \"r\",                            \"leg\": 2,                            \"flight_number\": \"QG698\",                            \"class\": \"D\",                            \"std\": \"SUB\",                            \"sta\": \"DPS\",                            \"etd\": \"2018-10-19 18:10:00\",                            \"eta\": \"2018-10-19 20:05:00\",                            \"stop\": 0                        }                    ]                }            ],            \"passengers\": [                {                    \"id\": 186,                    \"airlines_transaction_id\": 1691721,                    \"type\": \"adt\",                    \"title\": \"MR\",                    \"first_name\": \"Test\",                    \"last_name\": \"Passenger\",                    \"birth_date\": \"0000-00-00\",                    \"national\": \"Indonesia\"                }            ]        }    }}";
             var deserial = JsonConvert.DeserializeObject<FlightReportDetailModel>(dummy);
 
-            CurrentTransaction = deserial.Details.Transactions;
+            ShowTransaction(deserial.Details.Transactions);
+        }
+
+        /// <summary>
+        /// Shows the transaction: its legs go to DepIter and RetIter by their depart_return_id.
+        /// </summary>
+        public void ShowTransaction(ReportTransaction transaction)
+        {
+            CurrentTransaction = transaction;
             var retFlight = new List<ReportItinerary>();
             var depFlight = new List<ReportItinerary>();
             // Legs are split by depart_return_id: "d" means departing and "r" means return. The
@@ -94,11 +106,10 @@ namespace TorvoNex.ViewModels.Flight
         {
         }
 
-        /// <summary>
-        /// Left empty; nothing on this screen depends on navigation.
-        /// </summary>
         public void OnNavigatedTo(INavigationParameters parameters)
         {
+            if (parameters.GetValue<ReportTransaction>(TRANSACTION_KEY) is ReportTransaction transaction)
+                ShowTransaction(transaction);
         }
 
     }

@@ -110,7 +110,7 @@ namespace TorvoNex.ViewModels.SPPD
                 AirlineCode = "*",
                 DepartDate = airline.DepartureDate.DateTime, 
                 ReturnDate = airline.ReturnDate.DateTime,
-                Flight = airline.IsRoundTrip ? FlightModes.ROUNDTRIP : FlightModes.ONEWAY,
+                Flight = airline.IsRoundTrip ? FlightModes.RoundTrip : FlightModes.OneWay,
                 ClientId = Constants.ClientId,
                 Adult = 1,
                 Child = 0,
