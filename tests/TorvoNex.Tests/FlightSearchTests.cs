@@ -14,7 +14,7 @@ namespace TorvoNex.Tests
         static string Day(DateTime d, string format) => d.ToString(format, System.Globalization.CultureInfo.CurrentCulture);
 
         /// <summary>Logs in, opens the travel menu by a campaign push and taps Pesawat; the form's tutorial is closed.</summary>
-        static FlightSearchPage OpenSearchForm()
+        internal static FlightSearchPage OpenSearchForm()
         {
             LogInAs();
             Screen.Push("campaign_page=TravelMenuPage");
@@ -35,7 +35,7 @@ namespace TorvoNex.Tests
         }
 
         /// <summary>Taps CARI and waits for the result list to finish loading.</summary>
-        static FlightSearchResultViewModel Search()
+        internal static FlightSearchResultViewModel Search()
         {
             Screen.Tap("CARI");
             FlightSearchResultViewModel vm = null;
