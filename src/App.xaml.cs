@@ -13,7 +13,7 @@ using TorvoNex.ViewModels.Help;
 using TorvoNex.ViewModels.Hotel;
 using TorvoNex.ViewModels.PPOB;
 using TorvoNex.ViewModels.Product;
-// using TorvoNex.ViewModels.SPPD; // not yet in the build
+using TorvoNex.ViewModels.SPPD;
 using TorvoNex.ViewModels.SubAgent;
 using TorvoNex.ViewModels.Tours;
 using TorvoNex.ViewModels.Train;
@@ -308,8 +308,8 @@ namespace TorvoNex
       containerRegistry.RegisterForNavigation<PurchaseHistoryPage, PurchaseHistoryPageViewModel>();
 
       // REPORT STUFF
-      // containerRegistry.RegisterForNavigation<FlightReportPage, FlightReportPageViewModel>(); // not yet in the build
-      // containerRegistry.RegisterForNavigation<FlightDetailReportPage, FlightDetailReportPageViewModel>(); // not yet in the build
+      containerRegistry.RegisterForNavigation<FlightReportPage, FlightReportPageViewModel>();
+      containerRegistry.RegisterForNavigation<FlightDetailReportPage, FlightDetailReportPageViewModel>();
 
       // PPOB
       containerRegistry.RegisterForNavigation<PPOBInquiryPage, PPOBInquiryPageViewModel>();
@@ -396,12 +396,12 @@ namespace TorvoNex
       containerRegistry.RegisterForNavigation<HotelSearchResultPage, HotelSearchResultPageViewModel>();
       containerRegistry.RegisterForNavigation<HotelDetailPage, HotelDetailPageViewModel>();
 
-      // containerRegistry.RegisterForNavigation<MySPPDPage, MySPPDPageViewModel>(); // not yet in the build
+      containerRegistry.RegisterForNavigation<MySPPDPage, MySPPDPageViewModel>();
       containerRegistry.RegisterForNavigation<RegisterPage, RegisterPageViewModel>();
 
       // MySDDP
 
-      // containerRegistry.RegisterForNavigation<SppdAirlinePage, SppdAirlinePageViewModel>(); // not yet in the build
+      containerRegistry.RegisterForNavigation<SppdAirlinePage, SppdAirlinePageViewModel>();
 
       containerRegistry.RegisterForNavigation<TourMainPage, TourMainPageViewModel>();
       containerRegistry.RegisterForNavigation<TourDetailPage, TourDetailPageViewModel>();

@@ -50,11 +50,11 @@ public static class Deposits
 
     static string Date(DateTime at) => at.ToString("yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture);
 
-    /// <summary>The body's start_date..end_date as "is this moment inside"; null when a date is not yyyy-MM-dd.</summary>
-    static Func<DateTime, bool> Range(JsonObject body)
+    /// <summary>The body's start_date..end_date (or other keys) as "is this moment inside"; null when a date is not yyyy-MM-dd.</summary>
+    internal static Func<DateTime, bool> Range(JsonObject body, string fromKey = "start_date", string toKey = "end_date")
     {
-        if (!DateTime.TryParseExact(Json.Str(body, "start_date"), "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out var from)
-            || !DateTime.TryParseExact(Json.Str(body, "end_date"), "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out var to))
+        if (!DateTime.TryParseExact(Json.Str(body, fromKey), "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out var from)
+            || !DateTime.TryParseExact(Json.Str(body, toKey), "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out var to))
             return null;
         return at => at >= from && at < to.AddDays(1);
     }

@@ -71,7 +71,7 @@ public sealed class Flights
     readonly Dictionary<string, List<Class>> classes = new();
     readonly List<List<Leg>> journeys = new();
     readonly Dictionary<string, Quote> quotes = new();
-    readonly object gate = new();
+    internal readonly object gate = new();
 
     /// <summary>Seats taken this run, by fare id.</summary>
     public readonly Dictionary<string, long> Booked = new();
@@ -149,7 +149,7 @@ public sealed class Flights
         rest.MapPost("/airlines/booking_issued", (HttpRequest req) => Handle(req, accounts, (body, account) => Book(body, account, accounts, true)));
     }
 
-    async Task<IResult> Handle(HttpRequest req, Accounts accounts, Func<JsonObject, Accounts.Account, IResult> route)
+    internal async Task<IResult> Handle(HttpRequest req, Accounts accounts, Func<JsonObject, Accounts.Account, IResult> route)
     {
         var body = await Json.ReadBody(req);
         if (body == null) return Json.Reply(400, "Format permintaan tidak valid", http: 400);
@@ -309,7 +309,7 @@ public sealed class Flights
     static bool Day(string text, out DateTime day) =>
         DateTime.TryParseExact(text, "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out day);
 
-    static string Time(DateTime t) => t.ToString("yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture);
+    internal static string Time(DateTime t) => t.ToString("yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture);
 
     long Rate(long fare, double rate) => (long)Math.Round(fare * rate);
 

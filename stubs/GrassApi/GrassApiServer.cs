@@ -15,6 +15,9 @@
 //   SubAgents.cs POST /rest/users/subagent[/registration|/configuration], /users/reset_device  (data/users.json)
 //   Flights.cs   GET  /rest/airports/..., POST /rest/airlines/{get_schedule,get_schedule_class,get_fare,booking,booking_issued}
 //                                                                       data/airports.json, data/flights.json
+//   FlightReports.cs POST /rest/airlines/{reports[/detail],issued,cancel_booking}, GET /airlines/receipt/{id}
+//                                                                       data/flight_transactions.json (into Flights' store)
+//   Sppd.cs      POST /rest/sppd/request                                data/sppd_requests.json
 //   Academy.cs   GET  /rest/exec?cbo_content=..., ?cbo_tools=...        data/academy.json
 //   News.cs      POST /rest/supports/news                               data/news.json
 //   Trains.cs    POST /rest/trains/..., GET /trains/receipt/{id}         data/trains.json
@@ -69,7 +72,10 @@ public static class GrassApiServer
         products.Map(rest);
         Registration.Map(rest, accounts, Json.Load("locations.json"));
         SubAgents.Map(rest, accounts);
-        new Flights(Json.Load("airports.json"), Json.Load("flights.json")).Map(rest, accounts);
+        var flights = new Flights(Json.Load("airports.json"), Json.Load("flights.json"));
+        flights.Map(rest, accounts);
+        new FlightReports(flights, accounts, Json.Load("flight_transactions.json")).Map(app, rest);
+        Sppd.Map(rest, accounts, Json.Load("sppd_requests.json"));
         News.Map(rest, accounts, Json.Load("news.json"));
         var academy = new Academy(Json.Load("academy.json"));
         Trains.Map(app, rest, accounts);

@@ -79,7 +79,7 @@ public sealed class Hotels
     }
 
     static string Day(DateTime d) => d.ToString("yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture);
-    static string Idr(long n) => "IDR " + n.ToString("N0", CultureInfo.GetCultureInfo("id-ID"));
+    internal static string Idr(long n) => "IDR " + n.ToString("N0", CultureInfo.GetCultureInfo("id-ID"));
 
     static bool Date(JsonObject body, string key, out DateTime date)
     {

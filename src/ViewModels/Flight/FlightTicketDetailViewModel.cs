@@ -106,7 +106,7 @@ namespace TorvoNex.ViewModels.Flight
         {
         }
 
-        public void OnNavigatedTo(INavigationParameters parameters)
+        public virtual void OnNavigatedTo(INavigationParameters parameters)
         {
             if (parameters.GetValue<ReportTransaction>(TRANSACTION_KEY) is ReportTransaction transaction)
                 ShowTransaction(transaction);

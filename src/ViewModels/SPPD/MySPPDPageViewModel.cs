@@ -12,7 +12,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Refit;
-using TorvoNex.Models.SPPD.SPPDModel;
+using static TorvoNex.Models.SPPD.SPPDModel;
 using TorvoNex.Utils;
 using Xamarin.Forms;
 

@@ -28,14 +28,15 @@ namespace TorvoNex.ViewModels.SPPD
     /// Backs the trip-request screen. It shows the flight legs and hotel stays of one request and
     /// opens the flight or hotel search for the item the user picks.
     /// </summary>
-    public class SppdAirlinePageViewModel : BindableBase, INavigatedAware
+    public class SppdAirlinePageViewModel : BindableBase, INavigatedAware, IDestructible
     {
         private readonly INavigationService _navigationService;
         private readonly IPageDialogService _dialogService;
 
         /// <summary>
-        /// Static, so it is shared by every instance of this view model. It holds the request's
-        /// first passenger, and the last screen to navigate in overwrites it.
+        /// Static, so the booking pages opened from here (FlightTravelerFillerViewModel) read it. It
+        /// holds the request's first passenger, and the last screen to navigate in overwrites it;
+        /// Destroy clears it when the page closes, so later bookings are not prefilled.
         /// </summary>
         public static SPPDModel.DinasPax paxes;
         public static readonly string SPPD_DETAIL = "sppd.detail";
@@ -102,14 +103,14 @@ namespace TorvoNex.ViewModels.SPPD
 
                 };
             }
-            // AirlineCode "*" is passed as is to the search model. ReturnDate is always copied,
-            // but FlightModes decides whether the search treats it as a round trip.
+            // AirlineCode "*" is passed as is to the search model. A one-way leg sends no return
+            // date.
             var search = new SearchDomestic(){ 
                 Origin = airline.Origin,
                 Destination = airline.Destination,
                 AirlineCode = "*",
                 DepartDate = airline.DepartureDate.DateTime, 
-                ReturnDate = airline.ReturnDate.DateTime,
+                ReturnDate = airline.IsRoundTrip ? airline.ReturnDate.DateTime : (DateTime?)null,
                 Flight = airline.IsRoundTrip ? FlightModes.RoundTrip : FlightModes.OneWay,
                 ClientId = Constants.ClientId,
                 Adult = 1,
@@ -154,8 +155,8 @@ namespace TorvoNex.ViewModels.SPPD
                 Adult = 1,
                 Child = 0,
                 Room = 1,
-                Checkin = hotel.Checkin.AddDays(20),
-                Checkout = hotel.Checkout.AddDays(20)
+                Checkin = hotel.Checkin,
+                Checkout = hotel.Checkout
             };
             Console.WriteLine("REQ: " + JsonConvert.SerializeObject(query));
             NavigationParameters navigate = new NavigationParameters();
@@ -176,6 +177,11 @@ namespace TorvoNex.ViewModels.SPPD
 
         public void OnNavigatedFrom(INavigationParameters parameters)
         {
+        }
+
+        public void Destroy()
+        {
+            paxes = null;
         }
 
         /// <summary>
