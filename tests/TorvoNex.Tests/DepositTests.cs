@@ -157,6 +157,6 @@ namespace TorvoNex.Tests
             Assert.Contains("Tambah saldo | Kredit: IDR 250.000 | IDR 1.750.000", rows[1]);
         }
 
-        static IEnumerable<Element> Tree(Element e) => new[] { e }.Concat(e.LogicalChildren.SelectMany(Tree));
+        internal static IEnumerable<Element> Tree(Element e) => new[] { e }.Concat(e.LogicalChildren.SelectMany(Tree));
     }
 }

@@ -1,6 +1,5 @@
 using System.Globalization;
 using System.Net.Http;
-using GrassApi;
 using Newtonsoft.Json.Linq;
 using Phone;
 using TorvoNex.Services;
@@ -82,9 +81,10 @@ namespace TorvoNex.Tests
 
         static bool Alerted(string message) => PhoneHost.RunUntil(() => LastAlert() == message, Wait);
 
-        long Balance()
+        /// <summary>The logged-in user's deposit, as the API stand-in tells it.</summary>
+        internal static long Balance()
         {
-            var request = new HttpRequestMessage(HttpMethod.Post, GrassApiServer.BaseUrl(Server) + "/deposits/balance") { Content = new StringContent("{}") };
+            var request = new HttpRequestMessage(HttpMethod.Post, Constants.API_ENDPOINT + "/deposits/balance") { Content = new StringContent("{}") };
             request.Headers.TryAddWithoutValidation("Authorization", PhoneHost.Run(() => Constants.Authorization));
             var reply = JObject.Parse(Http.Send(request).Content.ReadAsStringAsync().Result);
             return (long)decimal.Parse((string)reply["details"]["deposit"], CultureInfo.InvariantCulture);
