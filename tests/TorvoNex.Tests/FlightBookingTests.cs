@@ -1,6 +1,3 @@
-using System.Globalization;
-using System.Net.Http;
-using Newtonsoft.Json.Linq;
 using Phone;
 using TorvoNex.Services;
 using TorvoNex.ViewModels.Flight;
@@ -11,7 +8,6 @@ namespace TorvoNex.Tests
 {
     public class FlightBookingTests : PhoneTest
     {
-        static readonly HttpClient Http = new HttpClient();
 
         static void Tap(string text)
         {
@@ -77,17 +73,6 @@ namespace TorvoNex.Tests
             Screen.Type("Nomor Telepon", "081234567");
             Screen.Type("Email", "budi@mail.example");
             Tap("SIMPAN");
-        }
-
-        static bool Alerted(string message) => PhoneHost.RunUntil(() => LastAlert() == message, Wait);
-
-        /// <summary>The logged-in user's deposit, as the API stand-in tells it.</summary>
-        internal static long Balance()
-        {
-            var request = new HttpRequestMessage(HttpMethod.Post, Constants.API_ENDPOINT + "/deposits/balance") { Content = new StringContent("{}") };
-            request.Headers.TryAddWithoutValidation("Authorization", PhoneHost.Run(() => Constants.Authorization));
-            var reply = JObject.Parse(Http.Send(request).Content.ReadAsStringAsync().Result);
-            return (long)decimal.Parse((string)reply["details"]["deposit"], CultureInfo.InvariantCulture);
         }
 
         [Fact]

@@ -86,7 +86,7 @@ namespace TorvoNex.Tests
             Answer("ISSUED", "Ya");
             Assert.True(Shows("Label: ISSUED"));
             Assert.Equal("Tiket berhasil diterbitkan", LastAlert());
-            Assert.Equal(1500000 - 1300000, FlightBookingTests.Balance());
+            Assert.Equal(1500000 - 1300000, Balance());
             Assert.DoesNotContain("TIME LIMIT", Screen.Describe());
         }
 
@@ -99,7 +99,7 @@ namespace TorvoNex.Tests
             Assert.True(Shows("Label: CANCEL"));
             Assert.Equal("Booking berhasil dibatalkan", LastAlert());
             Assert.DoesNotContain("Button: ISSUED", Screen.Describe());
-            Assert.Equal(1500000, FlightBookingTests.Balance());
+            Assert.Equal(1500000, Balance());
         }
 
         [Fact]
@@ -171,7 +171,7 @@ namespace TorvoNex.Tests
             PhoneHost.Settle();
             Assert.Contains("Label: BOOKING", Screen.Describe());
             Assert.Contains("Button: ISSUED", Screen.Describe());
-            Assert.Equal(500000, FlightBookingTests.Balance());
+            Assert.Equal(500000, Balance());
         }
 
         [Fact]

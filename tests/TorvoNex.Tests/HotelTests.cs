@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
 using System.Net.Http;
-using System.Text;
-using GrassApi;
 using Phone;
 using TorvoNex.Models.APIModels.Hotel;
 using TorvoNex.ViewModels.Hotel;
@@ -60,15 +58,6 @@ namespace TorvoNex.Tests
             ChooseRoomAndGuest();
             Screen.Tap("ISSUED");
             Assert.True(PhoneHost.RunUntil(() => Screen.Describe().Contains("KOMISI MEMBER") && Screen.Describe().Contains("VB"), Wait));
-        }
-
-        long Balance()
-        {
-            using var http = new HttpClient();
-            var reply = http.PostAsync(GrassApiServer.BaseUrl(Server) + "/_stub/deposit",
-                new StringContent("{\"username\":\"budi\",\"amount\":0}", Encoding.UTF8, "application/json")).Result.Content.ReadAsStringAsync().Result;
-            return (long)decimal.Parse(System.Text.Json.JsonDocument.Parse(reply).RootElement.GetProperty("details").GetProperty("deposit").GetString(),
-                System.Globalization.CultureInfo.InvariantCulture);
         }
 
         [Fact]

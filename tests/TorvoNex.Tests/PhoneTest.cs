@@ -60,6 +60,20 @@ namespace TorvoNex.Tests
             return (TorvoNex.Views.Dashboard.DashboardTabbed)MainPageTop();
         }
 
+        /// <summary>Waits for an alert with this message.</summary>
+        protected static bool Alerted(string message) => PhoneHost.RunUntil(() => LastAlert() == message, Wait);
+
+        /// <summary>The logged-in user's deposit, as the API stand-in tells it.</summary>
+        protected static long Balance()
+        {
+            using var http = new System.Net.Http.HttpClient();
+            var request = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Post, TorvoNex.Services.Constants.API_ENDPOINT + "/deposits/balance")
+                { Content = new System.Net.Http.StringContent("{}") };
+            request.Headers.TryAddWithoutValidation("Authorization", PhoneHost.Run(() => TorvoNex.Services.Constants.Authorization));
+            var reply = Newtonsoft.Json.Linq.JObject.Parse(http.Send(request).Content.ReadAsStringAsync().Result);
+            return (long)decimal.Parse((string)reply["details"]["deposit"], System.Globalization.CultureInfo.InvariantCulture);
+        }
+
         /// <summary>Posts JSON to the API stand-in (its test helpers under /_stub); fails on an HTTP error.</summary>
         protected void PostToServer(string path, string json)
         {

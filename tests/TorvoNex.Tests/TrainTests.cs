@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using System.Net.Http;
 using System.Text.RegularExpressions;
 using GrassApi;
 using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
 using Phone;
 using Rg.Plugins.Popup.Services;
 using TorvoNex.Services;
@@ -65,16 +63,6 @@ namespace TorvoNex.Tests
             Assert.True(Shows("Label: " + seat));
             Tap(seat);
             Tap("SELESAI");
-        }
-
-        static bool Alerted(string message) => PhoneHost.RunUntil(() => LastAlert() == message, Wait);
-
-        long Balance()
-        {
-            var request = new HttpRequestMessage(HttpMethod.Post, GrassApiServer.BaseUrl(Server) + "/deposits/balance") { Content = new StringContent("{}") };
-            request.Headers.TryAddWithoutValidation("Authorization", PhoneHost.Run(() => Constants.Authorization));
-            var reply = JObject.Parse(Http.Send(request).Content.ReadAsStringAsync().Result);
-            return (long)decimal.Parse((string)reply["details"]["deposit"], CultureInfo.InvariantCulture);
         }
 
         [Fact]
