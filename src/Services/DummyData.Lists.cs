@@ -60,6 +60,16 @@ namespace TorvoNex.Services
                 "https://img.torvonex.example/motivasi/4.jpg",
             };
 
+            // TabHomePage's slide menu (HomeSlideMenu): the home page's own tiles, as a list.
+            SlideLeftMenus = new List<MenuCircle>
+            {
+                new MenuCircle { Id = 0, Title = "E-Kit", Description = "Materi pemasaran agen", Icon = "ic_ekit.png" },
+                new MenuCircle { Id = 1, Title = "CBO Academy", Description = "Belajar bisnis travel", Icon = "ic_cboacad.png" },
+                new MenuCircle { Id = 2, Title = "Produk", Description = "Produk untuk dijual", Icon = "ic_products.png" },
+                new MenuCircle { Id = 3, Title = "Travel", Description = "Pesawat, hotel dan kereta", Icon = "ic_flight_hotel.png" },
+                new MenuCircle { Id = 4, Title = "Contact Us", Description = "Hubungi layanan pelanggan", Icon = "ic_call_center.png" },
+            };
+
             // TabAssociatePageViewModel routes by Id.
             AssociateMenus = new List<MenuCircle>
             {

@@ -58,7 +58,7 @@ public sealed class Ppob
 
     static string Str(JsonObject o, string key) => o == null ? null : Json.Str(o, key);
 
-    static string Date(DateTime d) => d.ToString("yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture);
+    static string Date(DateTime d) => d.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
 
     public void Map(RouteGroupBuilder rest)
     {

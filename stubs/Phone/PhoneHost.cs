@@ -17,7 +17,7 @@ namespace Phone
         {
             public TimeSpan Due, Interval;
             public Func<bool> Callback;
-            public bool Counts; // Settle waits for it; false for the animation ticker and once a timer repeats
+            public bool Counts; // Settle waits for it; false for the animation ticker, timers longer than TimerHorizon and once a timer repeats
             public int Generation;
         }
 
@@ -46,7 +46,7 @@ namespace Phone
         static MainContext _context = new MainContext(0);
         static TimeSpan _lastActivity;
 
-        /// <summary>Settle also waits for a timer's first firing within this time (the app uses 2-second one-shots); repeating timers run but are not waited for.</summary>
+        /// <summary>Settle also waits for the first firing of a timer set to this time or less (the app uses 2-second one-shots); repeating and longer timers run but are not waited for.</summary>
         public static TimeSpan TimerHorizon { get; set; } = TimeSpan.FromSeconds(3);
 
         /// <summary>Unhandled exceptions of main-thread work (a real phone would crash); also printed.</summary>
@@ -71,7 +71,7 @@ namespace Phone
         }
 
         /// <summary>Calls back on the main thread after each interval while the callback returns true (Device.StartTimer).</summary>
-        public static void StartTimer(TimeSpan interval, Func<bool> callback) => AddTimer(interval, callback, true);
+        public static void StartTimer(TimeSpan interval, Func<bool> callback) => AddTimer(interval, callback, interval <= TimerHorizon);
 
         internal static void AddTimer(TimeSpan interval, Func<bool> callback, bool counts)
         {
@@ -87,6 +87,7 @@ namespace Phone
 
         public static T Run<T>(Func<T> func)
         {
+            bool outer = !OnMainThread;
             lock (Gate)
             {
                 var old = SynchronizationContext.Current;
@@ -95,8 +96,30 @@ namespace Phone
                 finally
                 {
                     ShowPages();
+                    if (outer) SendLifecycle();
                     SynchronizationContext.SetSynchronizationContext(old);
                 }
+            }
+        }
+
+        static List<Page> _onScreen = new List<Page>();
+
+        /// <summary>
+        /// As a platform's renderers do: Disappearing on the pages that left the screen (a pop, a push
+        /// over them, another tab, a modal page, a new MainPage), then Appearing on those that came
+        /// on it, until the screen stays. Popups are the Rg stand-in's.
+        /// </summary>
+        static void SendLifecycle()
+        {
+            for (int round = 0; round < 10; round++)
+            {
+                var shown = Screen.Chain(out _);
+                var gone = _onScreen.Where(p => !shown.Contains(p)).Reverse().ToList();
+                var come = shown.Where(p => !_onScreen.Contains(p)).ToList();
+                if (gone.Count == 0 && come.Count == 0) return;
+                _onScreen = shown;
+                foreach (var page in gone) page.SendDisappearing();
+                foreach (var page in come) page.SendAppearing();
             }
         }
 
@@ -235,6 +258,7 @@ namespace Phone
                 Work.Clear();
                 Timers.Clear();
                 _context = new MainContext(_context.Generation + 1);
+                _onScreen = new List<Page>();
             }
             (Xamarin.Forms.Internals.Ticker.Default as PhoneTicker)?.Rearm();
             Run(() => Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAllAsync(false));

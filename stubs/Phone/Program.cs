@@ -1,6 +1,6 @@
 // The phone stand-in (a device): the console program. It starts the TorvoNex app on the phone,
 // prints the screen, then reads commands from standard input, one a line:
-//   tap <text> | type <field name or placeholder> <text> | back | alert <answer>
+//   tap <text> [#n] | type <field name, placeholder or kind> [#n] <text> | back | alert <answer>
 //   push <key=value ...> | scroll | screen | quit
 // and after each one lets the app settle and prints the screen again. --offline: no internet.
 // It starts the API server stand-in (stubs/GrassApi) in-process first.
@@ -11,7 +11,7 @@ namespace Phone
 {
     static class Program
     {
-        const string Help = "[phone] commands: tap <text>, type <field> <text>, back, alert <answer>, push <key=value ...>, scroll, screen, quit";
+        const string Help = "[phone] commands: tap <text> [#n], type <field> [#n] <text>, back, alert <answer>, push <key=value ...>, scroll, screen, quit";
 
         static int Main(string[] args)
         {

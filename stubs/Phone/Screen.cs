@@ -39,14 +39,14 @@ namespace Phone
             return chain.Count > 0 ? chain[chain.Count - 1] : null;
         });
 
-        /// <summary>Taps the visible element showing this text (or with this x:Name); tells what happened.</summary>
+        /// <summary>Taps the visible element showing this text (or with this x:Name, or of this kind); "text #n" takes the n-th in screen order; tells what happened.</summary>
         public static string Tap(string text) => PhoneHost.Run(() =>
         {
             if (string.IsNullOrWhiteSpace(text)) throw new ArgumentException("Tap what? Give the text on the screen.");
             var items = Items();
+            int n = Nth(ref text);
             var key = Norm(text);
-            var hit = items.FirstOrDefault(i => i.Tap != null && i.Keys.Any(k => Norm(k) == key))
-                   ?? items.FirstOrDefault(i => i.Tap != null && i.Keys.Any(k => Norm(k).Contains(key)));
+            var hit = Match(items.Where(i => i.Tap != null), key, n);
             if (hit != null)
             {
                 Said("tap " + hit.Line.Trim());
@@ -67,12 +67,13 @@ namespace Phone
         public static string Type(string nameOrPlaceholder, string text) => PhoneHost.Run(() =>
         {
             var items = Items();
+            int n = Nth(ref nameOrPlaceholder);
             var key = Norm(nameOrPlaceholder);
             var fields = items.Where(i => IsField(i.Element)).ToList();
-            var element = FindName(items, nameOrPlaceholder) as Element;
+            var element = n == 1 ? FindName(items, nameOrPlaceholder) as Element : null;
             if (element == null || !fields.Any(f => f.Element == element))
-                element = (fields.FirstOrDefault(i => i.Keys.Any(k => Norm(k) == key))
-                        ?? fields.FirstOrDefault(i => i.Keys.Any(k => Norm(k).Contains(key))))?.Element;
+                element = Match(fields, key, n)?.Element;
+            if (element is VisualElement { IsEnabled: false }) return Said("nothing happens: the field is disabled");
             bool on = new[] { "on", "true", "yes", "1" }.Contains(text.Trim().ToLowerInvariant());
             switch (element)
             {
@@ -96,9 +97,28 @@ namespace Phone
             return Said($"type {nameOrPlaceholder}: {text}");
         });
 
-        /// <summary>Whether a field with exactly this x:Name, placeholder or title is on the screen.</summary>
+        /// <summary>Whether a field with exactly this x:Name, placeholder, title or kind ("… #n": n of them) is on the screen.</summary>
         public static bool HasField(string nameOrPlaceholder) => PhoneHost.Run(() =>
-            Items().Any(i => IsField(i.Element) && i.Keys.Any(k => Norm(k) == Norm(nameOrPlaceholder))));
+        {
+            int n = Nth(ref nameOrPlaceholder);
+            return Items().Count(i => IsField(i.Element) && i.Keys.Any(k => Norm(k) == Norm(nameOrPlaceholder))) >= n;
+        });
+
+        /// <summary>The n of a trailing " #n" (taken off the text), else 1.</summary>
+        static int Nth(ref string text)
+        {
+            var m = Regex.Match(text ?? "", @"^(.*?)\s+#(\d+)$");
+            if (!m.Success) return 1;
+            text = m.Groups[1].Value;
+            return int.Parse(m.Groups[2].Value);
+        }
+
+        /// <summary>The n-th item with this key, else the n-th whose key holds it, in screen order.</summary>
+        static Item Match(IEnumerable<Item> items, string key, int n)
+        {
+            var exact = items.Where(i => i.Keys.Any(k => Norm(k) == key)).ToList();
+            return (exact.Count > 0 ? exact : items.Where(i => i.Keys.Any(k => Norm(k).Contains(key))).ToList()).ElementAtOrDefault(n - 1);
+        }
 
         static bool IsField(Element e) => e is InputView || e is Picker || e is DatePicker || e is TimePicker || e is Switch
             || e is CheckBox || e is Stepper || e is Slider || e is TorvoNex.Controls.CalenderView;
@@ -186,7 +206,7 @@ namespace Phone
         }
 
         /// <summary>The pages from the modal or main page down to the one shown.</summary>
-        static List<Page> Chain(out bool modal)
+        internal static List<Page> Chain(out bool modal)
         {
             var chain = new List<Page>();
             var app = Application.Current;
@@ -240,6 +260,13 @@ namespace Phone
                             return "activated";
                         } });
             }
+            // An open slide menu (SlideOverKit) lies over the page.
+            if (shown is SlideOverKit.MenuContainerPage { SlideMenu: { IsShown: true } menu })
+            {
+                items.Add(new Item { Line = "Menu:", Element = menu });
+                Walk(menu, items, "  ");
+                return items;
+            }
             if (NavigationPage.GetTitleView(shown) is View titleView)
                 Walk(titleView, items, "");
             foreach (var child in shown.LogicalChildren.ToList())
@@ -252,8 +279,34 @@ namespace Phone
         static string PageName(Page page) =>
             (string.IsNullOrEmpty(page.Title) ? "" : page.Title + " ") + "(" + page.GetType().Name + ")";
 
-        static void Add(List<Item> items, string line, Element element, Func<string> tap, params string[] keys) =>
-            items.Add(new Item { Line = line, Element = element, Tap = tap, Keys = keys.Where(k => !string.IsNullOrEmpty(k)).ToArray() });
+        /// <summary>Adds a line; a field with no name, placeholder or title is reached by its kind (DatePicker, Slider, CheckBox, ...).</summary>
+        static void Add(List<Item> items, string line, Element element, Func<string> tap, params string[] keys)
+        {
+            keys = keys.Where(k => !string.IsNullOrEmpty(k)).ToArray();
+            if (keys.Length == 0 && IsField(element)) keys = new[] { Kind(element) };
+            items.Add(new Item { Line = line, Element = element, Tap = tap, Keys = keys });
+        }
+
+        /// <summary>The Xamarin.Forms type an element is (DatePicker for the app's DatePickerBorderless).</summary>
+        static string Kind(Element e)
+        {
+            var type = e.GetType();
+            while (type.Namespace != "Xamarin.Forms") type = type.BaseType;
+            return type.Name;
+        }
+
+        /// <summary>The last part of an image's file or address.</summary>
+        static string FileName(ImageSource source) =>
+            source is FileImageSource file ? file.File?.Split('/', '\\').Last()
+            : source is UriImageSource uri ? uri.Uri?.Segments.Last()
+            : null;
+
+        /// <summary>Whether the view shows a text (a label's or a button's) anywhere inside it.</summary>
+        static bool ShowsText(Element e) =>
+            !(e is VisualElement { IsVisible: false })
+            && (e is Label label && !string.IsNullOrWhiteSpace(label.Text ?? label.FormattedText?.ToString())
+                || e is Button button && !string.IsNullOrWhiteSpace(button.Text)
+                || e.LogicalChildren.Any(ShowsText));
 
         static string Name(string shown, Element e) => !string.IsNullOrEmpty(shown) ? shown : e.StyleId;
 
@@ -316,7 +369,7 @@ namespace Phone
                         picker, null, picker.Title, picker.StyleId);
                     return;
                 case DatePicker date:
-                    Add(items, $"{indent}Date{Bracket(date.StyleId)}: {date.Date:yyyy-MM-dd}", date, null, date.StyleId);
+                    Add(items, $"{indent}DatePicker{Bracket(date.StyleId)}: {date.Date:yyyy-MM-dd}", date, null, date.StyleId);
                     return;
                 case TimePicker time:
                     Add(items, $"{indent}Time{Bracket(time.StyleId)}: {time.Time:hh\\:mm}", time, null, time.StyleId);
@@ -329,6 +382,13 @@ namespace Phone
                     return;
                 case TorvoNex.Controls.CalenderView calendar:
                     Add(items, $"{indent}Calendar{Bracket(calendar.StyleId)}: {calendar.CurrentSelected:yyyy-MM-dd}", calendar, null, calendar.StyleId);
+                    return;
+                case Image image:
+                    // An image that a tap reaches: its own gesture, or that of the nearest container
+                    // around it when that shows no text (a label would be tapped instead).
+                    if (TapGesture(image, out var holder) is Func<string> tapImage && (holder == image || !ShowsText(holder))
+                        && FileName(image.Source) is string file)
+                        Add(items, indent + "Image: " + file, image, tapImage, file);
                     return;
                 case ActivityIndicator spinner:
                     if (spinner.IsRunning) Add(items, indent + "Busy", spinner, null);

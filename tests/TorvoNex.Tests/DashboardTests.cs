@@ -20,6 +20,7 @@ namespace TorvoNex.Tests
             Assert.Equal("Budi Santoso", LabelText(home, "tutname"));
             Assert.Equal("Agen", LabelText(home, "tutrole"));
             Assert.Equal("Saldo Rp 1.500.000", LabelText(home, "tutsaldo"));
+            Assert.Equal("ver: " + Constants.AppVersion, LabelText(home, "VersiApp"));
         }
 
         [Fact]

@@ -66,9 +66,8 @@ namespace TorvoNex.Tests
             Screen.Back();
             Screen.Back();
             PhoneHost.Settle();
-            Screen.Tap("Deposit");
-            Screen.Tap("tutTabDepositRefress");
-            Assert.True(PhoneHost.RunUntil(() => Screen.Describe().Contains("1.478.400"), Wait));
+            Screen.Tap("refresh.png");
+            Assert.True(PhoneHost.RunUntil(() => Screen.Describe().Contains("Label: Saldo Rp 1.478.400"), Wait));
         }
 
         [Fact]

@@ -131,7 +131,7 @@ namespace TorvoNex.Tests
             Screen.Back();
             Screen.Back();
             PhoneHost.Settle();
-            Assert.Equal("Label: Madu Hutan Sumbawa 250 ml", Badge());
+            Assert.Equal("Image: ic_cart.png", Badge());
             Screen.Back();
             PhoneHost.Settle();
             Screen.Tap("Deposit");

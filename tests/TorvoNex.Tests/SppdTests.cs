@@ -58,6 +58,15 @@ namespace TorvoNex.Tests
             Assert.Equal(("CGK", "DPS", FlightModes.OneWay, DateTime.Today.AddDays(4), 1L), (search.Origin, search.Destination, search.Flight, search.DepartDate, search.Adult));
             Assert.Null(search.ReturnDate);
             Assert.Equal("Maya Anggraini", SppdAirlinePageViewModel.paxes.FullName);
+
+            foreach (var step in new[] { "Lion Air", "LANJUTKAN", "Dewasa 1" })
+            {
+                Assert.True(Shows(step));
+                Screen.Tap(step);
+            }
+            Assert.True(Shows("Entry[NIP]: TNX-00015"));
+            Screen.Type("Nama Lengkap", "Budi");
+            Assert.Contains("Entry[Nama Lengkap]: Maya Anggraini", Screen.Describe());
         }
 
         [Fact]

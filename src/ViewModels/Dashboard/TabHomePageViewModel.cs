@@ -24,7 +24,7 @@ namespace TorvoNex.ViewModels.Dashboard
     {
         private readonly INavigationService _navigationService;
         private readonly IPageDialogService _dialogService;
-        private List<SpecialOffer> _specialOffers;
+        private List<SpecialOffer> _specialOffers = new List<SpecialOffer>();
         private int _bannerPos;
 
         public TabHomePageViewModel(INavigationService navigationService, IPageDialogService dialogService)

@@ -138,6 +138,8 @@ namespace TorvoNex.ViewModels.Flight
                 // equals ROLE_OPERATOR.
                 IsSppdEnable = App.IsSppdAvailable && Constants.Me.Role.Equals(SppdUserType.ROLE_OPERATOR);
             }
+            // FlightTraveler raises no change: the form reads the birth date and SPPD fields set above.
+            RaisePropertyChanged(nameof(CurrentTraveler));
         }
 
         public bool IsEnableEditing
