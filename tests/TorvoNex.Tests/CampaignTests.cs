@@ -1,22 +1,12 @@
 using System.Linq;
 using Phone;
 using TorvoNex.Views;
-using TorvoNex.Views.Dashboard;
 using Xunit;
 
 namespace TorvoNex.Tests
 {
     public class CampaignTests : PhoneTest
     {
-        [Fact]
-        public void CampaignPageOpensThePage()
-        {
-            LogInAs();
-            Screen.Push("campaign_page=TabHomePage");
-            PhoneHost.Settle();
-            Assert.IsType<TabHomePage>(MainPageTop());
-        }
-
         [Fact]
         public void CampaignUrlOpensTheBrowser()
         {

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using Phone;
 using TorvoNex.Views.Deposite;
@@ -10,8 +9,6 @@ namespace TorvoNex.Tests
 {
     public class DepositTests : PhoneTest
     {
-        static bool Shows(string text) => PhoneHost.RunUntil(() => Screen.Describe().Contains(text), Wait);
-
         /// <summary>Logs in and opens the Deposit tab with its tour closed.</summary>
         static void OpenDepositTab()
         {
@@ -156,7 +153,5 @@ namespace TorvoNex.Tests
             Assert.Contains("Tambah saldo | Debit: IDR 50.000 | IDR 1.700.000", rows[0]);
             Assert.Contains("Tambah saldo | Kredit: IDR 250.000 | IDR 1.750.000", rows[1]);
         }
-
-        internal static IEnumerable<Element> Tree(Element e) => new[] { e }.Concat(e.LogicalChildren.SelectMany(Tree));
     }
 }

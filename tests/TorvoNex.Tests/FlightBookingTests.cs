@@ -8,15 +8,6 @@ namespace TorvoNex.Tests
 {
     public class FlightBookingTests : PhoneTest
     {
-
-        static void Tap(string text)
-        {
-            Screen.Tap(text);
-            PhoneHost.Settle();
-        }
-
-        static bool Shows(string text) => PhoneHost.RunUntil(() => Screen.Describe().Contains(text), Wait);
-
         /// <summary>Searches CGK to DPS (or CGK to SIN) for this many adults on the flight search form.</summary>
         static void SearchFlights(int adults = 1, bool intl = false, bool roundTrip = false)
         {

@@ -15,10 +15,6 @@ namespace TorvoNex.Tests
     /// </summary>
     public class FlightReportTests : PhoneTest
     {
-        static bool Shows(string text) => PhoneHost.RunUntil(() => Screen.Describe().Contains(text), Wait);
-
-        static string[] Rows() => Screen.Describe().Split('\n').Where(l => l.StartsWith("Row: ")).ToArray();
-
         /// <summary>Laporan, Pesawat, its tour closed, once the rows are in.</summary>
         static void OpenReport()
         {
@@ -136,7 +132,7 @@ namespace TorvoNex.Tests
         public void ANewDariReloadsAfterThePauseDroppingOlderRows()
         {
             OpenReport();
-            PhoneHost.Run(() => DepositTests.Tree(MainPageTop()).OfType<DatePicker>().First().Date = DateTime.Today.AddDays(-1));
+            PhoneHost.Run(() => Tree(MainPageTop()).OfType<DatePicker>().First().Date = DateTime.Today.AddDays(-1));
             Assert.Contains("GAZRTD", Screen.Describe());
             Assert.True(PhoneHost.RunUntil(() => !Screen.Describe().Contains("GAZRTD"), Wait));
             Assert.Contains("JTKWRB", Rows()[0]);

@@ -12,8 +12,6 @@ namespace TorvoNex.Tests
 {
     public class HotelTests : PhoneTest
     {
-        static string[] Rows() => Screen.Describe().Split('\n').Where(l => l.StartsWith("Row: ")).ToArray();
-
         static string Day(int fromToday) => DateTime.Today.AddDays(fromToday).ToString("ddd, dd MMM yyyy");
 
         static void Settled(string action) => Assert.True(PhoneHost.Settle(), action);

@@ -27,6 +27,8 @@ namespace TorvoNex.Tests
             Environment.SetEnvironmentVariable("TORVONEX_NETWORK", null);
             if (File.Exists(PhoneHost.PropertiesFile))
                 File.Delete(PhoneHost.PropertiesFile);
+            // As in a new process: no SPPD passenger left by an earlier test's request page.
+            ViewModels.SPPD.SppdAirlinePageViewModel.paxes = null;
         }
 
         protected static App StartApp()
@@ -59,6 +61,23 @@ namespace TorvoNex.Tests
             PhoneHost.Run(() => Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAllAsync());
             return (TorvoNex.Views.Dashboard.DashboardTabbed)MainPageTop();
         }
+
+        /// <summary>Waits until the screen shows this text.</summary>
+        protected static bool Shows(string text) => PhoneHost.RunUntil(() => Screen.Describe().Contains(text), Wait);
+
+        /// <summary>Taps and lets the app settle.</summary>
+        protected static void Tap(string text)
+        {
+            Screen.Tap(text);
+            PhoneHost.Settle();
+        }
+
+        /// <summary>The list rows on the screen.</summary>
+        protected static string[] Rows() => Screen.Describe().Split('\n').Where(l => l.StartsWith("Row: ")).ToArray();
+
+        /// <summary>The element and everything inside it.</summary>
+        protected static System.Collections.Generic.IEnumerable<Xamarin.Forms.Element> Tree(Xamarin.Forms.Element e) =>
+            new[] { e }.Concat(e.LogicalChildren.SelectMany(Tree));
 
         /// <summary>Waits for an alert with this message.</summary>
         protected static bool Alerted(string message) => PhoneHost.RunUntil(() => LastAlert() == message, Wait);

@@ -10,23 +10,15 @@ namespace TorvoNex.Tests
 {
     public class ProductTests : PhoneTest
     {
-        static void Tap(string text)
-        {
-            Screen.Tap(text);
-            PhoneHost.Settle();
-        }
-
         static string[] Lines() => Screen.Describe().Split('\n');
 
         /// <summary>The line under the title view's "SAP Product": the cart badge while it shows.</summary>
         static string Badge() => Lines()[Lines().ToList().IndexOf("Label: SAP Product") + 1];
 
-        static IEnumerable<Element> All(Element e) => new[] { e }.Concat(e.LogicalChildren.SelectMany(All));
-
         /// <summary>BELI on the tile of this product.</summary>
         static void Buy(string product)
         {
-            PhoneHost.Run(() => All(MainPageTop()).OfType<Button>()
+            PhoneHost.Run(() => Tree(MainPageTop()).OfType<Button>()
                 .Single(b => b.Text == "BELI" && ((ProductItem)b.BindingContext).Name == product).SendClicked());
             PhoneHost.Settle();
         }
@@ -82,7 +74,7 @@ namespace TorvoNex.Tests
         {
             OpenShop();
             Assert.Contains("Label: Kopi Gayo Arabika 200 g", Lines());
-            var opacity = PhoneHost.Run(() => All(MainPageTop()).OfType<Frame>()
+            var opacity = PhoneHost.Run(() => Tree(MainPageTop()).OfType<Frame>()
                 .Where(f => f.BindingContext is ProductItem).ToDictionary(f => ((ProductItem)f.BindingContext).Id, f => f.Opacity));
             Assert.Equal(new Dictionary<long, double> { [1] = 1, [2] = 1, [3] = 0.5 }, opacity);
 

@@ -17,8 +17,6 @@ namespace TorvoNex.Tests
     /// </summary>
     public class SppdTests : PhoneTest
     {
-        static bool Shows(string text) => PhoneHost.RunUntil(() => Screen.Describe().Contains(text), Wait);
-
         /// <summary>rina's MySPPDPage through the campaign push, then the request's page.</summary>
         static void OpenRequest(string number = null)
         {

@@ -30,14 +30,6 @@ namespace TorvoNex.Tests
             return PhoneHost.Run(() => (TrainSearchPageViewModel)MainPageTop().BindingContext);
         }
 
-        static void Tap(string text)
-        {
-            Screen.Tap(text);
-            PhoneHost.Settle();
-        }
-
-        static bool Shows(string text) => PhoneHost.RunUntil(() => Screen.Describe().Contains(text), Wait);
-
         static T Top<T>() => PhoneHost.Run(() => (T)MainPageTop().BindingContext);
 
         /// <summary>Searches and takes the first row showing this text.</summary>
