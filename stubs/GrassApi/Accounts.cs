@@ -2,8 +2,7 @@
 //
 // data/users.json: {"users": [{"password": "...", "deposit": 1500000, "user": {<User as the app reads
 // it, without "deposit">}}]}. "deposit" is a whole number of rupiah; it is sent as "1500000.00", the
-// form the app's DepositTotal parses. A user whose "suspended" is "1" cannot log in; a user's
-// "upline" is the id of another user.
+// form the app's DepositTotal parses. A user's "upline" is the id of another user.
 //
 // Logins (username, client pair, access and refresh tokens, their expiries) outlive a run: they are
 // kept in torvonex-grassapi/logins.json under the system's temporary folder, read when Accounts is

@@ -2,13 +2,13 @@
 //
 // GET  /rest/get_token   -> LoginModel with details.token of a new guest token (it is remembered for an
 //                           hour and lets one login through) and the client pair the session will keep.
-// POST /rest/get_access  body UserLogin; grant_type "login"/"refresh_token" or 0/1 (the app's enum).
+// POST /rest/get_access  body UserLogin; grant_type "login"/"refresh_token".
 //   login:          "Authorization: Bearer <guest token>", username, password.
-//                   -> 200 details{token, user, upline, banners}; wrong or unknown credentials -> 400
+//                   -> 200 details{token, user}; wrong or unknown credentials -> 400
 //                   "Username atau password salah"; unknown guest token -> 401.
 //   refresh_token:  client_id, client_secret, refresh_token of a session (Authorization not needed).
 //                   -> 200 with new tokens and the same user; unknown, used or expired refresh token ->
-//                   401 "Sesi anda telah kadaluarsa, silakan login kembali"; other client pair -> 400.
+//                   401 "Sesi anda telah kadaluarsa, silakan login kembali".
 // POST /rest/_stub/expire {username}  test helper: ends the user's sessions.
 
 using System.Text.Json.Nodes;
@@ -19,7 +19,7 @@ public static class Auth
 {
     const string Expired = "Sesi anda telah kadaluarsa, silakan login kembali";
 
-    public static void Map(RouteGroupBuilder rest, Accounts accounts, Banners banners)
+    public static void Map(RouteGroupBuilder rest, Accounts accounts)
     {
         rest.MapGet("/get_token", () =>
         {
@@ -40,15 +40,12 @@ public static class Auth
         rest.MapPost("/get_access", async (HttpRequest req) =>
         {
             var body = await Json.ReadBody(req);
-            if (body == null) return Json.Reply(400, "Format permintaan tidak valid", http: 400);
             switch (Json.Str(body, "grant_type")?.Trim().ToLowerInvariant())
             {
                 case "login":
-                case "0":
-                    return Login(accounts, banners, Json.Bearer(req), body);
+                    return Login(accounts, Json.Bearer(req), body);
                 case "refresh_token":
-                case "1":
-                    return Refresh(accounts, banners, body);
+                    return Refresh(accounts, body);
                 default:
                     return Json.Reply(400, "grant_type tidak dikenal");
             }
@@ -63,7 +60,7 @@ public static class Auth
         });
     }
 
-    static IResult Login(Accounts accounts, Banners banners, string bearer, JsonObject body)
+    static IResult Login(Accounts accounts, string bearer, JsonObject body)
     {
         var guest = accounts.FindGuest(bearer);
         if (guest == null) return Json.Reply(401, "Token tidak valid, silakan ulangi login");
@@ -75,26 +72,21 @@ public static class Auth
         var account = accounts.Find(username);
         if (account == null || account.Password != password)
             return Json.Reply(400, "Username atau password salah");
-        if ((string)account.User["suspended"] == "1")
-            return Json.Reply(400, "Akun anda sedang ditangguhkan, silakan hubungi upline anda");
 
-        return SessionReply(accounts, banners, accounts.Login(account, guest), "Login berhasil");
+        return SessionReply(accounts, accounts.Login(account, guest), "Login berhasil");
     }
 
-    static IResult Refresh(Accounts accounts, Banners banners, JsonObject body)
+    static IResult Refresh(Accounts accounts, JsonObject body)
     {
         var session = accounts.FindByRefresh(Json.Str(body, "refresh_token"));
         if (session == null) return Json.Reply(401, Expired);
-        if (session.ClientId != Json.Str(body, "client_id") || session.ClientSecret != Json.Str(body, "client_secret"))
-            return Json.Reply(400, "Client id atau client secret tidak valid");
 
         accounts.Renew(session);
-        return SessionReply(accounts, banners, session, "Token berhasil diperbarui");
+        return SessionReply(accounts, session, "Token berhasil diperbarui");
     }
 
-    static IResult SessionReply(Accounts accounts, Banners banners, Accounts.Session s, string message)
+    static IResult SessionReply(Accounts accounts, Accounts.Session s, string message)
     {
-        var upline = accounts.FindById((string)s.Account.User["upline"]);
         return Json.Reply(200, message, new
         {
             token = new
@@ -107,13 +99,6 @@ public static class Auth
                 client_secret = s.ClientSecret,
             },
             user = accounts.UserJson(s.Account),
-            upline = upline == null ? null : new
-            {
-                nama = (string)upline.User["name"],
-                email = (string)upline.User["email"],
-                phone = (string)upline.User["phone"],
-            },
-            banners = banners.ForLogin(),
         });
     }
 }

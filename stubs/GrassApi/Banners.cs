@@ -3,8 +3,7 @@
 // data/banners.json: {"banners": [{"id", "photo", "description", "link", "status" (1 shown, 0 hidden),
 // "created_at" "yyyy-MM-dd HH:mm"}]}.
 // GET /rest/exec?banner=<anything> -> SpecialOfferModel: 200 details[{id, photo, description, link}] of
-//     the shown banners. The login reply carries the same banners as details.banners in the shape of
-//     the app's Banner (id, file_name, url_banner, status, created_at).
+//     the shown banners.
 
 using System.Text.Json.Nodes;
 
@@ -27,14 +26,4 @@ public sealed class Banners
             description = (string)b["description"],
             link = (string)b["link"],
         }).ToList());
-
-    public object ForLogin() =>
-        shown.Select(b => new
-        {
-            id = (long)b["id"],
-            file_name = Path.GetFileName(new Uri((string)b["photo"]).AbsolutePath),
-            url_banner = (string)b["photo"],
-            status = (long)b["status"],
-            created_at = (string)b["created_at"],
-        }).ToList();
 }

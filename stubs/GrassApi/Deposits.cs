@@ -69,7 +69,6 @@ public static class Deposits
         async Task<(Accounts.Account, JsonObject, IResult)> Open(HttpRequest req)
         {
             var body = await Json.ReadBody(req);
-            if (body == null) return (null, null, Json.Reply(400, "Format permintaan tidak valid", http: 400));
             var session = accounts.FindByAccess(Json.Bearer(req));
             if (session == null) return (null, null, Json.Reply(401, "Sesi anda telah kadaluarsa, silakan login kembali"));
             return (session.Account, body, null);
@@ -150,7 +149,6 @@ public static class Deposits
         rest.MapPost("/_stub/topup/accept", async (HttpRequest req) =>
         {
             var body = await Json.ReadBody(req);
-            if (body == null) return Json.Reply(400, "Format permintaan tidak valid", http: 400);
             lock (tickets)
             {
                 var ticket = tickets.FirstOrDefault(t => t.Id.ToString() == Json.Str(body, "ticket_id"));
@@ -165,7 +163,6 @@ public static class Deposits
 
         rest.MapPost("/deposits/balance", async (HttpRequest req) =>
         {
-            if (await Json.ReadBody(req) == null) return Json.Reply(400, "Format permintaan tidak valid", http: 400);
             var session = accounts.FindByAccess(Json.Bearer(req));
             if (session == null) return Json.Reply(401, "Sesi anda telah kadaluarsa, silakan login kembali");
             return Json.Reply(200, "Saldo deposit", new { deposit = Accounts.FormatDeposit(accounts.Balance(session.Account)) });
@@ -174,7 +171,6 @@ public static class Deposits
         rest.MapPost("/_stub/deposit", async (HttpRequest req) =>
         {
             var body = await Json.ReadBody(req);
-            if (body == null) return Json.Reply(400, "Format permintaan tidak valid", http: 400);
             var account = accounts.Find(Json.Str(body, "username"));
             if (account == null) return Json.Reply(404, "User tidak ditemukan", http: 404);
             if (!long.TryParse(Json.Str(body, "amount"), System.Globalization.NumberStyles.AllowLeadingSign,

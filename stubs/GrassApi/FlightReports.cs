@@ -102,7 +102,6 @@ public sealed class FlightReports
             return Json.Reply(400, "Saldo tidak mencukupi");
         t["status"] = "issued";
         t.Remove("expired");
-        t["updated_at"] = Flights.Time(DateTime.Now);
         return Json.Reply(200, "Tiket berhasil diterbitkan");
     }
 
@@ -111,7 +110,6 @@ public sealed class FlightReports
         if (Mine(body, account) is not JsonObject t) return NotFound();
         if (!Open(t)) return Json.Reply(400, "Booking tidak dapat dibatalkan");
         t["status"] = "cancel";
-        t["updated_at"] = Flights.Time(DateTime.Now);
         return Json.Reply(200, "Booking berhasil dibatalkan");
     }
 

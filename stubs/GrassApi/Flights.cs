@@ -110,7 +110,6 @@ public sealed class Flights
         rest.MapPost("/airlines/get_schedule", async (HttpRequest req) =>
         {
             var body = await Json.ReadBody(req);
-            if (body == null) return Json.Reply(400, "Format permintaan tidak valid", http: 400);
             if (accounts.FindByAccess(Json.Bearer(req)) == null) return Json.Reply(401, "Sesi anda telah kadaluarsa, silakan login kembali");
             string ac = Json.Str(body, "ac"), org = Json.Str(body, "org"), des = Json.Str(body, "des");
             bool roundTrip = Json.Str(body, "flight") == "R";
@@ -152,7 +151,6 @@ public sealed class Flights
     internal async Task<IResult> Handle(HttpRequest req, Accounts accounts, Func<JsonObject, Accounts.Account, IResult> route)
     {
         var body = await Json.ReadBody(req);
-        if (body == null) return Json.Reply(400, "Format permintaan tidak valid", http: 400);
         var session = accounts.FindByAccess(Json.Bearer(req));
         if (session == null) return Json.Reply(401, "Sesi anda telah kadaluarsa, silakan login kembali");
         lock (gate) return route(body, session.Account);
@@ -270,37 +268,23 @@ public sealed class Flights
         var now = DateTime.Now;
         var status = issued ? "issued" : "booking";
         var userId = (long)account.User["id"];
-        object Booking(List<Picked> picked, string direction, int n)
+        object Booking(List<Picked> picked, string direction) => new
         {
-            var (total, nt, _) = Price(picked, q.Adt, q.Chd, q.Inf);
-            return new
+            itineraries = picked.Select(p => new
             {
-                id = id * 10 + n, airlines_transaction_id = id, airlines_code = picked[0].Leg.Ac,
-                origin = picked[0].Leg.Org, destination = picked[^1].Leg.Des, paxpaid = total, status, nta = nt, nra = total - nt, pr = 0,
-                departure_date = direction == "d" ? picked[0].Etd.ToString("yyyy-MM-dd") : "1970-01-01",
-                return_date = direction == "r" ? picked[0].Etd.ToString("yyyy-MM-dd") : "1970-01-01",
-                itineraries = picked.Select((p, leg) => new
-                {
-                    id = id * 100 + n * 10 + leg + 1, airlines_booking_id = id * 10 + n, pnr, depart_return_id = direction, leg = leg + 1,
-                    flight_number = p.Leg.No, @class = p.Class.Sub, std = p.Leg.Org, sta = p.Leg.Des,
-                    etd = Time(p.Etd), eta = Time(p.Etd.AddMinutes(p.Leg.Minutes)), stop = 0,
-                }),
-            };
-        }
+                pnr, depart_return_id = direction, flight_number = p.Leg.No, @class = p.Class.Sub, std = p.Leg.Org, sta = p.Leg.Des,
+                etd = Time(p.Etd), eta = Time(p.Etd.AddMinutes(p.Leg.Minutes)),
+            }),
+        };
         var transaction = JsonSerializer.SerializeToNode(new
         {
-            id, user_id = userId, buyer_id = userId, trip_type_id = q.Ret.Count > 0 ? "R" : "O", adt = q.Adt, chd = q.Chd, inf = q.Inf,
-            total_fare = q.Total, created_at = Time(now), updated_at = Time(now), expired = Time(now.AddMinutes(timeLimit)), status,
+            id, user_id = userId, buyer_id = userId,
+            total_fare = q.Total, created_at = Time(now), expired = Time(now.AddMinutes(timeLimit)), status,
             origin = q.Dep[0].Leg.Org, destination = q.Dep[^1].Leg.Des, airlines_code = q.Dep[0].Leg.Ac, pnr,
             commission = new { nrc = 0, fsb = 0, member = q.Total - q.Real },
             buyer = new { name = Json.Str(body, "name"), email = Json.Str(body, "email"), phone = Json.Str(body, "phone") },
-            booking = q.Ret.Count > 0 ? new[] { Booking(q.Dep, "d", 1), Booking(q.Ret, "r", 2) } : new[] { Booking(q.Dep, "d", 1) },
+            booking = q.Ret.Count > 0 ? new[] { Booking(q.Dep, "d"), Booking(q.Ret, "r") } : new[] { Booking(q.Dep, "d") },
         }).AsObject();
-        for (int i = 0; i < passengers.Count; i++)
-        {
-            passengers[i]["id"] = id * 100 + i + 1;
-            passengers[i]["airlines_transaction_id"] = id;
-        }
         transaction["passengers"] = passengers.DeepClone();
         Transactions.Add(transaction);
         return Json.Reply(200, issued ? "Tiket berhasil diterbitkan" : "Booking berhasil", new { transactions = transaction });

@@ -64,7 +64,7 @@ public static class GrassApiServer
         var rest = app.MapGroup("/rest");
         var accounts = new Accounts(Json.Load("users.json"));
         var banners = new Banners(Json.Load("banners.json"));
-        Auth.Map(rest, accounts, banners);
+        Auth.Map(rest, accounts);
         Deposits.Map(rest, accounts, Json.Load("banks.json"));
         Tours.Map(rest, accounts, Json.Load("tours.json"));
         new Ppob(accounts, Json.Load("ppob.json"), Json.Load("pulsa.json")).Map(rest);

@@ -108,7 +108,6 @@ public sealed class Hotels
     async Task<IResult> Session(HttpRequest req, Func<JsonObject, Accounts.Account, IResult> handle)
     {
         var body = await Json.ReadBody(req);
-        if (body == null) return Json.Reply(400, "Format permintaan tidak valid", http: 400);
         var session = accounts.FindByAccess(Json.Bearer(req));
         if (session == null) return Json.Reply(401, Expired);
         lock (gate) return handle(body, session.Account);
@@ -328,13 +327,13 @@ public sealed class Hotels
             member = Part("member"), share = Part("share"), upline = Part("upline"),
         };
         t["hotel_rooms"] = b.Beds.Select(r => new { name = (string)r["characteristic"], bed = (string)r["bed"], board = (string)r["board"] });
-        t["hotel_guest"] = new { title = b.Title, name = b.Name, type = "adt", phone = b.Phone };
+        t["hotel_guest"] = new { name = b.Name, phone = b.Phone };
         t["voucher"] = Voucher(b);
         return Json.Reply(200, "Berhasil mendapatkan detail report", new { transactions = t });
     }
 
     static object Voucher(Booking b) =>
-        new { transaction_number = $"HTL{b.At:yyMMdd}{b.Id}", res = $"RES{b.Id}", voucher = $"VB{b.Id}" };
+        new { voucher = $"VB{b.Id}" };
 
     IResult Receipt(string id, string fee)
     {

@@ -20,7 +20,6 @@ public static class News
 
         rest.MapPost("/supports/news", async (HttpRequest req) =>
         {
-            if (await Json.ReadBody(req) == null) return Json.Reply(400, "Format permintaan tidak valid", http: 400);
             if (accounts.FindByAccess(Json.Bearer(req)) == null)
                 return Json.Reply(401, "Sesi anda telah kadaluarsa, silakan login kembali");
             return Json.Reply(200, $"{news.Count} berita", new { news });

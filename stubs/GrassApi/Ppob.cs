@@ -93,7 +93,6 @@ public sealed class Ppob
         rest.MapPost(path, async (HttpRequest req) =>
         {
             var body = await Json.ReadBody(req);
-            if (body == null) return Json.Reply(400, "Format permintaan tidak valid", http: 400);
             var session = accounts.FindByAccess(Json.Bearer(req));
             if (session == null) return Json.Reply(401, "Sesi anda telah kadaluarsa, silakan login kembali");
             return handler(session.Account, body);

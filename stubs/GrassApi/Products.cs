@@ -200,7 +200,6 @@ public sealed class Products
         rest.MapMethods(path, new[] { method }, async (HttpRequest req) =>
         {
             var body = await Json.ReadBody(req);
-            if (body == null) return Json.Reply(400, "Format permintaan tidak valid", http: 400);
             var session = accounts.FindByAccess(Json.Bearer(req));
             if (session == null) return Json.Reply(401, "Sesi anda telah kadaluarsa, silakan login kembali");
             lock (gate) return handler(session.Account, body);

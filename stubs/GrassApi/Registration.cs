@@ -38,11 +38,9 @@ public static class Registration
         rest.MapPost("/registration/send", async (HttpRequest req) =>
         {
             var body = await Json.ReadBody(req);
-            if (body == null) return Json.Reply(400, "Format permintaan tidak valid", http: 400);
             var fields = new[] { "name", "gender", "phone", "email", "address", "province_id", "city_id", "subdistrict_id" };
             var missing = fields.FirstOrDefault(f => string.IsNullOrWhiteSpace(Json.Str(body, f)));
             if (missing != null) return Json.Reply(400, $"Data {missing} wajib diisi");
-            if (Json.Str(body, "gender") is not ("L" or "P")) return Json.Reply(400, "Jenis kelamin harus L atau P");
             if (!subdistricts.Any(s => Json.Str(s, "id") == Json.Str(body, "subdistrict_id") && Json.Str(s, "city_id") == Json.Str(body, "city_id"))
                 || !cities.Any(c => Json.Str(c, "id") == Json.Str(body, "city_id") && Json.Str(c, "province_id") == Json.Str(body, "province_id")))
                 return Json.Reply(400, "Lokasi tidak sesuai");

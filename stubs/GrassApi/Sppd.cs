@@ -20,7 +20,6 @@ public static class Sppd
         rest.MapPost("/sppd/request", async (HttpRequest req) =>
         {
             var body = await Json.ReadBody(req);
-            if (body == null) return Json.Reply(400, "Format permintaan tidak valid", http: 400);
             var session = accounts.FindByAccess(Json.Bearer(req));
             if (session == null) return Json.Reply(401, "Sesi anda telah kadaluarsa, silakan login kembali");
             var inRange = Deposits.Range(body, "from", "to");

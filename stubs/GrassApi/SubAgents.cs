@@ -11,10 +11,10 @@
 //      -> SubAgentNewModel: 200 details{data: the new sub-agent without password, referral}; a new
 //         account with that password (balance 0, role "sub", upline = the caller).
 //         400: name, username, password or email empty; username taken (any case); gender not L/P;
-//         placement not A/L/R; commission not 0-100.
+//         placement not A/L/R; commission not 0-100 (a new sub-agent's unpicked gender or placement).
 // POST /rest/users/subagent/configuration {client_id, id, commission, placement[, password]}
 //      -> 200 with the new configuration; a password replaces the sub-agent's login password.
-//         400 "Sub agent tidak ditemukan" when id is not the caller's sub-agent; the same checks.
+//         400 "Sub agent tidak ditemukan" when id is not the caller's sub-agent.
 // POST /rest/users/reset_device {client_id, id} -> 200, the sub-agent's devices emptied; 400 as above.
 
 using System.Text.Json.Nodes;
@@ -43,7 +43,7 @@ public static class SubAgents
                 ["username"] = Json.Str(body, "username").Trim(), ["name"] = Json.Str(body, "name"),
                 ["email"] = Json.Str(body, "email"), ["phone"] = Json.Str(body, "member_phone"), ["role"] = "sub",
                 ["is_employee"] = 0, ["gender"] = Json.Str(body, "gender"),
-                ["birth_date"] = Json.Str(body, "birth_date")?.Split(' ')[0], ["actived"] = "1", ["suspended"] = "0",
+                ["birth_date"] = Json.Str(body, "birth_date")?.Split(' ')[0], ["actived"] = "1",
                 ["upline"] = me.User["id"].ToJsonString(), ["login_status"] = "0", ["created_at"] = now, ["updated_at"] = now,
                 ["subagent_configuration"] = config, ["devices"] = new JsonArray(),
             }, Json.Str(body, "password"));
@@ -58,9 +58,7 @@ public static class SubAgents
         {
             var sub = SubAgentsOf(accounts, me).FirstOrDefault(a => a.User["id"].ToJsonString() == Json.Str(body, "id"));
             if (sub == null) return Json.Reply(400, "Sub agent tidak ditemukan");
-            var config = Config(body);
-            if (config == null) return Json.Reply(400, "Placement harus A, L atau R dan komisi 0 sampai 100");
-            sub.User["subagent_configuration"] = config;
+            sub.User["subagent_configuration"] = Config(body);
             if (!string.IsNullOrEmpty(Json.Str(body, "password"))) sub.Password = Json.Str(body, "password");
             return Json.Reply(200, "Konfigurasi sub agent berhasil disimpan", new { data = Data(sub) });
         }));
@@ -78,7 +76,6 @@ public static class SubAgents
     static async Task<IResult> Call(HttpRequest req, Accounts accounts, Func<Accounts.Account, JsonObject, IResult> route)
     {
         var body = await Json.ReadBody(req);
-        if (body == null) return Json.Reply(400, "Format permintaan tidak valid", http: 400);
         var session = accounts.FindByAccess(Json.Bearer(req));
         if (session == null) return Json.Reply(401, "Sesi anda telah kadaluarsa, silakan login kembali");
         return route(session.Account, body);

@@ -92,7 +92,6 @@ public sealed class Trains
     async Task<IResult> Handle(HttpRequest req, Func<JsonObject, Accounts.Account, IResult> route)
     {
         var body = await Json.ReadBody(req);
-        if (body == null) return Json.Reply(400, "Format permintaan tidak valid", http: 400);
         var session = accounts.FindByAccess(Json.Bearer(req));
         if (session == null) return Json.Reply(401, "Sesi anda telah kadaluarsa, silakan login kembali");
         lock (gate) return route(body, session.Account);

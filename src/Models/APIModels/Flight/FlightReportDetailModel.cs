@@ -46,47 +46,10 @@ namespace TorvoNex.Models.APIModels.Flight
     }
 
     /// <summary>
-    /// One airline booking of a transaction. Its dates stay text because unused ones carry
-    /// placeholders such as "1970-01-01".
+    /// One airline booking of a transaction: its legs.
     /// </summary>
     public class ReportBooking
     {
-        [JsonProperty("id")]
-        public long Id { get; set; }
-
-        [JsonProperty("airlines_code")]
-        public string AirlinesCode { get; set; }
-
-        [JsonProperty("origin")]
-        public string Origin { get; set; }
-
-        [JsonProperty("destination")]
-        public string Destination { get; set; }
-
-        [JsonProperty("paxpaid")]
-        public double Paxpaid { get; set; }
-
-        [JsonProperty("status")]
-        public string Status { get; set; }
-
-        [JsonProperty("nta")]
-        public double Nta { get; set; }
-
-        [JsonProperty("nra")]
-        public double Nra { get; set; }
-
-        [JsonProperty("pr")]
-        public double Pr { get; set; }
-
-        [JsonProperty("departure_date")]
-        public string DepartureDate { get; set; }
-
-        [JsonProperty("return_date")]
-        public string ReturnDate { get; set; }
-
-        [JsonProperty("transaction_commission")]
-        public TransactionCommission TransactionCommission { get; set; }
-
         [JsonProperty("itineraries")]
         public List<ReportItinerary> Itineraries { get; set; }
     }
@@ -96,12 +59,6 @@ namespace TorvoNex.Models.APIModels.Flight
     /// </summary>
     public class ReportItinerary
     {
-        [JsonProperty("id")]
-        public long Id { get; set; }
-
-        [JsonProperty("airlines_booking_id")]
-        public long AirlinesBookingId { get; set; }
-
         [JsonProperty("pnr")]
         public string Pnr { get; set; }
 
@@ -132,9 +89,6 @@ namespace TorvoNex.Models.APIModels.Flight
         [JsonProperty("eta")]
         public DateTimeOffset Eta { get; set; }
 
-        [JsonProperty("stop")]
-        public long Stop { get; set; }
-
         /// <summary>
         /// Not in the reply: the price and commission of this leg, for the detail page to fill.
         /// </summary>
@@ -158,15 +112,6 @@ namespace TorvoNex.Models.APIModels.Flight
 
     public class ReportPassenger
     {
-        [JsonProperty("id")]
-        public long Id { get; set; }
-
-        /// <summary>
-        /// "adt", "chd" or "inf".
-        /// </summary>
-        [JsonProperty("type")]
-        public string Type { get; set; }
-
         [JsonProperty("title")]
         public string Title { get; set; }
 
@@ -175,12 +120,6 @@ namespace TorvoNex.Models.APIModels.Flight
 
         [JsonProperty("last_name")]
         public string LastName { get; set; }
-
-        /// <summary>
-        /// Text, because an unknown date comes as "0000-00-00".
-        /// </summary>
-        [JsonProperty("birth_date")]
-        public string BirthDate { get; set; }
 
         /// <summary>
         /// Title, first and last name joined by spaces, skipping empty parts, e.g.

@@ -26,35 +26,17 @@ namespace TorvoNex.Models.APIModels.Flight
         [JsonProperty("id")]
         public long Id { get; set; }
 
-        [JsonProperty("user_id")]
-        public long UserId { get; set; }
-
-        [JsonProperty("adt")]
-        public long Adt { get; set; }
-
-        [JsonProperty("chd")]
-        public long Chd { get; set; }
-
-        [JsonProperty("inf")]
-        public long Inf { get; set; }
-
         [JsonProperty("total_fare")]
         public double TotalFare { get; set; }
 
         [JsonProperty("created_at")]
         public DateTimeOffset CreatedAt { get; set; }
 
-        [JsonProperty("updated_at")]
-        public DateTimeOffset UpdatedAt { get; set; }
-
         /// <summary>
         /// Time limit of an unissued booking; may be null once issued.
         /// </summary>
         [JsonProperty("expired")]
         public DateTimeOffset? Expired { get; set; }
-
-        [JsonProperty("device")]
-        public string Device { get; set; }
 
         /// <summary>
         /// E.g. "booking" (not yet issued) or "issued".
@@ -117,25 +99,10 @@ namespace TorvoNex.Models.APIModels.Flight
     }
 
     /// <summary>
-    /// Commission split: "commission" of a transaction (nrc, np, fsb, member) and
-    /// "transaction_commission" of a booking, which adds id, airlines_booking_id, nra, pusat,
-    /// upline, share and the dates. The shared keys are those of TrainReportCommission; np is a
-    /// number in one and text ("0.00000") in the other, and is kept as text.
+    /// Commission split of a transaction (nrc, np, fsb, member), the keys of TrainReportCommission.
     /// </summary>
     public class TransactionCommission : TrainReportCommission
     {
-        [JsonProperty("id", NullValueHandling = NullValueHandling.Ignore)]
-        public long Id { get; set; }
-
-        [JsonProperty("airlines_booking_id", NullValueHandling = NullValueHandling.Ignore)]
-        public long AirlinesBookingId { get; set; }
-
-        [JsonProperty("created_at", NullValueHandling = NullValueHandling.Ignore)]
-        public DateTimeOffset? CreatedAt { get; set; }
-
-        [JsonProperty("updated_at", NullValueHandling = NullValueHandling.Ignore)]
-        public DateTimeOffset? UpdatedAt { get; set; }
-
         /// <summary>
         /// The member's own commission, shown as KOMISI (PulsaCommission.Dt and HotelCommission.Dt
         /// play the same role).

@@ -203,9 +203,6 @@ namespace TorvoNex.Models.APIModels.Flight
         [JsonProperty("selectedIDret", NullValueHandling = NullValueHandling.Ignore)]
         public string SelectedIDRet { get; set; }
 
-        [JsonProperty("NTA")]
-        public long Nta { get; set; }
-
         [JsonProperty("EstimationPrice")]
         public long EstimationPrice { get; set; }
 

@@ -8,12 +8,6 @@ namespace TorvoNex.Models.APIModels.Hotel
     /// </summary>
     public class HotelVoucher
     {
-        [JsonProperty("transaction_number")]
-        public string TransactionNumber { get; set; }
-
-        [JsonProperty("res")]
-        public string Res { get; set; }
-
         [JsonProperty("voucher")]
         public string VoucherVoucher { get; set; }
     }
