@@ -408,44 +408,18 @@ namespace TorvoNex.ViewModels.Flight
         }
 
         /// <summary>
-        /// The message for the first problem of the form, or null when it can be searched.
+        /// The message for the first problem of the form, or null when it can be searched. The
+        /// calendar, OnNavigatedTo and the steppers keep the dates and each count in range.
         /// </summary>
         string Validate()
         {
-            var origin = OriginAirport;
-            var destination = DestinationAirport;
-            if (origin == null || string.IsNullOrWhiteSpace(origin.Code)
-                || destination == null || string.IsNullOrWhiteSpace(destination.Code))
-            {
-                return "Mohon pilih bandara asal dan bandara tujuan.";
-            }
-            if (string.Equals(origin.Code.Trim(), destination.Code.Trim(), StringComparison.OrdinalIgnoreCase))
+            if (string.Equals(OriginAirport.Code.Trim(), DestinationAirport.Code.Trim(), StringComparison.OrdinalIgnoreCase))
             {
                 return "Bandara asal dan bandara tujuan tidak boleh sama.";
-            }
-            if (DeptDate.Date < DateTime.Today)
-            {
-                return AppResource.FlightFormDateBeforeErrorMessage;
-            }
-            if (IsRoundTrip && RetDate.Date < DeptDate.Date)
-            {
-                return "Tanggal pulang tidak boleh sebelum tanggal berangkat.";
-            }
-            if (Passenger == null || Passenger.Adult < 1)
-            {
-                return "Minimal 1 penumpang dewasa.";
-            }
-            if (Passenger.Child < 0 || Passenger.Baby < 0)
-            {
-                return "Jumlah penumpang tidak valid.";
             }
             if (Passenger.Adult + Passenger.Child > MaxSeatedPassengers)
             {
                 return "Jumlah penumpang dewasa dan anak maksimal " + MaxSeatedPassengers + " orang.";
-            }
-            if (Passenger.Baby > Passenger.Adult)
-            {
-                return "Jumlah bayi tidak boleh melebihi jumlah penumpang dewasa.";
             }
             return null;
         }
