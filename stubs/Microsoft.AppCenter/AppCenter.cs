@@ -1,6 +1,6 @@
 // Stand-in for Microsoft.AppCenter (AppCenter, Analytics, Crashes, Push): the telemetry and push
-// service is not here. What is tracked is kept (readable by a test) and printed; a push is raised
-// by the phone stand-in through Push.Receive.
+// service is not here. What is tracked is printed; a push is raised by the phone stand-in through
+// Push.Receive.
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -38,13 +38,7 @@ namespace Microsoft.AppCenter.Analytics
 {
     public static class Analytics
     {
-        public static List<string> TrackedEvents { get; } = new List<string>();
-
-        public static void TrackEvent(string name)
-        {
-            TrackedEvents.Add(name);
-            Console.WriteLine("[Analytics] " + name);
-        }
+        public static void TrackEvent(string name) => Console.WriteLine("[Analytics] " + name);
     }
 }
 
@@ -52,33 +46,19 @@ namespace Microsoft.AppCenter.Crashes
 {
     public class ErrorReport
     {
-        public Exception Exception { get; set; }
     }
 
     public class ErrorAttachmentLog
     {
-        public byte[] Data { get; private set; }
-        public string FileName { get; private set; }
-        public string ContentType { get; private set; }
-
-        public static ErrorAttachmentLog AttachmentWithBinary(byte[] data, string fileName, string contentType)
-        {
-            return new ErrorAttachmentLog { Data = data, FileName = fileName, ContentType = contentType };
-        }
+        public static ErrorAttachmentLog AttachmentWithBinary(byte[] data, string fileName, string contentType) => new ErrorAttachmentLog();
     }
 
     public static class Crashes
     {
         public static Func<ErrorReport, IEnumerable<ErrorAttachmentLog>> GetErrorAttachments { get; set; }
 
-        /// <summary>Every tracked error with its properties, in order.</summary>
-        public static List<(Exception Error, IDictionary<string, string> Properties)> TrackedErrors { get; } = new List<(Exception, IDictionary<string, string>)>();
-
-        public static void TrackError(Exception exception, IDictionary<string, string> properties = null)
-        {
-            TrackedErrors.Add((exception, properties));
+        public static void TrackError(Exception exception, IDictionary<string, string> properties = null) =>
             Console.WriteLine("[Crashes] " + exception.GetType().Name + ": " + exception.Message);
-        }
     }
 }
 

@@ -1,11 +1,10 @@
 // The phone stand-in (a device): the device services the app gets from DependencyService, which
 // a platform head would give (toasts: IMessage; files and sharing: ILocalFileProvider; maps: IMapsTool). They print
-// what a person would see and keep files in PhoneHost.Folder. No network but this machine's own.
+// what a person would see and keep files in PhoneHost.Folder. No network.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading.Tasks;
@@ -43,8 +42,6 @@ namespace Phone
 
         sealed class LocalFiles : ILocalFileProvider
         {
-            static readonly HttpClient Http = new HttpClient();
-
             // A 1 x 1 white PNG: the picture of a view, as no renderer draws one.
             static readonly byte[] Png = Convert.FromBase64String(
                 "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4//8/AAX+Av4N70a4AAAAAElFTkSuQmCC");
@@ -87,16 +84,13 @@ namespace Phone
                 return true;
             }
 
-            // Downloads from this machine's own servers; anything else gets a placeholder file.
+            // No network: the download is a placeholder file.
             public async Task<string> SaveFileToDisk(string url, string fileName)
             {
                 var folder = Path.Combine(Folder, "downloads");
                 Directory.CreateDirectory(folder);
                 var file = Path.Combine(folder, Path.GetFileName(fileName));
-                if (Uri.TryCreate(url, UriKind.Absolute, out var uri) && IsLoopback(uri))
-                    await File.WriteAllBytesAsync(file, await Http.GetByteArrayAsync(uri));
-                else
-                    await File.WriteAllTextAsync(file, "placeholder for " + url);
+                await File.WriteAllTextAsync(file, "placeholder for " + url);
                 Say("[download] " + url + " -> " + file);
                 return file;
             }

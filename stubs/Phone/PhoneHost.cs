@@ -55,9 +55,6 @@ namespace Phone
         /// <summary>True while the calling thread is running main-thread code.</summary>
         public static bool OnMainThread => Monitor.IsEntered(Gate);
 
-        /// <summary>The main thread's SynchronizationContext (the one app code sees).</summary>
-        public static SynchronizationContext Context => _context;
-
         /// <summary>Queues work for the main thread (Device.BeginInvokeOnMainThread).</summary>
         public static void Post(Action action) => Enqueue(action, _context.Generation);
 
@@ -144,7 +141,6 @@ namespace Phone
                 if (!page.IsPlatformEnabled) page.IsPlatformEnabled = true;
                 IEnumerable<Page> inner = page is NavigationPage nav ? nav.Navigation.NavigationStack
                     : page is MultiPage<Page> multi ? multi.Children
-                    : page is FlyoutPage flyout ? new[] { flyout.Flyout, flyout.Detail }
                     : Enumerable.Empty<Page>();
                 foreach (var p in inner) pages.Push(p);
             }

@@ -6,8 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Http;
 using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
@@ -56,13 +54,8 @@ namespace Phone
             InstallDialogs();
         }
 
-        internal static bool IsLoopback(Uri uri) =>
-            uri.IsLoopback || (IPAddress.TryParse(uri.Host, out var ip) && IPAddress.IsLoopback(ip));
-
         sealed class PlatformServices : IPlatformServices
         {
-            static readonly HttpClient Http = new HttpClient();
-
             public bool IsInvokeRequired => !OnMainThread;
             public OSAppTheme RequestedTheme => OSAppTheme.Light;
             public string RuntimePlatform => Device.Android;
@@ -99,13 +92,8 @@ namespace Phone
                 }
             }
 
-            // Images from the network: only this machine's own servers answer.
-            public async Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken)
-            {
-                if (!IsLoopback(uri)) return Stream.Null;
-                var bytes = await Http.GetByteArrayAsync(uri, cancellationToken);
-                return new MemoryStream(bytes);
-            }
+            // Images from the network: no network, no picture.
+            public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => Task.FromResult(Stream.Null);
 
             // No renderer measures anything: text is about 7 units a character, 20 a line.
             public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint)

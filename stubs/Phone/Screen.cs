@@ -85,7 +85,6 @@ namespace Phone
                     picker.SelectedIndex = index;
                     break;
                 case DatePicker date: date.Date = DateTime.Parse(text, CultureInfo.InvariantCulture); break;
-                case TimePicker time: time.Time = TimeSpan.Parse(text, CultureInfo.InvariantCulture); break;
                 case Switch toggle: toggle.IsToggled = on; break;
                 case CheckBox check: check.IsChecked = on; break;
                 case Stepper stepper: stepper.Value = double.Parse(text, CultureInfo.InvariantCulture); break;
@@ -120,7 +119,7 @@ namespace Phone
             return (exact.Count > 0 ? exact : items.Where(i => i.Keys.Any(k => Norm(k).Contains(key))).ToList()).ElementAtOrDefault(n - 1);
         }
 
-        static bool IsField(Element e) => e is InputView || e is Picker || e is DatePicker || e is TimePicker || e is Switch
+        static bool IsField(Element e) => e is InputView || e is Picker || e is DatePicker || e is Switch
             || e is CheckBox || e is Stepper || e is Slider || e is TorvoNex.Controls.CalenderView;
 
         /// <summary>Scrolls every list on the screen through its rows: each row appears (ListView.ItemAppearing), in order.</summary>
@@ -220,8 +219,6 @@ namespace Phone
                 chain.Add(page);
                 page = page is NavigationPage nav ? nav.CurrentPage
                      : page is TabbedPage tabs ? tabs.CurrentPage
-                     : page is CarouselPage carousel ? carousel.CurrentPage
-                     : page is FlyoutPage flyout ? (flyout.IsPresented ? flyout.Flyout : flyout.Detail)
                      : null;
             }
             return chain;
@@ -371,9 +368,6 @@ namespace Phone
                 case DatePicker date:
                     Add(items, $"{indent}DatePicker{Bracket(date.StyleId)}: {date.Date:yyyy-MM-dd}", date, null, date.StyleId);
                     return;
-                case TimePicker time:
-                    Add(items, $"{indent}Time{Bracket(time.StyleId)}: {time.Time:hh\\:mm}", time, null, time.StyleId);
-                    return;
                 case Stepper stepper:
                     Add(items, $"{indent}Stepper{Bracket(stepper.StyleId)}: {stepper.Value:0.##}", stepper, null, stepper.StyleId);
                     return;
@@ -476,12 +470,6 @@ namespace Phone
                 case TextCell text:
                     parts.Add(OneLine(text.Text));
                     parts.Add(OneLine(text.Detail));
-                    break;
-                case SwitchCell toggle:
-                    parts.Add(OneLine(toggle.Text) + ": " + (toggle.On ? "on" : "off"));
-                    break;
-                case EntryCell entry:
-                    parts.Add(OneLine(entry.Label) + ": " + entry.Text);
                     break;
                 case ViewCell view when view.View != null:
                     if (TapGesture(view.View, out _) is Func<string> gesture) tap = gesture;

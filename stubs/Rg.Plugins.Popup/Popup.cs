@@ -11,15 +11,6 @@ namespace Rg.Plugins.Popup.Pages
     {
         /// <summary>Returns whether a tap outside the popup closes it.</summary>
         protected virtual bool OnBackgroundClicked() => true;
-
-        /// <summary>A tap outside the popup: closes it unless the page says no.</summary>
-        public async Task<bool> SendBackgroundClick()
-        {
-            if (!OnBackgroundClicked())
-                return false;
-            await Services.PopupNavigation.Instance.RemovePageAsync(this);
-            return true;
-        }
     }
 }
 

@@ -18,7 +18,5 @@ namespace SlideOverKit
         public SlideMenuView SlideMenu { get; set; }
 
         public void ShowMenu() => SlideMenu?.ShowWithoutAnimations();
-
-        public void HideMenu() => SlideMenu?.HideWithoutAnimations();
     }
 }

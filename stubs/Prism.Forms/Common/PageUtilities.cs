@@ -34,9 +34,6 @@ namespace Prism.Common
                     case TabbedPage tabbed when tabbed.CurrentPage != null:
                         page = tabbed.CurrentPage;
                         break;
-                    case FlyoutPage flyout when flyout.Detail != null:
-                        page = flyout.Detail;
-                        break;
                     default:
                         return page;
                 }
@@ -112,9 +109,6 @@ namespace Prism.Common
                     break;
                 case TabbedPage tabbed:
                     children = visibleOnly ? new[] { tabbed.CurrentPage } : tabbed.Children;
-                    break;
-                case FlyoutPage flyout:
-                    children = visibleOnly ? new[] { flyout.Detail } : new[] { flyout.Flyout, flyout.Detail };
                     break;
                 default:
                     children = Enumerable.Empty<Page>();
