@@ -38,7 +38,7 @@
 //
 // Conventions: app-level outcomes (wrong password, unknown token, expired session) come back as
 // HTTP 200 with the outcome in status.code (200, 400, 401, ...) and status.message[0] in Indonesian,
-// because that is what the app reads. Only a body that is not JSON gets HTTP 400.
+// because that is what the app reads.
 // Null fields are left out. Dates are "yyyy-MM-dd HH:mm" as the app's
 // JsonConvert.DefaultSettings expects. State (guest tokens, balances) lives for one server run;
 // every Start() begins again from the data files, but for the logins, which are kept across runs

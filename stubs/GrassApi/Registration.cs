@@ -9,7 +9,7 @@
 //      unknown parent -> HTTP 404 with the status envelope.
 // POST /rest/registration/send  RegInput {name, gender, phone, email, address, province_id, city_id,
 //      subdistrict_id}, no login -> 200 "Pendaftaran berhasil..." without details; the sign-up is
-//      remembered for this run. 400: a field missing, gender not L/P, the subdistrict not in the city
+//      remembered for this run. 400: a field missing, the subdistrict not in the city
 //      or the city not in the province, the email or phone already used by a user or a sign-up.
 
 using System.Text.Json.Nodes;
