@@ -204,13 +204,14 @@ namespace TorvoNex
                 {
                   NavigationParameters n = new NavigationParameters();
 
-                  // Only the title and desc keys are checked above. The img key is read too, so
-                  // the payload must carry campaign_msg_img as well.
+                  // Only the title and desc keys are checked above; the img key is passed on
+                  // when the payload carries it.
                   n.Add(CampaignDialogViewModel.CAMPAIGN_TITLE, e.CustomData["campaign_msg_title"]);
 
                   n.Add(CampaignDialogViewModel.CAMPAIGN_DESC, e.CustomData["campaign_msg_desc"]);
 
-                  n.Add(CampaignDialogViewModel.CAMPAIGN_IMG, e.CustomData["campaign_msg_img"]);
+                  if (e.CustomData.ContainsKey("campaign_msg_img"))
+                    n.Add(CampaignDialogViewModel.CAMPAIGN_IMG, e.CustomData["campaign_msg_img"]);
 
                   // "CampaignDialog" must stay registered in RegisterTypes under this name.
                   NavigationService.NavigateAsync("CampaignDialog", n);

@@ -11,22 +11,24 @@ namespace TorvoNex.Behaviors
         protected override void OnAttachedTo(View bindable)
         {
             base.OnAttachedTo(bindable);
-            bindable.PropertyChanged += async (ss, ee) =>
-            {
-                if (ee.PropertyName.Equals("IsVisible"))
-                {
-                    // Snaps opacity to the opposite end first so the 400 ms fade always runs the
-                    // full range.
-                    await bindable.FadeTo(bindable.IsVisible ? 0 : 1, 0);
-                    await bindable.FadeTo(bindable.IsVisible ? 1 : 0, 400);
-                }
-            };
+            bindable.PropertyChanged += Bindable_PropertyChanged;
         }
-        /// <summary>
-        /// The lambda handler is never removed here, so it stays attached after detaching.
-        /// </summary>
+
+        async void Bindable_PropertyChanged(object ss, System.ComponentModel.PropertyChangedEventArgs ee)
+        {
+            var bindable = (View)ss;
+            if (ee.PropertyName.Equals("IsVisible"))
+            {
+                // Snaps opacity to the opposite end first so the 400 ms fade always runs the
+                // full range.
+                await bindable.FadeTo(bindable.IsVisible ? 0 : 1, 0);
+                await bindable.FadeTo(bindable.IsVisible ? 1 : 0, 400);
+            }
+        }
+
         protected override void OnDetachingFrom(View bindable)
         {
+            bindable.PropertyChanged -= Bindable_PropertyChanged;
             base.OnDetachingFrom(bindable);
         }
     }

@@ -32,6 +32,7 @@ namespace TorvoNex.Controls
 
         protected override void OnPropertyChanged(string propertyName)
         {
+            base.OnPropertyChanged(propertyName);
             // These strings must match the names registered in Create.
             if(propertyName.Equals("Star") || propertyName.Equals("StarColor") || propertyName.Equals("UnStarColor"))
             {

@@ -53,16 +53,17 @@ namespace TorvoNex.ViewModels
 
         public void OnNavigatedTo(INavigationParameters parameters)
         {
-            // All three keys are required. If any one is missing, no field is updated and earlier
-            // values remain.
-            if (parameters.ContainsKey(CAMPAIGN_TITLE) && parameters.ContainsKey(CAMPAIGN_DESC) && parameters.ContainsKey(CAMPAIGN_IMG))
+            // Title and description are required, the image is optional. If a required key is
+            // missing, no field is updated and earlier values remain.
+            if (parameters.ContainsKey(CAMPAIGN_TITLE) && parameters.ContainsKey(CAMPAIGN_DESC))
             {
 
                 CampaignTitle = parameters.GetValue<string>(CAMPAIGN_TITLE);
                 CampaignDescription = parameters.GetValue<string>(CAMPAIGN_DESC);
                 // The image value must be an absolute URI string; new Uri throws on null or
                 // relative text.
-                CampaignBanner = new Uri(parameters.GetValue<string>(CAMPAIGN_IMG));
+                if (parameters.ContainsKey(CAMPAIGN_IMG))
+                    CampaignBanner = new Uri(parameters.GetValue<string>(CAMPAIGN_IMG));
             }
         }
     }

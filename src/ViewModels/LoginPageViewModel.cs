@@ -56,8 +56,8 @@ namespace TorvoNex.ViewModels
             }
 
 
-            // Records the failure kind for the switch below: 0 means none or cancelled, 1 an API
-            // error, 2 an HTTP failure, 3 a network failure.
+            // Records the failure kind for the switch below: 0 means none, 1 an API error, 2 an
+            // HTTP failure, 3 a network failure or a request that timed out.
             int caracher = 0;
             object err = null;
             try
@@ -105,9 +105,10 @@ namespace TorvoNex.ViewModels
                 caracher = 1;
 
             }
-            catch (TaskCanceledException)
+            catch (TaskCanceledException tcEx)
             {
-                IsBusy = false;
+                err = tcEx;
+                caracher = 3;
             }
             catch (HttpRequestException httpEx)
             {
@@ -120,8 +121,7 @@ namespace TorvoNex.ViewModels
                 caracher = 3;
             }
 
-            // Errors are reported here, after the try. A cancelled request leaves caracher at 0,
-            // so no case matches and no alert is shown.
+            // Errors are reported here, after the try.
             switch (caracher)
             {
                 case 1:
@@ -146,7 +146,7 @@ namespace TorvoNex.ViewModels
                     }
 
                 case 3:
-                    var webEx = (WebException)err;
+                    var webEx = (Exception)err;
                     {
                         Utils.Utils.SendErrReport(webEx);
                         IsBusy = false;

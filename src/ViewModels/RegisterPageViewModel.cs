@@ -66,7 +66,7 @@ namespace TorvoNex.ViewModels
         /// </summary>
         async void LaunchRegisterCommand()
         {
-            var regex = new Regex(@"\w+@\w+\.[a-zA-Z\.]{2,5}");
+            var regex = new Regex(@"^[\w\.\-+]+@[\w\-]+(\.[\w\-]+)*\.[a-zA-Z]{2,5}$");
 
             if (NamaLengkap ==null || NamaLengkap.Length < 3)
             {
@@ -111,9 +111,9 @@ namespace TorvoNex.ViewModels
         private async void daftarSekarang()
         {
             // Cancelling the previous source ends an earlier pending request with
-            // TaskCanceledException, which is handled without a dialog.
+            // TaskCanceledException, which is handled without a dialog; a timeout shows one.
             if (_ct != null) { _ct.Cancel(); }
-            _ct = new CancellationTokenSource();
+            var ct = _ct = new CancellationTokenSource();
 
             IsBusy = true;
             // The location field is dimmed while sending, and every exit path sets it back to
@@ -159,11 +159,16 @@ namespace TorvoNex.ViewModels
                 await _pageDialogService.DisplayAlertAsync("KESALAHAN", apiEx.Content ?? "", "OK");
 
             }
-            catch (TaskCanceledException)
+            catch (TaskCanceledException te)
             {
                 IsBusy = false;
                 LocationColor = Color.FloralWhite;
                 DependencyService.Get<IMessage>().Hide();
+                if (!ct.IsCancellationRequested)
+                {
+                    Utils.Utils.SendErrReport(te);
+                    await _pageDialogService.DisplayAlertAsync("KESALAHAN", " " + te.Message, "OK");
+                }
             }
 
             catch (HttpRequestException he)

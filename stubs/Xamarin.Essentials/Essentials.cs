@@ -48,14 +48,15 @@ namespace Xamarin.Essentials
 
     public readonly struct DisplayInfo
     {
-        public DisplayInfo(double width, double height) { Width = width; Height = height; }
+        public DisplayInfo(double width, double height, double density) { Width = width; Height = height; Density = density; }
         public double Width { get; }
         public double Height { get; }
+        public double Density { get; }
     }
 
     public static class DeviceDisplay
     {
-        public static DisplayInfo MainDisplayInfo { get; } = new DisplayInfo(1080, 1920);
+        public static DisplayInfo MainDisplayInfo { get; } = new DisplayInfo(1080, 1920, 3);
     }
 
     public static class MainThread

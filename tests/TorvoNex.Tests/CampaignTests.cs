@@ -32,5 +32,15 @@ namespace TorvoNex.Tests
             PhoneHost.Settle();
             Assert.IsType<LoginPage>(Screen.TopPage());
         }
+
+        [Fact]
+        public void CampaignMessageWithoutAnImageStillShowsTheDialog()
+        {
+            StartApp();
+            Screen.Push("campaign_msg_title=Promo Bali", "campaign_msg_desc=Diskon 20%");
+            PhoneHost.Settle();
+            Assert.IsType<CampaignDialog>(Screen.TopPage());
+            Assert.Contains("Promo Bali", Screen.Describe());
+        }
     }
 }

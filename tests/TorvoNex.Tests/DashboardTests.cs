@@ -45,6 +45,16 @@ namespace TorvoNex.Tests
             Assert.True(PhoneHost.RunUntil(() => MainPageTop() is LoginPage, Wait));
             Assert.Contains("kadaluarsa", LastAlert());
             Assert.Null(PhoneHost.Run(() => Constants.Me));
+
+            // The removed dashboard's deposit tab no longer answers the new dashboard's tabs.
+            var oldDeposit = DashboardTabbed.GlobalTabbedPage.Children.OfType<TabDepositPage>().Single();
+            Login("budi", "agen123");
+            Assert.True(PhoneHost.RunUntil(() => MainPageTop() is DashboardTabbed, Wait));
+            PhoneHost.Settle();
+            PhoneHost.Run(() => Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAllAsync());
+            Screen.Tap("Deposit");
+            PhoneHost.Settle();
+            Assert.Equal(0, PhoneHost.Run(() => oldDeposit.FindByName<View>("BtnTopup").Opacity));
         }
     }
 }

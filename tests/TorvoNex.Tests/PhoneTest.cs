@@ -22,6 +22,8 @@ namespace TorvoNex.Tests
         protected PhoneTest()
         {
             PhoneHost.Install();
+            // An earlier test's popups close now, before the storage is emptied, not in the next start.
+            PhoneHost.Reset();
             Server = GrassApiServer.Start("http://127.0.0.1:0");
             Environment.SetEnvironmentVariable("TORVONEX_API", GrassApiServer.BaseUrl(Server));
             Environment.SetEnvironmentVariable("TORVONEX_NETWORK", null);

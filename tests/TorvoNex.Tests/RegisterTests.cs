@@ -73,10 +73,16 @@ namespace TorvoNex.Tests
         [Fact]
         public void NoLocationIsRefusedWithoutSending()
         {
-            FillForm("ani@example.com");
+            FillForm("ani.lestari@mail-id.co.id");
             Screen.Tap("REGISTER");
             PhoneHost.Settle();
             Assert.Equal("Alamat belum dipilih", Assert.Single(PhoneHost.Dialogs).Message);
+
+            // Text around an address is no email.
+            Screen.Type("Email", "ani@example.com lagi");
+            Screen.Tap("REGISTER");
+            PhoneHost.Settle();
+            Assert.Equal("Email salah", LastAlert());
         }
 
         [Fact]

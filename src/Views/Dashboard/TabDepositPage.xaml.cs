@@ -33,6 +33,9 @@ namespace TorvoNex.Views.Dashboard
             BtnDataTopup.FadeTo(0.0, 0);
             MessagingCenter.Subscribe<DashboardTabbed, int>(this, "tabchanged", async (ss, ee) =>
             {
+                // A newer dashboard's tabs are not this page's: it stops listening, so it can be
+                // collected.
+                if (ss != Parent) { MessagingCenter.Unsubscribe<DashboardTabbed, int>(this, "tabchanged"); return; }
                 // Tab index 2 is the one this page treats as its own.
                 if (ee == 2)
                 {

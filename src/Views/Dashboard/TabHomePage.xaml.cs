@@ -92,11 +92,9 @@ namespace TorvoNex.Views.Dashboard
 			// Each call creates a new timer; OnAppearing calls this on every appearance.
 			_st = new StoppableTimer(TimeSpan.FromSeconds(7), () =>
 			{
-				carouselView.Position = carouselView.Position + 1;
-				// Wraps to the first slide. For 3 slides, position 2 becomes 3, which is >= 3, so
-				// it resets to 0.
-				if(carouselView.Position >= _slideCount)
-					carouselView.Position = 0;
+				// Wraps to the first slide. For 3 slides, position 2 would become 3, which is >= 3,
+				// so it goes to 0 instead.
+				carouselView.Position = carouselView.Position + 1 >= _slideCount ? 0 : carouselView.Position + 1;
 			});  
 			_st.Start();
       	}

@@ -38,9 +38,9 @@ namespace TorvoNex.Views.Help
             // This must run first, since webz and Judul stay null until the XAML is loaded.
             InitializeComponent();
             // MainDisplayInfo reports physical pixels, while WidthRequest takes device-independent
-            // units, so on dense screens the requested size exceeds the screen.
-            this.webz.WidthRequest = Xamarin.Essentials.DeviceDisplay.MainDisplayInfo.Width;
-            this.webz.HeightRequest = Xamarin.Essentials.DeviceDisplay.MainDisplayInfo.Height;
+            // units, so the size is divided by the density.
+            this.webz.WidthRequest = Xamarin.Essentials.DeviceDisplay.MainDisplayInfo.Width / Xamarin.Essentials.DeviceDisplay.MainDisplayInfo.Density;
+            this.webz.HeightRequest = Xamarin.Essentials.DeviceDisplay.MainDisplayInfo.Height / Xamarin.Essentials.DeviceDisplay.MainDisplayInfo.Density;
             // A null content throws here.
             this.webz.Source = new HtmlWebViewSource() { Html = content.Content };
             this.Judul.Text = content.Title;

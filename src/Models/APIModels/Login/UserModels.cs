@@ -90,11 +90,11 @@ namespace TorvoNex.Models.APIModels.Login
         public string BirthDateOri { get; set; }
 
         /// <summary>
-        /// A null birth_date maps to DateTime.MinValue. Other text is parsed with the current
+        /// A null birth_date maps to DateTimeOffset.MinValue. Other text is parsed with the current
         /// culture and throws if it cannot be parsed.
         /// </summary>
         [JsonIgnore]
-        public DateTimeOffset BirthDate => BirthDateOri == null ? DateTime.MinValue : DateTime.Parse(BirthDateOri);
+        public DateTimeOffset BirthDate => BirthDateOri == null ? DateTimeOffset.MinValue : DateTime.Parse(BirthDateOri);
 
         [JsonProperty("actived")]
         public string Actived { get; set; }
