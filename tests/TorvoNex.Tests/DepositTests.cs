@@ -116,8 +116,10 @@ namespace TorvoNex.Tests
             OpenTopupForm();
             Submit("BCA", "99999");
             Assert.Equal("Minimal Topup adalah Rp100.000", LastAlert());
-            Submit("BCA", "100.000");
+            Submit("BCA", "99999999999999999999");
             Assert.Equal("Nominal yang Anda masukan tidak valid", LastAlert());
+            Submit("BCA", "100.000");
+            Assert.Equal("Nominal yang Anda masukan tidak valid", Assert.Single(PhoneHost.Dialogs.Skip(2)).Message);
             Screen.Back();
             PhoneHost.Settle();
             RequestTopup(null, "100000");
@@ -137,6 +139,14 @@ namespace TorvoNex.Tests
             // The end date moved to yesterday leaves today's ticket out, after the 3 s pause.
             PhoneHost.Run(() => Tree(MainPageTop()).OfType<DatePicker>().Last().Date = DateTime.Today.AddDays(-1));
             Assert.True(Shows("List: empty"));
+        }
+
+        [Fact]
+        public void HistoryRowWithoutANoteShowsDots()
+        {
+            var row = new TorvoNex.Models.APIModels.Deposite.DepositHistory();
+            Assert.Equal("...", row.Type);
+            Assert.Equal("...", row.Transaction);
         }
 
         [Fact]

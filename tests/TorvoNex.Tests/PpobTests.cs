@@ -153,6 +153,22 @@ namespace TorvoNex.Tests
         }
 
         [Fact]
+        public void CommissionReadsTheServersDecimalPointOnACommaDevice()
+        {
+            var culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("id-ID");
+            try
+            {
+                Assert.Equal(250.5, new TorvoNex.Models.APIModels.PPOB.PulsaCommission { NraUser = "250.5" }.Dt);
+                Assert.Equal(0, new TorvoNex.Models.APIModels.PPOB.PulsaCommission { NraUser = "" }.Dt);
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
         public void UnknownCustomerNumberShowsTheMessageAndNoPopup()
         {
             AskPlnToken("999");

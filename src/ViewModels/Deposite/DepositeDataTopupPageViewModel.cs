@@ -248,8 +248,9 @@ namespace TorvoNex.ViewModels.Deposite
         }
 
         /// <summary>
-        /// Cancels any list load still in flight, since both share _ct. On code 200 the list is
-        /// reloaded. Otherwise the server messages are shown serialized as JSON.
+        /// Cancels any list load still in flight. The cancel request has a token of its own, so a
+        /// list load started meanwhile does not abort it. On code 200 the list is reloaded.
+        /// Otherwise the server messages are shown serialized as JSON.
         /// </summary>
         async void CancelTicketRequest(TicketHistory ticket)
         {
@@ -258,11 +259,11 @@ namespace TorvoNex.ViewModels.Deposite
                 _ct.Cancel();
             }
 
-            _ct = new CancellationTokenSource();
+            var ct = new CancellationTokenSource();
             try
             {
                 var param = new { client_id = Constants.ClientId, ticket_id = ticket.Id };
-                var cd = await _api.TopupDepositeCancel(param, Constants.Authorization, _ct.Token);
+                var cd = await _api.TopupDepositeCancel(param, Constants.Authorization, ct.Token);
                 if (cd.Status.Code == 200)
                 {
                     await _dialogService.DisplayAlertAsync("BERHASIL CANCEL", "Topup deposit berhasil dibatalkan", "OK");
@@ -288,7 +289,7 @@ namespace TorvoNex.ViewModels.Deposite
 
         /// <summary>
         /// Each call cancels the previous load's token. A superseded load ends in the catch with a
-        /// cancellation exception, which is not an ApiException, so it shows no dialog.
+        /// cancellation exception and leaves the busy flag and the list to the newer load.
         /// </summary>
         async void LoadTranscReports()
         {
@@ -297,7 +298,7 @@ namespace TorvoNex.ViewModels.Deposite
                 _ct.Cancel();
             }
 
-            _ct = new CancellationTokenSource();
+            var ct = _ct = new CancellationTokenSource();
             IsBusy = true;
 
             try
@@ -316,6 +317,7 @@ namespace TorvoNex.ViewModels.Deposite
             }
             catch (Exception er)
             {
+                if (er is OperationCanceledException && ct != _ct) return;
                 Utils.Utils.SendErrReport(er);
                 IsBusy = false;
                 // On failure the previous list stays, and the no-data flag reflects what is still

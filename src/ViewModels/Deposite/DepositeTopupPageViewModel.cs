@@ -146,9 +146,9 @@ namespace TorvoNex.ViewModels.Deposite
 
         private async void OnNextCommandExecuted()
         {
-            // Only digit strings pass. Empty input, signs and separators such as "100.000" are
-            // rejected here.
-            if (!Regex.IsMatch(Nominal, @"^\d+$"))
+            // Only digit strings that fit an Int64 pass. Empty input, signs and separators such as
+            // "100.000" are rejected here.
+            if (!Regex.IsMatch(Nominal, @"^\d+$") || !long.TryParse(Nominal, out _))
             {
                 await _dialogService.DisplayAlertAsync("KESALAHAN", "Nominal yang Anda masukan tidak valid", "Kembali");
 

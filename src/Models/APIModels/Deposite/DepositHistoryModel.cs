@@ -102,13 +102,13 @@ namespace TorvoNex.Models.APIModels.Deposite
 
         /// <summary>
         /// Note is split on '|'. This returns the first field when there is at least one separator,
-        /// otherwise "...".
+        /// otherwise "..." (also for no note).
         /// </summary>
         public string Type
         {
             get
             {
-                if (Note.Count(x => x == '|') < 1)
+                if ((Note ?? "").Count(x => x == '|') < 1)
                 {
                     return "...";
                 }
@@ -124,7 +124,7 @@ namespace TorvoNex.Models.APIModels.Deposite
         public string Transaction {
             get
             {
-                if (Note.Count(x => x == '|') < 2)
+                if ((Note ?? "").Count(x => x == '|') < 2)
                 {
                     return "...";
                 }

@@ -146,7 +146,7 @@ namespace TorvoNex.Models.APIModels.PPOB
 		{
 			get
 			{
-				return NraUser == null ? 0 : Convert.ToDouble(NraUser);
+				return string.IsNullOrEmpty(NraUser) ? 0 : Convert.ToDouble(NraUser, System.Globalization.CultureInfo.InvariantCulture);
 			}
 		}
 
