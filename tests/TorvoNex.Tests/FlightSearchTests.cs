@@ -201,7 +201,7 @@ namespace TorvoNex.Tests
         }
 
         [Fact]
-        public void RouteNoAirlineFliesEndsInNoResults()
+        public void RouteNoAirlineFliesEndsInNoResultsThatTheFilterKeeps()
         {
             OpenSearchForm();
             PickAirport("DestAirportTap", "medan", "Medan");
@@ -211,6 +211,10 @@ namespace TorvoNex.Tests
             var screen = Screen.Describe();
             Assert.Contains("Tidak ada jadwal penerbangan", screen);
             Assert.DoesNotContain("Busy", screen);
+
+            Screen.Tap("FILTER");
+            Tap("SELESAI");
+            Assert.Empty(PhoneHost.Errors);
         }
     }
 }

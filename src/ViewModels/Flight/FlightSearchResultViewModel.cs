@@ -261,6 +261,13 @@ namespace TorvoNex.ViewModels.Flight
 
         async void OnDoFilteringExecuted()
         {
+            // While results are still loading, or none came, there is no full list to filter, so the
+            // edits are rolled back as BATAL does.
+            if (TikcetResultsClone == null)
+            {
+                OnCancelFilterExecuted();
+                return;
+            }
             List<FlightTicket> ticketCriteria = new List<FlightTicket>();
 
             // Filtering always starts from TikcetResultsClone, the full price-sorted list, so
