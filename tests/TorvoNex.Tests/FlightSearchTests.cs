@@ -64,6 +64,7 @@ namespace TorvoNex.Tests
             Screen.Type("Calendar", date.ToString("yyyy-MM-dd"));
             PhoneHost.Settle();
             Screen.Tap("1 Dewasa, 0 Anak, 0 Bayi");
+            Screen.Type("StepperAdult", "7");
             Screen.Type("StepperAdult", "2");
             Screen.Tap("SELESAI");
 
