@@ -193,12 +193,12 @@ namespace TorvoNex.Models.APIModels.Flight
         public long Nta { get; set; }
 
         /// <summary>
-        /// Accepts a JSON integer or integer text, e.g. "1500000" gives 1500000. Other tokens
-        /// throw.
+        /// Accepts a JSON integer or integer text, e.g. "1500000" gives 1500000, and null. Other
+        /// tokens throw.
         /// </summary>
         [JsonProperty("price_return")]
         [JsonConverter(typeof(DecodingChoiceConverter))]
-        public long PriceReturn { get; set; }
+        public long? PriceReturn { get; set; }
     }
 
     public class ReturnFareElement
