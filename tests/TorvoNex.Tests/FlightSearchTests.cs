@@ -148,7 +148,7 @@ namespace TorvoNex.Tests
         }
 
         [Fact]
-        public void InternationalCgkToSinListsItineraries()
+        public void InternationalCgkToSinListsItinerariesAndAConnectionOverADayShowsAllItsHours()
         {
             OpenSearchForm();
             Screen.Tap("Internasional");
@@ -156,6 +156,12 @@ namespace TorvoNex.Tests
 
             Assert.Equal(new[] { "GA826", "QG825" }, PhoneHost.Run(() => vm.TikcetResults.Select(t => t.FlightNo).OrderBy(n => n).ToArray()));
             Assert.StartsWith("Menampilkan 2 hasil dari 2 Maskapai", PhoneHost.Run(() => vm.HeaderLabel));
+
+            Screen.Back();
+            PhoneHost.Settle();
+            PickAirport("DestAirportTap", "kul", "Kuala Lumpur");
+            Search();
+            Assert.Contains("| 26jam |", Screen.Describe());
         }
 
         [Fact]

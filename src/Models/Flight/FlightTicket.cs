@@ -161,7 +161,7 @@ namespace TorvoNex.Models.Flight
             var ts = TimeSpan.FromMinutes(Duration);
             // Zero parts are dropped: 135 min gives " 2jam 15mnt", 60 gives " 1jam", 45 gives "
             // 45mnt".
-            FlightTime = $@" {ts.Hours}jam {ts.Minutes}mnt".Replace(" 0jam ", " ").Replace(" 0mnt", "");
+            FlightTime = $@" {(int)ts.TotalHours}jam {ts.Minutes}mnt".Replace(" 0jam ", " ").Replace(" 0mnt", "");
         }
 
         /// <summary>
@@ -209,7 +209,7 @@ namespace TorvoNex.Models.Flight
             var ts = TimeSpan.FromMinutes(flight.Durasi);
             // ReSharper disable once PossibleLossOfFraction
             Duration = Convert.ToInt64(ts.TotalMinutes);
-            FlightTime = $@" {ts.Hours}jam {ts.Minutes}mnt".Replace(" 0jam ", " ").Replace(" 0mnt", "");
+            FlightTime = $@" {(int)ts.TotalHours}jam {ts.Minutes}mnt".Replace(" 0jam ", " ").Replace(" 0mnt", "");
 
             FlightObjIntl = flight;
         }
