@@ -29,8 +29,9 @@ namespace TorvoNex.Views.Flight
 
         private async void Close_Clicked(object sender, EventArgs e)
         {
-            _result.SetResult(null);
-            await Navigation.PopModalAsync();
+            // A second tap before the page has gone finds the result set and pops nothing more.
+            if (_result.TrySetResult(null))
+                await Navigation.PopModalAsync();
         }
 
         private async void Save_Clicked(object sender, EventArgs e)
@@ -47,8 +48,8 @@ namespace TorvoNex.Views.Flight
             }
             else
             {
-                _result.SetResult(new FlightSppd { Sppd = SppdNumberEntry.Text, WorkDesc = SppdWorkDesc.Text});
-                await Navigation.PopModalAsync();
+                if (_result.TrySetResult(new FlightSppd { Sppd = SppdNumberEntry.Text, WorkDesc = SppdWorkDesc.Text}))
+                    await Navigation.PopModalAsync();
             }
         }
 
@@ -65,7 +66,7 @@ namespace TorvoNex.Views.Flight
 
         protected override bool OnBackButtonPressed()
         {
-            _result.SetResult(null);
+            _result.TrySetResult(null);
             return base.OnBackButtonPressed();
         }
     }
