@@ -319,6 +319,7 @@ namespace TorvoNex.ViewModels.SPPD
                 _ct.Cancel();
 
             _ct = new CancellationTokenSource();
+            var ct = _ct.Token;
 
             IsBusy = true;
 
@@ -372,10 +373,15 @@ namespace TorvoNex.ViewModels.SPPD
             }
             catch (TaskCanceledException cancelEx)
             {
-                // Silent for the same reason as a cancelled sub-agent load.
+                // A newer load cancelled this one and owns IsBusy and the list. A timeout cancels
+                // no token of ours and is reported like the other errors.
+                if (ct.IsCancellationRequested)
+                    return;
+                Utils.Utils.SendErrReport(cancelEx);
                 IsBusy = false;
                 IsNoData = (RequestDinas == null || RequestDinas.Count < 1);
                 Xamarin.Forms.DependencyService.Get<IMessage>().Hide();
+                await _dialogService.DisplayAlertAsync("KESALAHAN", " " + cancelEx.Message, "OK");
             }
             catch (System.Net.Http.HttpRequestException httpEx)
             {
