@@ -132,8 +132,8 @@ namespace TorvoNex.Models.Flight
             
             StopsAirport = "";
             // A single leg counts as direct or one transit according to its Transit flag. Several
-            // legs are labelled with the count minus one, e.g. 3 legs give "2 kali Transit", while
-            // Stops holds the leg count.
+            // legs are labelled and counted with the count minus one, e.g. 3 legs give "2 kali
+            // Transit" and 2 Stops.
             if (flight.Flights.Count == 1)
             {
                 if (flight.Flights[0].Transit == 0)
@@ -150,7 +150,7 @@ namespace TorvoNex.Models.Flight
             else
             {
                 StopsAirport = (flight.Flights.Count - 1) + " kali Transit";
-                Stops = flight.Flights.Count;
+                Stops = flight.Flights.Count - 1;
             }
 
             AirlineName = flight.Flights[0].AirlineName;
