@@ -28,10 +28,10 @@ namespace TorvoNex.ViewModels.Flight
         private readonly IPageDialogService _dialogService;
         private readonly IGrassAPI _api;
         /// <summary>
-        /// The token source is static, so every instance shares it. Building a new view model
-        /// replaces it, and Dispose cancels whatever request is current.
+        /// Each view model has its own token source; a fare request replaces it, and Dispose
+        /// cancels whatever request of this view model is current.
         /// </summary>
-        public static CancellationTokenSource _ct;
+        public CancellationTokenSource _ct;
         #endregion
 
         #region Constructor
@@ -578,7 +578,7 @@ namespace TorvoNex.ViewModels.Flight
         //dispose, called when back is pressed
         public void Dispose()
         {
-            // Cancels the shared token, which stops any class or fare request that is still
+            // Cancels this view model's token, which stops its class or fare request that is still
             // pending.
             _ct.Cancel();
             Console.WriteLine("TASK CANCELLED!");
