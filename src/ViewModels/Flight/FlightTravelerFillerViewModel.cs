@@ -291,12 +291,14 @@ namespace TorvoNex.ViewModels.Flight
         /// <summary>
         /// The chosen saved traveler takes the Id of the slot being filled, and that item in
         /// SavedTravelers is changed too. The title index is set from it before CurrentTraveler is
-        /// replaced.
+        /// replaced, moved to the same title in this slot's list: an adult's Mr, Mrs, Ms against
+        /// a child's or infant's Mr, Ms, where an adult's Mrs is Ms too.
         /// </summary>
         void SavedTravelerSelectedCommand(FlightTraveler flightTraveler)
         {
             flightTraveler.Id = CurrentTraveler.Id;
-            CurrentTitleIndex = flightTraveler.Title;
+            var title = flightTraveler.Age == FlightTraveler.Ages.Adult ? flightTraveler.Title : flightTraveler.Title * 2;
+            CurrentTitleIndex = TitleList.Count == 3 ? title : Math.Min(title, 1);
             CurrentTraveler = FlightSearchPageViewModel.Clone(flightTraveler);
         }
 
