@@ -37,8 +37,8 @@ namespace TorvoNex.Views.Train
                 if (arg.PropertyName.Equals("IsVisible")){
                     if (TickedFading.IsVisible && TicketLs.IsVisible == false) {
                         IsAnimationRunning = true;
-                        // Starts a second timer; if the old one has not yet seen the flag cleared,
-                        // both keep running.
+                        // Starts a new timer; an old one that has not yet seen the flag cleared
+                        // stops at its next tick.
                         PlayLoadingAnimation();
                         System.Console.WriteLine("===== START");
                     }
@@ -52,12 +52,16 @@ namespace TorvoNex.Views.Train
         }
 
         public bool IsReversed { get; set; }
+        int _animation;
         void PlayLoadingAnimation()
         {
             // Every 500 ms the placeholder fades toward 0 or 1 over 800 ms, so each fade is cut
-            // short by the next one. Returning false ends the timer once the ticket list is shown
-            // or the flag is cleared.
+            // short by the next one. Returning false ends the timer once the ticket list is shown,
+            // the flag is cleared or a newer timer has started.
+            var animation = ++_animation;
             Device.StartTimer(TimeSpan.FromMilliseconds(500), () => {
+                if (animation != _animation)
+                    return false;
                 TickedFading.FadeTo(IsReversed ? 1 : 0, 800);
                 IsReversed = !IsReversed;
                 System.Console.WriteLine("beep... ");
