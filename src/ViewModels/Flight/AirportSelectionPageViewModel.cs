@@ -171,9 +171,11 @@ namespace TorvoNex.ViewModels.Flight
                 Console.WriteLine("API ERROR: " + ex.Content);
                 await _dialogService.DisplayAlertAsync("KESALAHAN", ex.Content == null ? "" : ex.Content, "OK");
             }
-            catch (TaskCanceledException) 
+            catch (TaskCanceledException ex) 
             { 
+                // No token is passed, so this is a timeout.
                 IsBusy = false;
+                await _dialogService.DisplayAlertAsync("KESALAHAN", "Gagal memuat daftar bandara. " + ex.Message, "OK");
             }
             catch (System.Net.Http.HttpRequestException ex)
             {
