@@ -16,6 +16,9 @@ namespace TorvoNex.Views.Flight
         public FlightSummaryPage()
         {
             InitializeComponent();
+            // On the first appearance the panel is not measured yet (Height -1), so its first size
+            // sets the bottom padding again.
+            FareViewMinimum.SizeChanged += (s, e) => ScrollViewBody.Padding = new Thickness(0, 0, 0, FareViewMinimum.Height + 80);
 
             StartFlightFlyAnimation();
         }
