@@ -1,8 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
 using Phone;
+using Newtonsoft.Json;
 using TorvoNex.Models.APIModels.Hotel;
+using TorvoNex.Models.Hotel;
 using TorvoNex.ViewModels.Hotel;
 using TorvoNex.Views;
 using TorvoNex.Views.Hotel;
@@ -201,6 +204,17 @@ namespace TorvoNex.Tests
             Assert.Equal("Saldo tidak mencukupi", LastAlert());
             Assert.IsType<HotelRoomSelectorPage>(MainPageTop());
             Assert.Equal(500000, Balance());
+        }
+
+        [Fact]
+        public void BookingQueryAddPropKeepsTheAddedKeysAndTheTitle()
+        {
+            var query = new HotelBookingQuery { Destination = "BDO", TitleIndex = 1 };
+            var one = query.AddProp("promo", "HEMAT");
+            var two = query.AddProp(new Dictionary<string, string> { ["promo"] = "HEMAT", ["note"] = "lantai atas" });
+            Assert.Contains("\"promo\":\"HEMAT\"", JsonConvert.SerializeObject(one));
+            Assert.Contains("\"note\":\"lantai atas\"", JsonConvert.SerializeObject(two));
+            Assert.Equal(new[] { "MRS", "MRS" }, new[] { one.GuestTitle, two.GuestTitle });
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using TorvoNex.Models.APIModels.Hotel;
 
 namespace TorvoNex.Models.Hotel
@@ -32,11 +33,13 @@ namespace TorvoNex.Models.Hotel
         /// ///Title of Guest
         [JsonProperty("title")]
         public string GuestTitle {
-            // TitleIndex -1 gives an empty title, 0 gives "MR", and any other value gives "MRS".
+            // TitleIndex -1 gives an empty title, 0 gives "MR", and any other value gives "MRS";
+            // reading the title back from JSON sets TitleIndex the same way.
             get {
                 var result = TitleIndex == -1 ? "" : (TitleIndex == 0 ? "MR" : "MRS");
                 return result;
             }
+            set { TitleIndex = value == "" ? -1 : (value == "MR" ? 0 : 1); }
         }
         [JsonProperty("name")]
         public string GuestName { get; set; }
@@ -46,6 +49,9 @@ namespace TorvoNex.Models.Hotel
         public string SelectedHotelId { get; set; }
         [JsonIgnore]
         public int TitleIndex { get; set; }
+        /// Keys added by AddProp that have no property of their own; sent along with the others.
+        [JsonExtensionData]
+        private IDictionary<string, JToken> _extra;
 
         /// <summary>
         /// Merges one extra key through a string dictionary; Add throws ArgumentException if the
