@@ -94,6 +94,34 @@ namespace TorvoNex.Tests
         }
 
         [Fact]
+        public void AnEmptyErrorReplyToTheSearchAlerts()
+        {
+            LogInAs();
+            OpenSearchForBandung();
+            Environment.SetEnvironmentVariable("TORVONEX_API", GrassApi.GrassApiServer.BaseUrl(Server) + "/gone");
+            Screen.Tap("CARI");
+            Settled("404 with no body");
+            Assert.Empty(PhoneHost.Errors);
+            Assert.Equal("KESALAHAN", PhoneHost.Dialogs.Last().Title);
+        }
+
+        [Fact]
+        public void AFailedNextPageHidesItsSpinnerAndTheNextScrollTriesAgain()
+        {
+            LogInAs();
+            OpenSearchForBandung();
+            Screen.Tap("CARI");
+            Settled("results");
+            Server.StopAsync().Wait();
+            Screen.Scroll();
+            Settled("page 2 failed");
+            Assert.DoesNotContain("Memuat...", Screen.Describe());
+            Screen.Scroll();
+            Settled("page 2 asked again");
+            Assert.Equal(2, PhoneHost.Dialogs.Count(d => d.Title == "KESALAHAN"));
+        }
+
+        [Fact]
         public void BookingARoomChargesTheDepositAndIsReported()
         {
             LogInAs();

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
+using System.Linq;
 using Prism.Commands;
 using Prism.Mvvm;
 using Prism.Navigation;
@@ -44,8 +45,9 @@ namespace TorvoNex.ViewModels.Hotel
             _navigationService = navigationService;
             _dialogService = dialogService;
 
-            // init api
-            _api = RestService.For<IGrassAPI>(Constants.API_ENDPOINT, new RefitSettings(new NewtonsoftJsonContentSerializer()));
+            // init api; Refit hands a failed connection or a timeout over unwrapped, as the
+            // handlers below expect.
+            _api = RestService.For<IGrassAPI>(Constants.API_ENDPOINT, new RefitSettings(new NewtonsoftJsonContentSerializer()) { TransportExceptionFactory = (request, e, ct) => e });
 
             // Stays busy from construction until the first load started in OnNavigatedTo finishes.
             // In design mode a built-in sample response fills the list instead.
@@ -85,12 +87,13 @@ namespace TorvoNex.ViewModels.Hotel
         /// </summary>
         public async void LoadingHotel(string keyword = null, string next = null, string sort = null, string sortype = "ASC", bool needloadbloking = false)
         {
-            // Cancelling the previous source makes its in-flight request end in
-            // TaskCanceledException, which is caught below without a dialog, so only the latest
-            // call's response is read into the list.
+            // Cancelling the previous source makes its in-flight request, or the body it is still
+            // reading, end in OperationCanceledException, which is caught below without a dialog,
+            // so only the latest call's response is read into the list.
             if (_ct != null) _ct.Cancel();
 
             _ct = new CancellationTokenSource();
+            var token = _ct.Token;
 
             // A non-blocking call such as scroll paging clears IsBusy; a blocking one sets it.
             if (needloadbloking != IsBusy) IsBusy = needloadbloking;
@@ -142,6 +145,7 @@ namespace TorvoNex.ViewModels.Hotel
                 }
 
                 var httpRaw = await httpResp.Content.ReadAsStringAsync();
+                token.ThrowIfCancellationRequested();
 
                 Console.WriteLine("RESP RAW: " + httpRaw);
 
@@ -151,11 +155,12 @@ namespace TorvoNex.ViewModels.Hotel
                 Console.WriteLine("RESP PLIST: " + JsonConvert.SerializeObject(resp));
                 IsBusy = false;
 
-                // A non-200 status in the body shows the first server message and returns before
-                // NextCode, the list or CanLoadMore change.
-                if (resp.Status.Code != 200)
+                // A non-200 status in the body, or a body without one (an empty or foreign error
+                // page), shows the first server message if any and returns before NextCode or the
+                // list change.
+                if (resp?.Status?.Code != 200)
                 {
-                    await _dialogService.DisplayAlertAsync("KESALAHAN", resp.Status.Message[0] ?? "", "OK");
+                    await _dialogService.DisplayAlertAsync("KESALAHAN", resp?.Status?.Message?.FirstOrDefault() ?? "", "OK");
                     return;
                 }
 
@@ -194,12 +199,13 @@ namespace TorvoNex.ViewModels.Hotel
 
                 await _dialogService.DisplayAlertAsync("KESALAHAN", ex.Content ?? "", "OK");
             }
-            catch (TaskCanceledException)
+            catch (OperationCanceledException) when (token.IsCancellationRequested)
             {
-                // Reached when a newer call cancels this one, so no dialog is shown.
-                IsBusy = false;
+                // Reached when a newer call or leaving the page cancels this one, so no dialog is
+                // shown; IsBusy is left to a newer call. A timeout is handled just below.
+                if (_ct.Token == token) IsBusy = false;
             }
-            catch (HttpRequestException ex)
+            catch (Exception ex) when (ex is HttpRequestException || ex is TaskCanceledException)
             {
                 Utils.Utils.SendErrReport(ex);
                 Console.WriteLine("HTTP ERROR: " + ex.Message);
@@ -222,6 +228,16 @@ namespace TorvoNex.ViewModels.Hotel
                 IsBusy = false;
 
                 await _dialogService.DisplayAlertAsync("KESALAHAN", "Gagal menguraikan data dari server, "+ e.Message, "OK");
+            }
+            finally
+            {
+                // Unless a newer call took over, a failed or cancelled page hides its spinner and
+                // leaves paging on for the next scroll.
+                if (_ct.Token == token)
+                {
+                    LoadmoreLoadingVisible = false;
+                    CanLoadMore = (!string.IsNullOrEmpty(NextCode)) && NextCode.Length > 1;
+                }
             }
 
         }
@@ -335,8 +351,8 @@ namespace TorvoNex.ViewModels.Hotel
             if (HotelResult.Count == HotelResult.IndexOf(hotel) + 1 && this.CanLoadMore && HotelResult.Count > 1)
             {
                 // Turned off before the request so repeated appearing events for the same last
-                // item don't start a second page; LoadingHotel turns it back on from the new
-                // NextCode.
+                // item don't start a second page; LoadingHotel turns it back on from NextCode,
+                // whether the page loads or fails.
                 CanLoadMore = false;
                 LoadmoreLoadingVisible = true;
 

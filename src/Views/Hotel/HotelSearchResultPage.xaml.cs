@@ -30,8 +30,8 @@ namespace TorvoNex.Views.Hotel
                       HotelLs.IsVisible == false)
                     {
                         IsAnimationRunning = true;
-                        // Each restart starts a new timer, and any earlier timer still running
-                        // keeps firing alongside it.
+                        // Each restart starts a new timer; an earlier timer still running stops
+                        // at its next tick.
                         PlayLoadingAnimation();
                         Console.WriteLine("===== START");
                     }
@@ -48,6 +48,7 @@ namespace TorvoNex.Views.Hotel
 
         bool IsReversed = false;
         bool IsAnimationRunning = true;
+        int AnimationRun;
 
         /// <summary>
         /// Each tick flips opacity between 0 and 1 over 800 ms. The 500 ms timer keeps repeating
@@ -55,8 +56,11 @@ namespace TorvoNex.Views.Hotel
         /// </summary>
         private void PlayLoadingAnimation()
         {
+            var run = ++AnimationRun;
             Device.StartTimer(TimeSpan.FromMilliseconds(500), () =>
             {
+                // Only the latest timer flips the fade; an older one stops here.
+                if (run != AnimationRun) return false;
                 LoadingTiles.FadeTo(IsReversed ? 1 : 0, 800);
                 IsReversed = !IsReversed;
 
