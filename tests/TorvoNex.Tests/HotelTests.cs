@@ -246,7 +246,7 @@ namespace TorvoNex.Tests
         }
 
         [Fact]
-        public void UnknownReportIdAlertsAndGoesBack()
+        public void UnknownReportIdOrAGoneServerAlertsAndGoesBack()
         {
             LogInAs();
             Screen.Tap("Laporan");
@@ -259,6 +259,12 @@ namespace TorvoNex.Tests
             PhoneHost.Run(() => ((HotelReportPageViewModel)report.BindingContext).OnTransClicked.Execute(new HotelReportDetail { Id = 999 }));
             Settled("unknown id");
             Assert.Equal("Transaksi tidak ditemukan", LastAlert());
+            Assert.Same(report, MainPageTop());
+
+            Server.StopAsync().Wait();
+            PhoneHost.Run(() => ((HotelReportPageViewModel)report.BindingContext).OnTransClicked.Execute(new HotelReportDetail { Id = 999 }));
+            Settled("no server");
+            Assert.Empty(PhoneHost.Errors);
             Assert.Same(report, MainPageTop());
         }
     }

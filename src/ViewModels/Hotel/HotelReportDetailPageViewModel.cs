@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Threading;
@@ -46,7 +47,9 @@ namespace TorvoNex.ViewModels.Hotel
             _dialogService = dialogService;
             _navigationService = navigationService;
             this.IsBusy = true;
-            _api = RestService.For<IGrassAPI>(Constants.API_ENDPOINT, new RefitSettings(new NewtonsoftJsonContentSerializer()));
+            // Refit hands a failed connection or a timeout over unwrapped, as the handlers below
+            // expect.
+            _api = RestService.For<IGrassAPI>(Constants.API_ENDPOINT, new RefitSettings(new NewtonsoftJsonContentSerializer()) { TransportExceptionFactory = (request, e, ct) => e });
             // In the designer there is no navigation and no service call, so a fixed sample
             // booking is bound instead and the busy flag is cleared.
             if (DesignMode.IsDesignModeEnabled)
@@ -154,6 +157,7 @@ namespace TorvoNex.ViewModels.Hotel
                 this._ct.Cancel();
             }
             this._ct = new CancellationTokenSource();
+            var token = this._ct.Token;
             this.LoadingTitle = "Memuat Detail Transaksi";
             this.IsBusy = true;
             try
@@ -172,9 +176,8 @@ namespace TorvoNex.ViewModels.Hotel
                 this.IsBusy = false;
                 if (res.Status.Code != 200)
                 {
-                    // Message[0] throws if the message list is empty; the null-coalescing only
-                    // covers a null first entry.
-                    await this._dialogService.DisplayAlertAsync("KESALAHAN", res.Status.Message[0] ?? "", "OK");
+                    // An empty message list or a null first entry shows an empty message.
+                    await this._dialogService.DisplayAlertAsync("KESALAHAN", res.Status.Message.FirstOrDefault() ?? "", "OK");
                     // Any non-200 status leaves the page, so CurrentTransaction is never set from
                     // a failed response.
                     await this._navigationService.GoBackAsync();
@@ -193,13 +196,12 @@ namespace TorvoNex.ViewModels.Hotel
                 await this._dialogService.DisplayAlertAsync("KESALAHAN", ex.Content ?? "", "OK");
                 await this._navigationService.GoBackAsync();
             }
-            catch (TaskCanceledException)
+            catch (TaskCanceledException) when (token.IsCancellationRequested)
             {
-                // A cancelled request was replaced by a newer load or abandoned, so no alert is
-                // shown and the page stays put; only the busy flag is cleared.
-                this.IsBusy = false;
+                // A cancelled request was replaced by a newer load, which owns the busy flag, so
+                // no alert is shown and the page stays put. A timeout is handled just below.
             }
-            catch (HttpRequestException ex)
+            catch (Exception ex) when (ex is HttpRequestException || ex is TaskCanceledException)
             {
                 Utils.Utils.SendErrReport(ex);
                 this.IsBusy = false;
