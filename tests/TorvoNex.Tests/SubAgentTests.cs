@@ -61,6 +61,17 @@ namespace TorvoNex.Tests
         }
 
         [Fact]
+        public void ListWithTheServerGoneAlerts()
+        {
+            LogInAs();
+            Server.StopAsync().Wait();
+            Screen.Push("campaign_page=SubAgentListPage");
+            PhoneHost.Settle();
+            Assert.Empty(PhoneHost.Errors);
+            Assert.Equal("KESALAHAN", PhoneHost.Dialogs.Last().Title);
+        }
+
+        [Fact]
         public void AddedSubAgentIsListedWithItsCommissionAndLogsIn()
         {
             OpenList();

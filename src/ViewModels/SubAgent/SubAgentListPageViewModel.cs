@@ -39,7 +39,9 @@ namespace TorvoNex.ViewModels.SubAgent
         {
             _dialogService = dialogService;
             _navigationService = navigationService;
-            _api = RestService.For<IGrassAPI>(Constants.API_ENDPOINT, new RefitSettings(new NewtonsoftJsonContentSerializer()));
+            // Refit hands a failed connection or a timeout over unwrapped, as the handlers below
+            // expect.
+            _api = RestService.For<IGrassAPI>(Constants.API_ENDPOINT, new RefitSettings(new NewtonsoftJsonContentSerializer()) { TransportExceptionFactory = (request, e, ct) => e });
 
             // The sample list only feeds the designer preview. LoadSubAgentLists below still runs
             // in design mode and replaces the sample if a response arrives.
@@ -267,6 +269,7 @@ namespace TorvoNex.ViewModels.SubAgent
                 _ct.Cancel();
 
             _ct = new CancellationTokenSource();
+            var token = _ct.Token;
 
             IsBusy = true;
 
@@ -303,15 +306,14 @@ namespace TorvoNex.ViewModels.SubAgent
                 // shown then.
                 await _dialogService.DisplayAlertAsync("KESALAHAN", apiEx.Content ?? "", "OK");
             }
-            catch (TaskCanceledException cancelEx)
+            catch (TaskCanceledException cancelEx) when (token.IsCancellationRequested)
             {
                 // No report or alert here, since a cancel comes from a newer load replacing this
-                // one. HttpClient timeouts also raise TaskCanceledException, so they end here
-                // silently too.
-                IsBusy = false;
+                // one, which also owns IsBusy. HttpClient timeouts also raise
+                // TaskCanceledException; they are reported just below.
                 IsNoData = (SubAgentList == null || SubAgentList.Count < 1);
             }
-            catch (System.Net.Http.HttpRequestException httpEx)
+            catch (Exception httpEx) when (httpEx is System.Net.Http.HttpRequestException || httpEx is TaskCanceledException)
             {
 
                 Utils.Utils.SendErrReport(httpEx);
