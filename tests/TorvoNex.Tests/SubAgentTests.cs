@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using Phone;
+using TorvoNex.Models.APIModels.SubAgent;
 using TorvoNex.Services;
 using TorvoNex.Views.SubAgent;
 using Xunit;
@@ -69,6 +70,13 @@ namespace TorvoNex.Tests
             PhoneHost.Settle();
             Assert.Empty(PhoneHost.Errors);
             Assert.Equal("KESALAHAN", PhoneHost.Dialogs.Last().Title);
+        }
+
+        [Fact]
+        public void InitialsOfShortOrSpacedNames()
+        {
+            Assert.Equal(new[] { "E", "BS", "BS" },
+                new[] { "E", " Budi Santoso", "Budi  Santoso" }.Select(n => new SubAgentObj { Name = n }.InitialName));
         }
 
         [Fact]

@@ -46,21 +46,20 @@ namespace TorvoNex.Models.APIModels.SubAgent
         public string Name { get; set; }
 
         /// <summary>
-        /// Two-letter initials for display; a null or empty name gives an empty string.
+        /// Two-letter initials for display; a null, empty or blank name gives an empty string.
         /// </summary>
         public string InitialName
         {
             get
             {
-                if(string.IsNullOrEmpty(Name))
+                if(string.IsNullOrWhiteSpace(Name))
                     return string.Empty;
 
-                // Splits on single spaces, so a double space yields an empty second part and
-                // Substring(0, 1) on it throws.
-                var splName = Name.Split(' ');
-                // A one-word name needs at least two characters, otherwise Substring(0, 2) throws.
+                // Splits on spaces, skipping the empty parts that leading or repeated spaces give.
+                var splName = Name.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                // A one-word name gives its first two characters, or its only one.
                 if(splName.Length == 1)
-                    return Name.Substring(0, 2).ToUpper();
+                    return splName[0].Substring(0, Math.Min(2, splName[0].Length)).ToUpper();
 
                 // Takes the first letter of the first two words only, so "Budi Santoso Putra"
                 // gives "BS".
