@@ -45,6 +45,12 @@ namespace TorvoNex.Tests
             Assert.DoesNotContain("Membangun Tim Agen", filtered);
             var vm = (CBOAcademyPageViewModel)PhoneHost.Run(() => Screen.TopPage().BindingContext);
             Assert.Equal("Penjualan", vm.ContentTags.Single(t => t.Selected).Label);
+
+            // Navigated to again, as Prism does on coming back to the page: the tags are reloaded.
+            PhoneHost.Run(() => vm.OnNavigatedTo(new Prism.Navigation.NavigationParameters { { CBOAcademyPageViewModel.CONTENT_TYPE, CBOAcademyPageViewModel.TYPE_VIDEO } }));
+            PhoneHost.Settle();
+            Assert.Equal(new[] { "Semua" }, vm.ContentTags.Where(t => t.Selected).Select(t => t.Label));
+            Assert.Single(Screen.Describe().Split('\n'), l => l == "Label: Semua");
         }
 
         [Fact]

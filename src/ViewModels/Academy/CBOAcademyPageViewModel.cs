@@ -79,6 +79,8 @@ namespace TorvoNex.ViewModels.Academy
 
             // The "Semua" entry must stay at index 0, since the click handler treats index 0 as
             // "show everything". For items tagged [a, b] and [a] the list reads Semua 2, a 2, b 1.
+            // A reload replaces the tags of the load before.
+            ContentTags.Clear();
             ContentTags.Add(new CBOContentTag { Selected = true, Size = data.Count, Label = "Semua" });
             foreach (var t in dic)
             {
@@ -171,6 +173,7 @@ namespace TorvoNex.ViewModels.Academy
             }
 
             _ct = new CancellationTokenSource();
+            var token = _ct.Token;
             IsBusy = true;
             try
             {
@@ -198,20 +201,19 @@ namespace TorvoNex.ViewModels.Academy
             catch (ApiException e)
             {
                 e.SendErrReport();
-                // Every handled path clears IsBusy and hides the message overlay, so the page
-                // never stays in its loading state.
+                // Every handled path but a cancel by a newer load clears IsBusy and hides the
+                // message overlay, so the page never stays in its loading state.
                 IsBusy = false;
                 DependencyService.Get<IMessage>().Hide();
                 Console.WriteLine("API ERROR: " + e.Content);
                 await _dialogService.DisplayAlertAsync("KESALAHAN",
                     e.Content ?? string.Empty, "OK");
             }
-            catch (TaskCanceledException)
+            catch (TaskCanceledException) when (token.IsCancellationRequested)
             {
-                IsBusy = false;
-                DependencyService.Get<IMessage>().Hide();
+                // The newer load owns IsBusy and the overlay. A timeout is handled just below.
             }
-            catch (HttpRequestException httpEx)
+            catch (Exception httpEx) when (httpEx is HttpRequestException || httpEx is TaskCanceledException)
             {
                 httpEx.SendErrReport();
                 IsBusy = false;
