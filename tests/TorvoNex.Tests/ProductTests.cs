@@ -86,6 +86,13 @@ namespace TorvoNex.Tests
         }
 
         [Fact]
+        public void CartItemReadFromJsonHasItsTotal()
+        {
+            var cart = Newtonsoft.Json.JsonConvert.DeserializeObject<ProductCart>("{\"quantity\":2,\"product_detail\":{\"real_price\":135000}}");
+            Assert.Equal(270000, cart.TotalPrice);
+        }
+
+        [Fact]
         public void BeliTwiceCountsInTheBadgeAndCartAndMinusTwiceEmptiesIt()
         {
             OpenShop();

@@ -2,6 +2,7 @@ using Newtonsoft.Json;
 using System;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
+using System.Runtime.Serialization;
 
 namespace TorvoNex.Models.APIModels.Product
 {
@@ -12,11 +13,14 @@ namespace TorvoNex.Models.APIModels.Product
         [JsonProperty("product_id")]
         public long ProductId { get; set; }
         /// <summary>
-        /// Newtonsoft fills this field directly, so the Quantity setter does not run on load and
-        /// TotalPrice stays 0 until Quantity is assigned.
+        /// Newtonsoft fills this field directly; once the whole cart item is read, OnDeserialized
+        /// runs the Quantity setter, which needs ProductDetail, to compute TotalPrice and Prices.
         /// </summary>
         [JsonProperty("quantity")]
         private long _quantity;
+
+        [OnDeserialized]
+        private void OnDeserialized(StreamingContext context) => Quantity = _quantity;
         public event PropertyChangedEventHandler PropertyChanged;
 
         public void OnPropertyChanged([CallerMemberName] string propertyName = null)
