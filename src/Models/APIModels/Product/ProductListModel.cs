@@ -38,7 +38,7 @@ namespace TorvoNex.Models.APIModels.Product
                 // Zero stock shows "HABIS"; a negative stock falls through to "Stok: -n".
                 if(Stock == 0)
                     return "HABIS";
-                else if(Stock >= 10)
+                else if(Stock > 10)
                     return $"Stok > 10";
                 else
                     return $"Stok: {Stock}";
