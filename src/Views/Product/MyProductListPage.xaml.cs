@@ -16,8 +16,8 @@ namespace TorvoNex.Views.Product
             InitializeComponent();
 
             // Must follow InitializeComponent, which assigns TitleView; MainDisplayInfo.Width is
-            // in physical pixels, not divided by Density.
-            TitleView.WidthRequest = DeviceDisplay.MainDisplayInfo.Width;
+            // in physical pixels, so it is divided by Density.
+            TitleView.WidthRequest = DeviceDisplay.MainDisplayInfo.Width / DeviceDisplay.MainDisplayInfo.Density;
         }
     }
 }
