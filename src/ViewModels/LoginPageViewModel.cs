@@ -63,7 +63,9 @@ namespace TorvoNex.ViewModels
             try
             {
                 IsBusy = true;
-                IGrassAPI grasspai = RestService.For<IGrassAPI>(Services.Constants.API_ENDPOINT, new RefitSettings(new NewtonsoftJsonContentSerializer()));
+                // Refit hands a failed connection or a timeout over unwrapped, as the catches below
+                // expect.
+                IGrassAPI grasspai = RestService.For<IGrassAPI>(Services.Constants.API_ENDPOINT, new RefitSettings(new NewtonsoftJsonContentSerializer()) { TransportExceptionFactory = (request, e, ct) => e });
                 var logTokenStatus = await grasspai.GetToken();
                 Console.WriteLine("TOKEN received");
                 var rawUser = new UserLogin()

@@ -40,7 +40,9 @@ namespace TorvoNex.ViewModels
         {
             _navigationService = navigationService;
             _pageDialogService = pageDialogService;
-            _api = RestService.For<IGrassAPI>(Constants.API_ENDPOINT, new RefitSettings(new NewtonsoftJsonContentSerializer()));
+            // Refit hands a failed connection or a timeout over unwrapped, as the catches of
+            // daftarSekarang expect.
+            _api = RestService.For<IGrassAPI>(Constants.API_ENDPOINT, new RefitSettings(new NewtonsoftJsonContentSerializer()) { TransportExceptionFactory = (request, e, ct) => e });
             
         }
 

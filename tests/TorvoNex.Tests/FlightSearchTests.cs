@@ -178,6 +178,15 @@ namespace TorvoNex.Tests
         }
 
         [Fact]
+        public void AirportListWithTheServerGoneAlerts()
+        {
+            OpenSearchForm();
+            Server.StopAsync().Wait();
+            Screen.Tap("FromAirportTap");
+            Assert.True(PhoneHost.RunUntil(() => LastAlert()?.StartsWith("Gagal memuat daftar bandara") == true, Wait));
+        }
+
+        [Fact]
         public void SameAirportsAlertAndSearchNothing()
         {
             OpenSearchForm();

@@ -56,6 +56,17 @@ namespace TorvoNex.Tests
         }
 
         [Fact]
+        public void SignUpWithTheServerGoneAlertsAndStays()
+        {
+            FillForm("ani@example.com");
+            PickTebet();
+            Server.StopAsync().Wait();
+            Register();
+            Assert.True(PhoneHost.RunUntil(() => PhoneHost.Dialogs.Last().Title == "KESALAHAN", Wait));
+            Assert.IsType<RegisterPage>(MainPageTop());
+        }
+
+        [Fact]
         public void SearchNarrowsALevelAndClearingRestoresIt()
         {
             OpenSignUp();

@@ -49,6 +49,16 @@ namespace TorvoNex.Tests
         }
 
         [Fact]
+        public void MySppdPageWithTheServerGoneAlerts()
+        {
+            LogInAs("rina", "operator1");
+            Server.StopAsync().Wait();
+            Screen.Push("campaign_page=MySPPDPage");
+            Assert.True(PhoneHost.RunUntil(() => LastAlert() != null, Wait));
+            Assert.Equal("KESALAHAN", PhoneHost.Dialogs.Last().Title);
+        }
+
+        [Fact]
         public void ALegOpensItsOneWaySearchWithoutReturnDate()
         {
             OpenRequest("SPPD-000011");

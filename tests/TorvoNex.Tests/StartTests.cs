@@ -57,6 +57,17 @@ namespace TorvoNex.Tests
         }
 
         [Fact]
+        public void LoginWithTheServerGoneAlerts()
+        {
+            StartApp();
+            Server.StopAsync().Wait();
+            Login("budi", "agen123");
+            Assert.True(PhoneHost.RunUntil(() => PhoneHost.Dialogs.Any(), Wait));
+            Assert.Equal("KESALAHAN", PhoneHost.Dialogs.Last().Title);
+            Assert.IsType<LoginPage>(MainPageTop());
+        }
+
+        [Fact]
         public void EmptyUserIdIsRefusedWithoutARequest()
         {
             Environment.SetEnvironmentVariable("TORVONEX_API", "http://127.0.0.1:9/rest");

@@ -155,7 +155,9 @@ namespace TorvoNex.ViewModels.Flight
                 return;
             }
 
-            _api = RestService.For<IGrassAPI>(Constants.API_ENDPOINT2, new RefitSettings(new NewtonsoftJsonContentSerializer()));
+            // Refit hands a failed connection or a timeout over unwrapped, as the catches below
+            // expect.
+            _api = RestService.For<IGrassAPI>(Constants.API_ENDPOINT2, new RefitSettings(new NewtonsoftJsonContentSerializer()) { TransportExceptionFactory = (request, e, ct) => e });
             
             try
             {

@@ -36,7 +36,9 @@ namespace TorvoNex.ViewModels.SPPD
             _navigationService = navigationService;
             _dialogService = dialogService;
 
-            _api = RestService.For<IGrassAPI>(Constants.API_ENDPOINT, new RefitSettings(new NewtonsoftJsonContentSerializer()));
+            // Refit hands a failed connection or a timeout over unwrapped, as the load's catches
+            // expect.
+            _api = RestService.For<IGrassAPI>(Constants.API_ENDPOINT, new RefitSettings(new NewtonsoftJsonContentSerializer()) { TransportExceptionFactory = (request, e, ct) => e });
 
             // Designer preview only. The live load at the end of the constructor still runs and
             // replaces this list.
