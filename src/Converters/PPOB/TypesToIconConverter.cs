@@ -13,30 +13,30 @@ namespace TorvoNex.Converters.PPOB
             var type = (PPOBTransaction.Types) value;
             // Types not listed below also show the Pulsa icon, so an unknown type is
             // indistinguishable from Pulsa here.
-            ImageSource code = ImageSource.FromFile("ic_ppob_pulsadata.png");
+            ImageSource icon = ImageSource.FromFile("ic_ppob_pulsadata.png");
             switch (type)
             {
                 case PPOBTransaction.Types.Pulsa:
-                    code = ImageSource.FromFile("ic_ppob_pulsadata.png");
+                    icon = ImageSource.FromFile("ic_ppob_pulsadata.png");
                     break;
                 case PPOBTransaction.Types.Listrik:
-                    code = ImageSource.FromFile("ic_ppob_listrik.png");
+                    icon = ImageSource.FromFile("ic_ppob_listrik.png");
                     break;
                 case PPOBTransaction.Types.BPJS:
-                    code = ImageSource.FromFile("ic_ppob_bpjs.png");
+                    icon = ImageSource.FromFile("ic_ppob_bpjs.png");
                     break;
                 case PPOBTransaction.Types.PAM:
-                    code = ImageSource.FromFile("ic_ppob_pam.png");
+                    icon = ImageSource.FromFile("ic_ppob_pam.png");
                     break;
                 case PPOBTransaction.Types.Multifinance:
-                    code = ImageSource.FromFile("ic_ppob_multifinance.png");
+                    icon = ImageSource.FromFile("ic_ppob_multifinance.png");
                     break;
                 case PPOBTransaction.Types.TvKabel:
-                    code = ImageSource.FromFile("ic_ppob_tvcable.png");
+                    icon = ImageSource.FromFile("ic_ppob_tvcable.png");
                     break;
             }
 
-            return code;
+            return icon;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
