@@ -36,8 +36,8 @@ namespace TorvoNex.ViewModels.Deposite
             try
             {
                 var param = new { client_id = Constants.ClientId, start_date = FormDateFrom.ToString("yyyy-MM-dd"), end_date = FormDateTo.ToString("yyyy-MM-dd") };
-                var dd = await _api.GetBukuSaldo(param, Constants.Authorization, ct);
-                DepositHistories = new ObservableCollection<DepositHistory>(dd.Details.DepositHistories.OrderByDescending(x => x.CreatedAt));
+                var response = await _api.GetBukuSaldo(param, Constants.Authorization, ct);
+                DepositHistories = new ObservableCollection<DepositHistory>(response.Details.DepositHistories.OrderByDescending(x => x.CreatedAt));
             }
             catch (Exception er)
             {

@@ -181,9 +181,9 @@ namespace TorvoNex.ViewModels.Deposite
         /// InvalidCastException. The bounds are recomputed from the bound FormDate properties, not
         /// from this value.
         /// </summary>
-        void OnStartDateChangedExecuted(object oo)
+        void OnStartDateChangedExecuted(object newDate)
         {
-            DateTime date = (DateTime)oo;
+            DateTime date = (DateTime)newDate;
             System.Console.WriteLine($"START DATE CHANGED: {date}");
 
             SetMinMaxDateRange();
@@ -195,9 +195,9 @@ namespace TorvoNex.ViewModels.Deposite
 
         public DelegateCommand<object> EndDateChanged => _endDateChanged ?? (_endDateChanged = new DelegateCommand<object>(OnEndDateChangedExecuted));
 
-        void OnEndDateChangedExecuted(object oo)
+        void OnEndDateChangedExecuted(object newDate)
         {
-            DateTime date = (DateTime)oo;
+            DateTime date = (DateTime)newDate;
             System.Console.WriteLine($"END DATE CHANGED: {date}");
 
             SetMinMaxDateRange();
@@ -263,15 +263,15 @@ namespace TorvoNex.ViewModels.Deposite
             try
             {
                 var param = new { client_id = Constants.ClientId, ticket_id = ticket.Id };
-                var cd = await _api.TopupDepositeCancel(param, Constants.Authorization, ct.Token);
-                if (cd.Status.Code == 200)
+                var response = await _api.TopupDepositeCancel(param, Constants.Authorization, ct.Token);
+                if (response.Status.Code == 200)
                 {
                     await _dialogService.DisplayAlertAsync("BERHASIL CANCEL", "Topup deposit berhasil dibatalkan", "OK");
                     LoadTranscReports();
                 }
                 else
                 {
-                    await _dialogService.DisplayAlertAsync("KESALAHAN", "Gagal cancel topup, " + JsonConvert.SerializeObject(cd.Status.Message), "OK");
+                    await _dialogService.DisplayAlertAsync("KESALAHAN", "Gagal cancel topup, " + JsonConvert.SerializeObject(response.Status.Message), "OK");
                 }
 
             }
@@ -306,10 +306,10 @@ namespace TorvoNex.ViewModels.Deposite
                 // Dates go out as day-only strings, so the time of day carried by DateTime.Now is
                 // dropped.
                 var param = new { client_id = Services.Constants.ClientId, start_date = FormDateFrom.ToString("yyyy-MM-dd"), end_date = FormDateTo.ToString("yyyy-MM-dd") };
-                var dd = await _api.GetTopupTicketHistory(param, Constants.Authorization, _ct.Token);
+                var response = await _api.GetTopupTicketHistory(param, Constants.Authorization, _ct.Token);
                 // Newest first by CreatedAt. A new collection instance is assigned rather than
                 // mutating the old one, so the binding sees the change.
-                DepositHistories = new System.Collections.ObjectModel.ObservableCollection<TicketHistory>(dd.Details.TicketHistories.OrderByDescending(x => x.CreatedAt));
+                DepositHistories = new System.Collections.ObjectModel.ObservableCollection<TicketHistory>(response.Details.TicketHistories.OrderByDescending(x => x.CreatedAt));
                 IsBusy = false;
                 // An empty result switches the page to its no-data state.
                 IsNoData = DepositHistories == null || DepositHistories.Count < 1;
@@ -329,8 +329,8 @@ namespace TorvoNex.ViewModels.Deposite
                     // body does not parse, falls back to the HTTP status code.
                     try
                     {
-                        DepositHistoryModel resdt = ((ApiException)er).GetContentAs<DepositHistoryModel>();
-                        await _dialogService.DisplayAlertAsync("KESALAHAN, ERRCODE: ", resdt.Status.Code + "", "OK");
+                        DepositHistoryModel errorBody = ((ApiException)er).GetContentAs<DepositHistoryModel>();
+                        await _dialogService.DisplayAlertAsync("KESALAHAN, ERRCODE: ", errorBody.Status.Code + "", "OK");
                     }
                     catch
                     {

@@ -198,20 +198,20 @@ namespace TorvoNex.ViewModels.Deposite
             {
                 // Amount is sent as Int64 and the bank id as a string.
                 var param = new { client_id = Constants.ClientId, nominal = Convert.ToInt64(Nominal), bank_id = SelectedRek.Id + "", note = Catatan };
-                var tt = await _api.TopupDepositeRequest(param, Constants.Authorization, ct.Token);
-                if (tt.Status.Code != 200)
+                var response = await _api.TopupDepositeRequest(param, Constants.Authorization, ct.Token);
+                if (response.Status.Code != 200)
                 {
-                    await _dialogService.DisplayAlertAsync("KESALAHAN", tt.Status.Message[0] ?? "", "OK");
+                    await _dialogService.DisplayAlertAsync("KESALAHAN", response.Status.Message[0] ?? "", "OK");
 
                     return;
                 }
                 
-                NavigationParameters param2 = new NavigationParameters
+                NavigationParameters navParams = new NavigationParameters
                 {
-                    {TopupDetailPageViewModel.TICKET_MODEL_ID, tt}
+                    {TopupDetailPageViewModel.TICKET_MODEL_ID, response}
                 };
 
-                await _navigationService.NavigateAsync("TopupDetailPage", param2);
+                await _navigationService.NavigateAsync("TopupDetailPage", navParams);
             }
             catch (Exception ex)
             {
