@@ -99,11 +99,11 @@ namespace TorvoNex.ViewModels.PPOB
                 {
                     Console.WriteLine("TRANS OK: " + JsonConvert.SerializeObject(res));
                     Console.WriteLine("TRANS OK: " + res.Status.Message[0]);
-                    var para2 = new NavigationParameters();
-                    para2.Add(PPOBTransDetailViewModel.TRANS_DETAIL,res);
+                    var navParams = new NavigationParameters();
+                    navParams.Add(PPOBTransDetailViewModel.TRANS_DETAIL,res);
                     // The receipt page is pushed before the popup stack is cleared. The whole
                     // response goes along under TRANS_DETAIL.
-                    await _navigationService.NavigateAsync(nameof(PPOBTransDetail), para2);
+                    await _navigationService.NavigateAsync(nameof(PPOBTransDetail), navParams);
 
                     await _navigationService.ClearPopupStackAsync(null, true);
                 }

@@ -42,10 +42,10 @@ namespace TorvoNex.ViewModels.PPOB
             // Sample list for the designer only, with the top-up entry inserted at index 0.
             if (DesignMode.IsDesignModeEnabled)
             {
-                PPOBModel samp =
+                PPOBModel sample =
                     JsonConvert.DeserializeObject<PPOBModel>(
                                                              "{  \"status\": {    \"code\": 200,    \"confirm\": \"success\",    \"message\": [      \"Berhasil mendapatkan service\"    ]  },  \"details\": [    {      \"id\": 2,      \"name\": \"PLN Prabayar\",      \"code\": \"PRA\",      \"status\": 1    },    {      \"id\": 3,      \"name\": \"PLN Pascabayar\",      \"code\": \"PAS\",      \"status\": 0    },    {      \"id\": 4,      \"name\": \"Telepon\",      \"code\": \"TLP\",      \"status\": 1    },    {      \"id\": 5,      \"name\": \"Internet\",      \"code\": \"NET\",      \"status\": 0    },    {      \"id\": 6,      \"name\": \"TV Berlangganan\",      \"code\": \"TVK\",      \"status\": 1    },    {      \"id\": 7,      \"name\": \"Multi Finance\",      \"code\": \"MFN\",      \"status\": 1    },    {      \"id\": 8,      \"name\": \"PDAM\",      \"code\": \"PAM\",      \"status\": 1    },    {      \"id\": 9,      \"name\": \"Asuransi\",      \"code\": \"INS\",      \"status\": 1    },    {      \"id\": 18,      \"name\": \"Voucher Games\",      \"code\": \"GAME\",      \"status\": 0    }  ]}");
-                ServicesLists = new ObservableCollection<PProduct>(samp.Details);
+                ServicesLists = new ObservableCollection<PProduct>(sample.Details);
                 ServicesLists.Insert(0,new PProduct()
                 {
                     Id = 1000,
@@ -83,17 +83,17 @@ namespace TorvoNex.ViewModels.PPOB
                 // First tries to read the error body as PPOBModel to show the server's own
                 // message. If that read fails, the HTTP status code is shown instead. Every
                 // failure path closes this page after the alert.
-                if (e is ApiException ee)
+                if (e is ApiException apiException)
                 {
                     try
                     {
-                        var err = ee.GetContentAs<PPOBModel>();
+                        var err = apiException.GetContentAs<PPOBModel>();
                         await _dialogService.DisplayAlertAsync("KESALAHAN", err.Status.Message[0] ?? "", "OK");
                         await Application.Current.MainPage.Navigation.PopAsync();
                     }
                     catch
                     {
-                        await _dialogService.DisplayAlertAsync("KESALAHAN", "Terjadi kesalahan tak terduga, errcode: " + ee.StatusCode, "OK");
+                        await _dialogService.DisplayAlertAsync("KESALAHAN", "Terjadi kesalahan tak terduga, errcode: " + apiException.StatusCode, "OK");
                         await Application.Current.MainPage.Navigation.PopAsync();
                     }
                 }

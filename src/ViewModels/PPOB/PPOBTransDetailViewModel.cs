@@ -43,13 +43,13 @@ namespace TorvoNex.ViewModels.PPOB
                     JsonConvert.DeserializeObject<PPOBTransactionModel>(
                                                                         "{  \"status\": {    \"code\": 200,    \"confirm\": \"success\",    \"message\": [      \"Berhasil payment Voucher PLN 20.000 - 34\"    ]  },  \"details\": {    \"transaction\": {      \"number\": \"32115074109\",      \"pr\": 0,      \"paxpaid\": 21600,      \"markup\": 0,      \"status\": \"SUCCESS\",      \"device\": \"android\",      \"updated_at\": \"2018-09-17 10:45:10\",      \"created_at\": \"2018-09-17 10:45:01\",      \"id\": 34,      \"nta\": 20700,      \"nra\": \"900\",      \"product_name\": \"Voucher PLN 20.000\",      \"commission\": {        \"nra\": 1400,        \"pusat\": 550,        \"nrc\": 150,        \"fsb\": 700,        \"member\": 700,        \"upline\": 0,        \"share\": 0      },      \"sip_service\": {        \"id\": 33,        \"name\": \"Voucher PLN 20.000\",        \"code\": \"PLA20\"      }    },    \"detail_transaction\": {      \"customer_name\": \"BUDI SANTOSO\",      \"kwh\": \"32.30\",      \"golongan_daya\": \"R1/900\",      \"nominal\": 20000,      \"rp_token\": \"19531.00\",      \"admin\": 1600,      \"ppn\": \"0.00\",      \"ppj\": \"469.00\",      \"materai\": \"0.00\",      \"token\": \"4492-5948-6857-8625-5580\",      \"reff\": \"0BNS254A9CDBF441484167AA6AC9F584\",      \"ppob_transaction_id\": 34,      \"updated_at\": \"2018-09-17 10:45:10\",      \"created_at\": \"2018-09-17 10:45:10\",      \"id\": 7    }  }}");
                 TransDetail = resp.Details;
-                foreach (var t in JsonConvert
+                foreach (var field in JsonConvert
                     .DeserializeObject<Dictionary<string, string>>(
                                                                    JsonConvert.SerializeObject(resp.Details.DetailTransaction)))
                     DetailList.Add(new TitleSubtitleItem()
                     {
-                        Title = Thread.CurrentThread.CurrentCulture.TextInfo.ToTitleCase(t.Key.Replace("_", " ")),
-                        Subtitle = t.Value
+                        Title = Thread.CurrentThread.CurrentCulture.TextInfo.ToTitleCase(field.Key.Replace("_", " ")),
+                        Subtitle = field.Value
                     });
             }
         }
@@ -73,17 +73,17 @@ namespace TorvoNex.ViewModels.PPOB
         public void OnNavigatedTo(INavigationParameters parameters)
         {
             // Response object passed by the payment popup under TRANS_DETAIL.
-            var p = parameters.GetValue<PPOBTransactionModel>(TRANS_DETAIL);
+            var response = parameters.GetValue<PPOBTransactionModel>(TRANS_DETAIL);
 
-            if (p != null)
+            if (response != null)
             {
-                TransDetail = p.Details;
+                TransDetail = response.Details;
                 // Without a detail object the header fields still bind, but the list stays empty.
                 if(TransDetail.DetailTransaction == null)return;
                 // Round-trips the detail object through JSON into a string dictionary, so each
                 // field becomes a row without being named in code. Numbers arrive as text, e.g.
                 // 20000 becomes "20000".
-                foreach (var t in JsonConvert
+                foreach (var field in JsonConvert
                                 .DeserializeObject<Dictionary<string, string>>(
                                                                                JsonConvert.SerializeObject(TransDetail.DetailTransaction)))
                 {
@@ -92,8 +92,8 @@ namespace TorvoNex.ViewModels.PPOB
                     // appended to whatever the list already holds.
                     DetailList.Add(new TitleSubtitleItem()
                     {
-                        Title = Thread.CurrentThread.CurrentCulture.TextInfo.ToTitleCase(t.Key.Replace("_", " ")),
-                        Subtitle = t.Value
+                        Title = Thread.CurrentThread.CurrentCulture.TextInfo.ToTitleCase(field.Key.Replace("_", " ")),
+                        Subtitle = field.Value
                     });
                 }
             }
