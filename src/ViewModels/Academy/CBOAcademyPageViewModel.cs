@@ -56,13 +56,13 @@ namespace TorvoNex.ViewModels.Academy
         private void ExtractTags(List<CBOContent> data)
         {
             var dic = new Dictionary<string, int>();
-            var cross_keys =
+            var tagLists =
                 from d in data
                 select d.Tags;
 
-            foreach (var cross_key in cross_keys)
+            foreach (var tags in tagLists)
             {
-                foreach (var key in cross_key)
+                foreach (var key in tags)
                 {
                     // Counts every occurrence, so a tag repeated on one item adds to its count
                     // twice.
