@@ -16,7 +16,7 @@ using TorvoNex.Utils;
 namespace TorvoNex.ViewModels.SubAgent
 {
     /// <summary>
-    /// Adds a sub-agent (no SUBAGENT_ID) or configures the one passed under SUBAGENT_ID: commission,
+    /// Adds a sub-agent (no SUBAGENT) or configures the one passed under SUBAGENT: commission,
     /// placement, a new password, and a reset of its devices. A saved change goes back with
     /// SUBAGENT_REFRESH true, so the list reloads.
     /// </summary>
@@ -25,7 +25,7 @@ namespace TorvoNex.ViewModels.SubAgent
         /// <summary>
         /// Navigation parameter key holding the whole SubAgentObj to configure.
         /// </summary>
-        public static readonly string SUBAGENT_ID = "subagent.id";
+        public static readonly string SUBAGENT = "subagent.id";
 
         private readonly IPageDialogService _dialogService;
         private readonly INavigationService _navigationService;
@@ -194,7 +194,7 @@ namespace TorvoNex.ViewModels.SubAgent
 
         public void OnNavigatedTo(INavigationParameters parameters)
         {
-            var sub = parameters.GetValue<SubAgentObj>(SUBAGENT_ID);
+            var sub = parameters.GetValue<SubAgentObj>(SUBAGENT);
             if (sub == null)
             {
                 CurrentSubAgent = new SubAgentObj { BirthDate = DateTime.Today };

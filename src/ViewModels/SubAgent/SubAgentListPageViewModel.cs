@@ -342,8 +342,8 @@ namespace TorvoNex.ViewModels.SubAgent
         private async void OnSubAgentSelectedExecuted(SubAgentObj subAgent)
         {
             var param = new NavigationParameters();
-            // The whole SubAgentObj, not just its id, goes under the SUBAGENT_ID key.
-            param.Add(SubAgentEditPageViewModel.SUBAGENT_ID, subAgent);
+            // The whole SubAgentObj, not just its id, goes under the SUBAGENT key.
+            param.Add(SubAgentEditPageViewModel.SUBAGENT, subAgent);
             await _navigationService.NavigateAsync("SubAgentEditPage", param);
         }
 
