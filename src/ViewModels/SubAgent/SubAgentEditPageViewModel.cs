@@ -63,11 +63,11 @@ namespace TorvoNex.ViewModels.SubAgent
         /// <summary>
         /// True for a new sub-agent: its identity fields can be typed.
         /// </summary>
-        private bool _isEditMode;
-        public bool IsEditMode
+        private bool _isNewSubAgent;
+        public bool IsNewSubAgent
         {
-            get => _isEditMode;
-            set => SetProperty(ref _isEditMode, value);
+            get => _isNewSubAgent;
+            set => SetProperty(ref _isNewSubAgent, value);
         }
 
         private bool _isPasswordVisible;
@@ -98,7 +98,7 @@ namespace TorvoNex.ViewModels.SubAgent
         private async void OnEditSubagentActionExecuted()
         {
             var sub = CurrentSubAgent;
-            if (!IsEditMode)
+            if (!IsNewSubAgent)
             {
                 var req = new Dictionary<string, object>
                 {
@@ -198,13 +198,13 @@ namespace TorvoNex.ViewModels.SubAgent
             if (sub == null)
             {
                 CurrentSubAgent = new SubAgentObj { BirthDate = DateTime.Today };
-                IsEditMode = true;
+                IsNewSubAgent = true;
                 IsPasswordVisible = true;
                 Title = "Tambah Sub Agent";
                 return;
             }
             CurrentSubAgent = sub;
-            IsEditMode = false;
+            IsNewSubAgent = false;
             Title = sub.Name;
             IsResetDeviceVisible = sub.Devices != null && sub.Devices.Count > 0;
         }
