@@ -95,12 +95,12 @@ namespace TorvoNex.Models.APIModels.Hotel
         /// Raw rating from JSON; bind to Rating for a whole number.
         /// </summary>
         [JsonProperty("rating")]
-        public double Ratingb { get; set; }
+        public double RawRating { get; set; }
 
         /// <summary>
         /// Rounds to the nearest whole star with ties to even: 3.5 gives 4, and 4.5 also gives 4.
         /// </summary>
-        public int Rating => System.Convert.ToInt32(Ratingb);
+        public int Rating => System.Convert.ToInt32(RawRating);
 
         [JsonProperty("address")]
         public string Address { get; set; }
