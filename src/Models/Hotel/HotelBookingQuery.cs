@@ -36,8 +36,7 @@ namespace TorvoNex.Models.Hotel
             // TitleIndex -1 gives an empty title, 0 gives "MR", and any other value gives "MRS";
             // reading the title back from JSON sets TitleIndex the same way.
             get {
-                var result = TitleIndex == -1 ? "" : (TitleIndex == 0 ? "MR" : "MRS");
-                return result;
+                return TitleIndex == -1 ? "" : (TitleIndex == 0 ? "MR" : "MRS");
             }
             set { TitleIndex = value == "" ? -1 : (value == "MR" ? 0 : 1); }
         }
@@ -63,8 +62,7 @@ namespace TorvoNex.Models.Hotel
             var jsonObj = JsonConvert.DeserializeObject<Dictionary<string, string>>(serializeData);
             jsonObj.Add(key, val);
             var serializeNewData = JsonConvert.SerializeObject(jsonObj);
-            var result = JsonConvert.DeserializeObject<HotelBookingQuery>(serializeNewData);
-            return result;
+            return JsonConvert.DeserializeObject<HotelBookingQuery>(serializeNewData);
         }
         /// <summary>
         /// Same merge for several keys; any key already present throws partway through the loop.
@@ -79,8 +77,7 @@ namespace TorvoNex.Models.Hotel
             }
 
             var serializeNewData = JsonConvert.SerializeObject(jsonObj);
-            var result = JsonConvert.DeserializeObject<HotelBookingQuery>(serializeNewData);
-            return result;
+            return JsonConvert.DeserializeObject<HotelBookingQuery>(serializeNewData);
         }
 
         /// <summary>
