@@ -210,11 +210,11 @@ namespace TorvoNex.ViewModels.Hotel
         public DelegateCommand<object> OnSearchbarChanged =>
             _onSearchbarChanged ?? (_onSearchbarChanged = new DelegateCommand<object>(OnOnSearchbarChangedExecuted));
 
-        private void OnOnSearchbarChangedExecuted(object oo)
+        private void OnOnSearchbarChangedExecuted(object newText)
         {
             // The command parameter must be a string or null, since any other type makes this cast
             // throw. A null parameter leaves the current list unchanged.
-            var keyword = (string) oo;
+            var keyword = (string) newText;
             if (keyword == null)
             {
                 return;
@@ -230,14 +230,14 @@ namespace TorvoNex.ViewModels.Hotel
             // domestic first and international second. Filtering always starts from
             // HotelListSource, never from the already-filtered HotelList, so deleting characters
             // brings cities back.
-            var hotelPage = BuildHotelGrouped(HotelListSource[0].ToList(),HotelListSource[1].ToList(), keyword);
-            if (hotelPage == null)
+            var filteredCities = BuildHotelGrouped(HotelListSource[0].ToList(),HotelListSource[1].ToList(), keyword);
+            if (filteredCities == null)
             {
                 return;
             }
 
-            IsNotFound = hotelPage.Sum(group => group.Count) <= 0;
-            HotelList = new ObservableCollection<HotelGrouped>(hotelPage);
+            IsNotFound = filteredCities.Sum(group => group.Count) <= 0;
+            HotelList = new ObservableCollection<HotelGrouped>(filteredCities);
         }
 
 
