@@ -39,8 +39,8 @@ namespace TorvoNex.Views.Hotel
 
                     // Only RootContainer is captured, so the header and the busy overlay are left
                     // out.
-                    var byte_ = await DependencyService.Get<ILocalFileProvider>().SaveImageFromView("", RootContainer);
-                    System.IO.File.WriteAllBytes(cached_out, byte_);
+                    var screenshot = await DependencyService.Get<ILocalFileProvider>().SaveImageFromView("", RootContainer);
+                    System.IO.File.WriteAllBytes(cached_out, screenshot);
 
                     DependencyService.Get<ILocalFileProvider>().ShareImage(cached_out, "Laporan Transaksi Hotel");
 
