@@ -91,17 +91,17 @@ namespace TorvoNex.Models.APIModels.Login
     }
 
     /// <summary>
-    /// Every entry passes through AnuConverter, which must cope with both the list targets and the
-    /// string target used by Kai.
+    /// Every entry passes through ConfigEntryConverter, which must cope with both the list targets
+    /// and the string target used by Kai.
     /// </summary>
     public class Config
     {
         [JsonProperty("AIRLINES")]
-        [JsonConverter(typeof(AnuConverter))]
+        [JsonConverter(typeof(ConfigEntryConverter))]
         public List<ProductStatus> Airlines { get; set; }
 
         [JsonProperty("PPOB")]
-        [JsonConverter(typeof(AnuConverter))]
+        [JsonConverter(typeof(ConfigEntryConverter))]
         public List<ProductStatus> Ppob { get; set; }
 
         /// <summary>
@@ -109,19 +109,19 @@ namespace TorvoNex.Models.APIModels.Login
         /// match this type.
         /// </summary>
         [JsonProperty("KAI")]
-        [JsonConverter(typeof(AnuConverter))]
+        [JsonConverter(typeof(ConfigEntryConverter))]
         public string Kai { get; set; }
 
         [JsonProperty("BUS")]
-        [JsonConverter(typeof(AnuConverter))]
+        [JsonConverter(typeof(ConfigEntryConverter))]
         public List<ProductStatus> Bus { get; set; }
 
         [JsonProperty("HOTEL")]
-        [JsonConverter(typeof(AnuConverter))]
+        [JsonConverter(typeof(ConfigEntryConverter))]
         public List<ProductStatus> Hotel { get; set; }
 
         [JsonProperty("LOCATIONS")]
-        [JsonConverter(typeof(AnuConverter))]
+        [JsonConverter(typeof(ConfigEntryConverter))]
         public List<ProductStatus> Locations { get; set; }
     }
 }

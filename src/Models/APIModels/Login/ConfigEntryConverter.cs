@@ -8,7 +8,7 @@ namespace TorvoNex.Models.APIModels.Login
     /// A product config entry comes as a list of product statuses or as a plain string. A string
     /// target gets the text (or the JSON of a list); a list target gets the list, or null for text.
     /// </summary>
-    public class AnuConverter : JsonConverter
+    public class ConfigEntryConverter : JsonConverter
     {
         public override bool CanConvert(Type t) => true;
 
