@@ -277,16 +277,16 @@ namespace TorvoNex.Services.API
         Task<ProductTestimoniModel> GetProductTestimoni([AliasAs("testi_id")]string testi_id,CancellationToken cancellationToken);
 
         [Get("/exec")]
-        Task<CBOContentModel> GetCBOContents([AliasAs("cbo_content")] string cc, CancellationToken cancellationToken);
+        Task<CBOContentModel> GetCBOContents([AliasAs("cbo_content")] string cboContent, CancellationToken cancellationToken);
 
         /// <summary>
         /// The only call in this group without a cancellation token.
         /// </summary>
         [Get("/exec")]
-        Task<SpecialOfferModel> GetAllBanner([AliasAs("banner")] string cc);
+        Task<SpecialOfferModel> GetAllBanner([AliasAs("banner")] string banner);
 
         [Get("/exec")]
-        Task<CBOToolModel> GetAllCBOTools([AliasAs("cbo_tools")] string cc, CancellationToken cancellationToken);
+        Task<CBOToolModel> GetAllCBOTools([AliasAs("cbo_tools")] string cboTools, CancellationToken cancellationToken);
         #endregion
 
         #region Tours
@@ -302,7 +302,7 @@ namespace TorvoNex.Services.API
         /// Sends the client id as query parameter client_id.
         /// </summary>
         [Get("/carts")]
-        Task<ProductCartModel> GetProductCarts([AliasAs("client_id")]string cc, [Header("Authorization")] string authorization, CancellationToken cancellationToken);
+        Task<ProductCartModel> GetProductCarts([AliasAs("client_id")]string clientId, [Header("Authorization")] string authorization, CancellationToken cancellationToken);
 
         [Get("/products")]
         Task<ProductListModel> GetProducts([Header("Authorization")] string authorization, CancellationToken cancellationToken);
