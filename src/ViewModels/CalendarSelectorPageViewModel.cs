@@ -67,10 +67,10 @@ namespace TorvoNex.ViewModels
         {
             // A title passed in explicitly wins. Otherwise the caller must pass DATE_TYPE_LABEL,
             // and the title follows that tag.
-            var ttl = parameters.GetValue<string>(TITLE_KEY);
-            if (ttl != null)
+            var title = parameters.GetValue<string>(TITLE_KEY);
+            if (title != null)
             {
-                Title = ttl;
+                Title = title;
 
             }
             else

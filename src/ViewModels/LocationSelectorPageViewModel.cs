@@ -100,10 +100,10 @@ namespace TorvoNex.ViewModels
             if (DesignMode.IsDesignModeEnabled)
             {
                 // Design-time sample of provinces so the previewer shows a populated, sorted list.
-                var pro = JsonConvert.DeserializeObject<List<LocationSelectorModel>>(
+                var provinces = JsonConvert.DeserializeObject<List<LocationSelectorModel>>(
                     "[    {        \"id\": 1,        \"name\": \"Bali\"    },    {        \"id\": 10,        \"name\": \"Jawa Tengah\"    },    {        \"id\": 11,        \"name\": \"Jawa Timur\"    },    {        \"id\": 12,        \"name\": \"Kalimantan Barat\"    },    {        \"id\": 13,        \"name\": \"Kalimantan Selatan\"    },    {        \"id\": 14,        \"name\": \"Kalimantan Tengah\"    },    {        \"id\": 15,        \"name\": \"Kalimantan Timur\"    },    {        \"id\": 16,        \"name\": \"Kalimantan Utara\"    },    {        \"id\": 17,        \"name\": \"Kepulauan Riau\"    },    {        \"id\": 18,        \"name\": \"Lampung\"    },    {        \"id\": 19,        \"name\": \"Maluku\"    },    {        \"id\": 2,        \"name\": \"Bangka Belitung\"    },    {        \"id\": 20,        \"name\": \"Maluku Utara\"    },    {        \"id\": 21,        \"name\": \"Nanggroe Aceh Darussalam (NAD)\"    },    {        \"id\": 22,        \"name\": \"Nusa Tenggara Barat (NTB)\"    },    {        \"id\": 23,        \"name\": \"Nusa Tenggara Timur (NTT)\"    },    {        \"id\": 24,        \"name\": \"Papua\"    },    {        \"id\": 25,        \"name\": \"Papua Barat\"    },    {        \"id\": 26,        \"name\": \"Riau\"    },    {        \"id\": 27,        \"name\": \"Sulawesi Barat\"    },    {        \"id\": 28,        \"name\": \"Sulawesi Selatan\"    },    {        \"id\": 29,        \"name\": \"Sulawesi Tengah\"    },    {        \"id\": 3,        \"name\": \"Banten\"    },    {        \"id\": 30,        \"name\": \"Sulawesi Tenggara\"    },    {        \"id\": 31,        \"name\": \"Sulawesi Utara\"    },    {        \"id\": 32,        \"name\": \"Sumatera Barat\"    },    {        \"id\": 33,        \"name\": \"Sumatera Selatan\"    },    {        \"id\": 34,        \"name\": \"Sumatera Utara\"    },    {        \"id\": 4,        \"name\": \"Bengkulu\"    },    {        \"id\": 5,        \"name\": \"DI Yogyakarta\"    },    {        \"id\": 6,        \"name\": \"DKI Jakarta\"    },    {        \"id\": 7,        \"name\": \"Gorontalo\"    },    {        \"id\": 8,        \"name\": \"Jambi\"    },    {        \"id\": 9,        \"name\": \"Jawa Barat\"    },    {        \"id\": 99,        \"name\": \"Silahkan Pilih Provinsi\"    }]");
                 ThisLocations = new ObservableCollection<LocationSelectorModel>(
-                    pro.OrderBy(x => x.Name)); //Provinsi 
+                    provinces.OrderBy(x => x.Name)); //Provinsi 
             }
         }
 
@@ -124,26 +124,26 @@ namespace TorvoNex.ViewModels
             try
             {
 
-                List<LocationSelectorModel> d = null;
+                List<LocationSelectorModel> locations = null;
                 if (city == null && prov == null)
                 {
-                    d = await _api.GetProvince(_ct.Token);
+                    locations = await _api.GetProvince(_ct.Token);
                 }
                 else if (prov != null && city == null)
                 {
-                    d = await _api.GetCities(prov, _ct.Token);
+                    locations = await _api.GetCities(prov, _ct.Token);
                 }
                 else if (prov == null && city != null)
                 {
-                    d = await _api.GetSubdistrict(city, _ct.Token);
+                    locations = await _api.GetSubdistrict(city, _ct.Token);
                 }
 
-                Console.WriteLine("ress: " + JsonConvert.SerializeObject(d));
+                Console.WriteLine("ress: " + JsonConvert.SerializeObject(locations));
                 IsBusy = false;
                 // Sorted by name, so each level reads alphabetically whatever order the server
                 // returns.
                 ThisLocations = new ObservableCollection<LocationSelectorModel>(
-                    d.OrderBy(x => x.Name));
+                    locations.OrderBy(x => x.Name));
                 // The snapshot is taken after sorting. Later searches filter this copy, not the
                 // displayed collection.
                 ThisLocationsClone = FlightSearchPageViewModel.Clone(ThisLocations.ToList());
@@ -201,9 +201,9 @@ namespace TorvoNex.ViewModels
         /// restores every item. A new collection is assigned each time, so the bound list is
         /// replaced rather than edited in place.
         /// </summary>
-        private void OnOnSearchbarChangedExecuted(object oo)
+        private void OnOnSearchbarChangedExecuted(object text)
         {
-            string entry = (string) oo;
+            string entry = (string) text;
             if (String.IsNullOrEmpty(entry))
             {
                 ThisLocations = new ObservableCollection<LocationSelectorModel>(ThisLocationsClone);

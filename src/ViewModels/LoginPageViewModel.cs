@@ -58,15 +58,15 @@ namespace TorvoNex.ViewModels
 
             // Records the failure kind for the switch below: 0 means none, 1 an API error, 2 an
             // HTTP failure, 3 a network failure or a request that timed out.
-            int caracher = 0;
+            int failureKind = 0;
             object err = null;
             try
             {
                 IsBusy = true;
                 // Refit hands a failed connection or a timeout over unwrapped, as the catches below
                 // expect.
-                IGrassAPI grasspai = RestService.For<IGrassAPI>(Services.Constants.API_ENDPOINT, new RefitSettings(new NewtonsoftJsonContentSerializer()) { TransportExceptionFactory = (request, e, ct) => e });
-                var logTokenStatus = await grasspai.GetToken();
+                IGrassAPI grassApi = RestService.For<IGrassAPI>(Services.Constants.API_ENDPOINT, new RefitSettings(new NewtonsoftJsonContentSerializer()) { TransportExceptionFactory = (request, e, ct) => e });
+                var logTokenStatus = await grassApi.GetToken();
                 Console.WriteLine("TOKEN received");
                 var rawUser = new UserLogin()
                 {
@@ -77,13 +77,13 @@ namespace TorvoNex.ViewModels
 
                 // The login call depends on the token from the first call, sent as a Bearer
                 // header.
-                var ress = await grasspai.Login(rawUser, "Bearer " + logTokenStatus.Details.Token.AccessToken);
+                var loginReply = await grassApi.Login(rawUser, "Bearer " + logTokenStatus.Details.Token.AccessToken);
                 // The service reports rejection through Status.Code in the body. Any code other
                 // than 200 shows the first server message instead of navigating.
-                if (ress.Status.Code == 200)
+                if (loginReply.Status.Code == 200)
                 {
-                    Console.WriteLine($"LOGIN RESPONSE: {ress.Status.Code}, user={ress.Details.User.Name}");
-                    Constants.SaveLogin(ress, UserPassField);
+                    Console.WriteLine($"LOGIN RESPONSE: {loginReply.Status.Code}, user={loginReply.Details.User.Name}");
+                    Constants.SaveLogin(loginReply, UserPassField);
                     // The leading "/" makes this an absolute navigation that resets the stack, so
                     // Back does not return to the login page.
                     await _navigationService.NavigateAsync("/NavigationPage/DashboardTabbed");
@@ -92,9 +92,9 @@ namespace TorvoNex.ViewModels
                 }
                 else
                 {
-                    Console.WriteLine($"LOGIN GAGAL: {ress.Status.Code}, {ress.Status.Message[0]}");
+                    Console.WriteLine($"LOGIN GAGAL: {loginReply.Status.Code}, {loginReply.Status.Message[0]}");
                     await _dialogService.DisplayAlertAsync("KESALAHAN",
-                        $"{ress.Status.Message[0]}", "OK");
+                        $"{loginReply.Status.Message[0]}", "OK");
 
                 }
 
@@ -104,27 +104,27 @@ namespace TorvoNex.ViewModels
             catch (ApiException apiEx)
             {
                 err = apiEx;
-                caracher = 1;
+                failureKind = 1;
 
             }
             catch (TaskCanceledException tcEx)
             {
                 err = tcEx;
-                caracher = 3;
+                failureKind = 3;
             }
             catch (HttpRequestException httpEx)
             {
                 err = httpEx;
-                caracher = 2;
+                failureKind = 2;
             }
             catch (WebException webEx)
             {
                 err = webEx;
-                caracher = 3;
+                failureKind = 3;
             }
 
             // Errors are reported here, after the try.
-            switch (caracher)
+            switch (failureKind)
             {
                 case 1:
                     var apiErr = (ApiException)err;

@@ -109,19 +109,19 @@ namespace TorvoNex.ViewModels
 
         async void OnShareClickedExecuted()
         {
-            var SPECIAL = Offers[BannerPos];
+            var offer = Offers[BannerPos];
             // The file name comes from the image URI's hash, so the same URI gives the same name
             // within one run of the app.
-            var fIn = string.Format("sap_image_{0}.jpg", SPECIAL.ImageUri.GetHashCode());
+            var fileName = string.Format("sap_image_{0}.jpg", offer.ImageUri.GetHashCode());
             DependencyService.Get<IMessage>().Show("Please wait...");
-            var outs = await DependencyService.Get<ILocalFileProvider>().SaveFileToDisk(SPECIAL.ImageUri, fIn);
+            var savedPath = await DependencyService.Get<ILocalFileProvider>().SaveFileToDisk(offer.ImageUri, fileName);
             // Hidden only after the await, so the wait message stays up for the whole download.
             DependencyService.Get<IMessage>().Hide();
             
             // One-shot timer: returning false stops it from repeating, so the share sheet opens
             // once, half a second after saving.
             Device.StartTimer(TimeSpan.FromSeconds(0.5), () => {
-                DependencyService.Get<ILocalFileProvider>().ShareImage(outs, "");
+                DependencyService.Get<ILocalFileProvider>().ShareImage(savedPath, "");
                 return false;
             });
 

@@ -52,10 +52,10 @@ namespace TorvoNex.ViewModels
 
         async void OnLocaationSelectExecuted()
         {
-            var navParma = new NavigationParameters();
-            navParma.Add(LocationSelectorPageViewModel.LOAD_PROVINCE, true);
+            var navParams = new NavigationParameters();
+            navParams.Add(LocationSelectorPageViewModel.LOAD_PROVINCE, true);
             // The chosen location comes back through OnNavigatedTo under LOCATION_RETURN.
-            await _navigationService.NavigateAsync("LocationSelectorPage", navParma);
+            await _navigationService.NavigateAsync("LocationSelectorPage", navParams);
         }
 
         public DelegateCommand LaunchRegister =>
@@ -101,11 +101,11 @@ namespace TorvoNex.ViewModels
         }
 
 
-        private bool _isbUSY;
+        private bool _isBusy;
         public bool IsBusy
         {
-            get { return _isbUSY; }
-            set { SetProperty(ref _isbUSY, value); }
+            get { return _isBusy; }
+            set { SetProperty(ref _isBusy, value); }
         }
 
 

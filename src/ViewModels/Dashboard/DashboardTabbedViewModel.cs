@@ -73,8 +73,8 @@ namespace TorvoNex.ViewModels.Dashboard
                     param.Longitude = location.Longitude.ToString(System.Globalization.CultureInfo.InvariantCulture);
                 }
 
-                var lostservice = RestService.For<IGrassAPI>(Constants.API_ENDPOINT, new RefitSettings(new NewtonsoftJsonContentSerializer()));
-                LoginModel loginres = await lostservice.Login(param, Constants.Authorization);
+                var api = RestService.For<IGrassAPI>(Constants.API_ENDPOINT, new RefitSettings(new NewtonsoftJsonContentSerializer()));
+                LoginModel loginres = await api.Login(param, Constants.Authorization);
                 if (loginres.Status.Code == 200)
                 {
 
@@ -139,17 +139,17 @@ namespace TorvoNex.ViewModels.Dashboard
                     await _dialogService.DisplayAlertAsync("KESALAHAN", "Terjadi kesalahan tak terduga, error code:" + er.StatusCode, "OK");
                 }
             }
-            catch (HttpRequestException e1)
+            catch (HttpRequestException httpEx)
             {
                 // Network failures only show the message. The session and the current page are
                 // kept.
-                await _dialogService.DisplayAlertAsync("KESALAHAN", "Terjadi kesalahan tak terduga, error code:" + e1.Message, "OK");
-                Utils.Utils.SendErrReport(e1);
+                await _dialogService.DisplayAlertAsync("KESALAHAN", "Terjadi kesalahan tak terduga, error code:" + httpEx.Message, "OK");
+                Utils.Utils.SendErrReport(httpEx);
             }
-            catch (WebException e2)
+            catch (WebException webEx)
             {
-                await _dialogService.DisplayAlertAsync("KESALAHAN", "Terjadi kesalahan tak terduga, error code:" + e2.Message, "OK");
-                Utils.Utils.SendErrReport(e2);
+                await _dialogService.DisplayAlertAsync("KESALAHAN", "Terjadi kesalahan tak terduga, error code:" + webEx.Message, "OK");
+                Utils.Utils.SendErrReport(webEx);
             }
         }
     }
