@@ -14,10 +14,10 @@ namespace TorvoNex.Behaviors
             bindable.PropertyChanged += Bindable_PropertyChanged;
         }
 
-        async void Bindable_PropertyChanged(object ss, System.ComponentModel.PropertyChangedEventArgs ee)
+        async void Bindable_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
-            var bindable = (View)ss;
-            if (ee.PropertyName.Equals("IsVisible"))
+            var bindable = (View)sender;
+            if (e.PropertyName.Equals("IsVisible"))
             {
                 // Snaps opacity to the opposite end first so the 400 ms fade always runs the
                 // full range.

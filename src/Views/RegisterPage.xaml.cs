@@ -12,9 +12,9 @@ namespace TorvoNex.Views
         {
             InitializeComponent();
             // Subscribe after InitializeComponent, which creates selkel.
-            selkel.SelectedIndexChanged += onselchnged;
+            selkel.SelectedIndexChanged += OnGenderPickerChanged;
         }
-        void onselchnged(object sender, EventArgs e)
+        void OnGenderPickerChanged(object sender, EventArgs e)
         {
             // The label stands in as the picker's placeholder, visible only while nothing is
             // selected (index -1).

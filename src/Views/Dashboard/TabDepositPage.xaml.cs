@@ -31,13 +31,13 @@ namespace TorvoNex.Views.Dashboard
             BtnBukuSaldo.FadeTo(0.0, 0);
             BtnTopup.FadeTo(0.0, 0);
             BtnDataTopup.FadeTo(0.0, 0);
-            MessagingCenter.Subscribe<DashboardTabbed, int>(this, "tabchanged", async (ss, ee) =>
+            MessagingCenter.Subscribe<DashboardTabbed, int>(this, "tabchanged", async (sender, tabIndex) =>
             {
                 // A newer dashboard's tabs are not this page's: it stops listening, so it can be
                 // collected.
-                if (ss != Parent) { MessagingCenter.Unsubscribe<DashboardTabbed, int>(this, "tabchanged"); return; }
+                if (sender != Parent) { MessagingCenter.Unsubscribe<DashboardTabbed, int>(this, "tabchanged"); return; }
                 // Tab index 2 is the one this page treats as its own.
-                if (ee == 2)
+                if (tabIndex == 2)
                 {
                     // WhenAny resumes after the first fade completes. All three fades run 500 ms,
                     // so they end together.
@@ -74,8 +74,8 @@ namespace TorvoNex.Views.Dashboard
             // starting another spin loop while one is running.
             if (IsRotateAnimationRunning) return;
             IsRotateAnimationRunning = true;
-            Frame img = (Frame)sender;
-            View rot_image = img.Content;
+            Frame frame = (Frame)sender;
+            View rot_image = frame.Content;
             int rot = 0;
 #pragma warning disable 4014
             Device.BeginInvokeOnMainThread(async () =>

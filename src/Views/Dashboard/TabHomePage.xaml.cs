@@ -54,7 +54,7 @@ namespace TorvoNex.Views.Dashboard
             View rot_image = frame.Content;
             int rot = 0;
 
-            async void rot___ing()
+            async void Spin()
             {
                 
                 // Turns one degree per 5 ms, wrapping at 360, until IsRotateAnimationRunning is
@@ -75,7 +75,7 @@ namespace TorvoNex.Views.Dashboard
             }
 
             // The spin loop changes Rotation, so it is started on the main thread.
-            Device.BeginInvokeOnMainThread(rot___ing);
+            Device.BeginInvokeOnMainThread(Spin);
         }
 
         private void _startAutoSlide(CarouselViewControl carouselView) {

@@ -27,7 +27,7 @@ namespace TorvoNex.Views.Help
 
             webs.Navigated += OnFinished;
 
-            var __ctitle = Title;
+            var pageTitle = Title;
 
             timer = new StoppableTimer(TimeSpan.FromSeconds(1), async () =>
             {
@@ -38,12 +38,12 @@ namespace TorvoNex.Views.Help
                     if (!stopwatch.IsRunning)
                         stopwatch.Start();
                     if (stopwatch.Elapsed.Minutes == 0 && stopwatch.Elapsed.Seconds == 0)
-                        Title = "Terhubung - " + __ctitle;
+                        Title = "Terhubung - " + pageTitle;
                     else
-                        Title = string.Format("{0:D2}:{1:D2} - {2}", stopwatch.Elapsed.Minutes, stopwatch.Elapsed.Seconds, __ctitle);
+                        Title = string.Format("{0:D2}:{1:D2} - {2}", stopwatch.Elapsed.Minutes, stopwatch.Elapsed.Seconds, pageTitle);
                 }
                 else
-                    Title = __ctitle;
+                    Title = pageTitle;
             });
         }
 
