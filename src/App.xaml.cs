@@ -235,13 +235,10 @@ namespace TorvoNex
         // plain text "GUEST / without LOGIN".
         Crashes.GetErrorAttachments = (report) =>
         {
-          var attachments = new ErrorAttachmentLog[]
+          return new ErrorAttachmentLog[]
           {
             ErrorAttachmentLog.AttachmentWithBinary(System.Text.Encoding.UTF8.GetBytes((Constants.Me != null)?JsonConvert.SerializeObject(Constants.Me):("GUEST / without LOGIN")), "user_detail.json", "application/json")
           };
-
-          return attachments;
-
         };
         try
         {

@@ -64,8 +64,7 @@ namespace TorvoNex.Controls
             if (calendarSelected != null)
             {
                 // The event carries CurrentSelected, which at this point equals dateTime.
-                var arg = new MyEventArgs {Current = CurrentSelected};
-                calendarSelected(this, arg);
+                calendarSelected(this, new MyEventArgs {Current = CurrentSelected});
             }
         }
 

@@ -20,9 +20,8 @@ namespace TorvoNex.Views
         string ConvertToStrikethrough(string stringToChange)
         {
             var ret = "";
-            var stringSize = stringToChange;
 
-            foreach (char c in stringSize)
+            foreach (char c in stringToChange)
             {
                 // U+0336 strikes through the character before it, so it follows each char.
                 ret = ret + String.Format("{0}\u0336", c);

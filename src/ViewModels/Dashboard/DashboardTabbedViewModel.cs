@@ -87,7 +87,7 @@ namespace TorvoNex.ViewModels.Dashboard
                     await _dialogService.DisplayAlertAsync("KESALAHAN", $"{loginres.Status.Message[0]}", "OK");
                     // Only a message containing "kadaluarsa" clears the stored login and leads back to
                     // login. Any other non-200 message is just shown, and the stored login is kept.
-                    if (loginres.Status.Message[0].Contains($"kadaluarsa"))
+                    if (loginres.Status.Message[0].Contains("kadaluarsa"))
                     {
                         Constants.ClearLogin();
                         // The login page is pushed before the dashboard page is removed, so the

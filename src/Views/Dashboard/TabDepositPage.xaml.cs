@@ -46,7 +46,7 @@ namespace TorvoNex.Views.Dashboard
                         BtnTopup.FadeTo(1.0, 500),
                         BtnDataTopup.FadeTo(1.0, 500)
                     );
-                    Device.StartTimer(TimeSpan.FromSeconds((double)1), () =>
+                    Device.StartTimer(TimeSpan.FromSeconds(1), () =>
                     {
                         // The tour is pushed only if it has not already been guided.
                         if (!pops.IsGuided)
@@ -82,7 +82,7 @@ namespace TorvoNex.Views.Dashboard
             {
                 while (IsRotateAnimationRunning)
                 {
-                    rot_image.Rotation = (double)rot;
+                    rot_image.Rotation = rot;
                     // Steps one degree per pass and wraps 359 back to 0. At 5 ms per step, a full
                     // turn takes at least 1.8 seconds.
                     rot = ((rot + 1) >= 360) ? 0 : rot + 1;
