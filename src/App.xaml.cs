@@ -47,10 +47,6 @@ using Microsoft.AppCenter.Crashes;
 using Microsoft.AppCenter.Push;
 using Newtonsoft.Json;
 using Plugin.Multilingual;
-using TorvoNex.Views.Help;
-using TorvoNex.ViewModels.Help;
-using TorvoNex.Views.Academy;
-using TorvoNex.ViewModels.Academy;
 using Prism.Unity;
 using Prism.Plugin.Popups;
 
