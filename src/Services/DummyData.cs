@@ -61,7 +61,7 @@ namespace TorvoNex.Services {
         /// </summary>
         public static List<string> AmenitiesGenerator()
         {
-            List<string> tempList = new List<string>()
+            List<string> amenities = new List<string>()
             {
                 "AC",
                 "Parking",
@@ -85,12 +85,12 @@ namespace TorvoNex.Services {
             // never does.
             while (randomList.Count < 6)
             {
-                var x = tempList[r.Next(tempList.Count)];
+                var amenity = amenities[r.Next(amenities.Count)];
                 // r.Next(100) >= 20 passes about 80% of draws, and IndexOf < 0 keeps an amenity
                 // from being added twice.
-                if(r.Next(100)>=20 && randomList.IndexOf(x) < 0)
+                if(r.Next(100)>=20 && randomList.IndexOf(amenity) < 0)
                 {
-                    randomList.Add(x);
+                    randomList.Add(amenity);
                 }
             }
             return randomList;
