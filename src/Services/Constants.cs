@@ -77,7 +77,7 @@ namespace TorvoNex.Services
         }
 
         #region Flight lookups
-        public static readonly List<(string a, string n)> AirlineNames = new List<(string a, string n)>
+        public static readonly List<(string Code, string Name)> AirlineNames = new List<(string Code, string Name)>
         {
             ("GA", "Garuda Indonesia"),
             ("QG", "Citilink"),
@@ -94,7 +94,7 @@ namespace TorvoNex.Services
         /// <summary>
         /// The airlines searched one by one for a domestic flight.
         /// </summary>
-        public static readonly string[] AirlineCodes = AirlineNames.Select(x => x.a).ToArray();
+        public static readonly string[] AirlineCodes = AirlineNames.Select(x => x.Code).ToArray();
 
         /// <summary>
         /// The airline code as the fare request of an international or return search takes it.

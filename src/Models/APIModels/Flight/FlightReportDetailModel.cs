@@ -107,7 +107,7 @@ namespace TorvoNex.Models.APIModels.Flight
         /// Falls back to the raw code when the looked-up name is null.
         /// </summary>
         public string AirlineName =>
-            Constants.AirlineNames.FirstOrDefault(x => x.a.Equals(AirlineCode)).n ?? AirlineCode;
+            Constants.AirlineNames.FirstOrDefault(x => x.Code.Equals(AirlineCode)).Name ?? AirlineCode;
     }
 
     public class ReportPassenger

@@ -97,7 +97,7 @@ namespace TorvoNex.Models.APIModels.Flight
         /// </summary>
         [JsonIgnore]
         public string AirlineName =>
-            Constants.AirlineNames.FirstOrDefault(x => x.a.Equals(AirlineCode)).n ?? AirlineCode;
+            Constants.AirlineNames.FirstOrDefault(x => x.Code.Equals(AirlineCode)).Name ?? AirlineCode;
 
         /// <summary>
         /// Infants count toward the total.

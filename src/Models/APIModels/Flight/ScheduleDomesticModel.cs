@@ -94,7 +94,7 @@ namespace TorvoNex.Models.APIModels.Flight
         /// </summary>
         [JsonProperty("AirlineName")]
         public string AirlineName =>
-            Constants.AirlineNames.FirstOrDefault(x => x.a.Equals(AirlineCode)).n ?? AirlineCode;
+            Constants.AirlineNames.FirstOrDefault(x => x.Code.Equals(AirlineCode)).Name ?? AirlineCode;
 
         /// <summary>
         /// The number of stops on this leg; 0 is a direct flight.

@@ -106,7 +106,7 @@ namespace TorvoNex.Models.APIModels.Flight
         /// Falls back to the raw code when the looked-up name is null.
         /// </summary>
         public string AirlineName =>
-            Constants.AirlineNames.FirstOrDefault(x => x.a.Equals(Ac)).n ?? Ac;
+            Constants.AirlineNames.FirstOrDefault(x => x.Code.Equals(Ac)).Name ?? Ac;
         [JsonProperty("FlightNo")]
         public string FlightNo { get; set; }
 
