@@ -228,10 +228,10 @@ namespace TorvoNex.ViewModels.SPPD
             _startDateChanged ?? (_startDateChanged = new DelegateCommand<object>(OnStartDateChangedExecuted));
 
 
-        private void OnStartDateChangedExecuted(object oo)
+        private void OnStartDateChangedExecuted(object newDate)
         {
             // Throws InvalidCastException unless the command parameter is a DateTime.
-            var date = (DateTime) oo;
+            var date = (DateTime) newDate;
 
             Console.WriteLine($"START DATE CHANGED: {date}");
             // The bounds are recomputed from FormDateFrom and FormDateTo, not from date. The bound
@@ -252,9 +252,9 @@ namespace TorvoNex.ViewModels.SPPD
 
 
 
-        private void OnEndDateChangedExecuted(object oo)
+        private void OnEndDateChangedExecuted(object newDate)
         {
-            var date = (DateTime) oo;
+            var date = (DateTime) newDate;
             Console.WriteLine($"END DATE CHANGED: {date}");
             SetMinMaxDateRange();
 
