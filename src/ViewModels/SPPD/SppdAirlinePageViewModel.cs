@@ -73,8 +73,7 @@ namespace TorvoNex.ViewModels.SPPD
 
                 // Same passenger setup as the end of OnNavigatedTo. Keep the two in step.
                 paxes = RequestDetail.Paxes[0];
-                string _airlineIds = string.Join(",", RequestDetail.Airlines.Select(x => $"{x.Id}").ToList()); 
-                paxes.AirlineIds = _airlineIds;
+                paxes.AirlineIds = string.Join(",", RequestDetail.Airlines.Select(x => $"{x.Id}").ToList());
             }
         }
 
@@ -216,8 +215,7 @@ namespace TorvoNex.ViewModels.SPPD
             // Joins the leg ids shown, with no spaces. A return trip folded to one leg gives "43",
             // and a multitrip with legs 47, 48 and 49 gives "47,48,49". An empty leg list gives an
             // empty string.
-            string _airlineIds = string.Join(",", RequestDetail.Airlines.Select(x => $"{x.Id}").ToList());
-            paxes.AirlineIds = _airlineIds;
+            paxes.AirlineIds = string.Join(",", RequestDetail.Airlines.Select(x => $"{x.Id}").ToList());
         }
     }
 }
