@@ -41,7 +41,7 @@ namespace TorvoNex.ViewModels
         public static string FORM_TRAIN_PARAMETER_TICKET = "train_ticket";
 
         private DelegateCommand<string> _selectStationCommand;
-        private DelegateCommand<string> _CalendarSelection;
+        private DelegateCommand<string> _calendarSelection;
         private DelegateCommand _switchFlight;
         private DelegateCommand _trainSearchSubmit;
         private DelegateCommand _purcaseHistoryAction;
@@ -121,7 +121,7 @@ namespace TorvoNex.ViewModels
 
 
         public DelegateCommand<string> CalendarSelection =>
-                   _CalendarSelection ?? (_CalendarSelection = new DelegateCommand<string>(ExecuteCalendarSelection));
+                   _calendarSelection ?? (_calendarSelection = new DelegateCommand<string>(ExecuteCalendarSelection));
 
         void ExecuteCalendarSelection(String type)
         {
@@ -280,10 +280,10 @@ namespace TorvoNex.ViewModels
             }
             else if (parameters.ContainsKey(DATE_TYPE_LABEL))
             {
-                var DATE_PARSE = (DateTime)parameters[DATE_TYPE_DATA];
+                var date = (DateTime)parameters[DATE_TYPE_DATA];
                 if (parameters[DATE_TYPE_LABEL].Equals(FORM_PARAMETER_FIRST))
                 {
-                    DeptDate = DATE_PARSE;
+                    DeptDate = date;
 
                     // A departure on or after the return pushes the return to 3 days after the
                     // departure. For example, moving departure 2 days past the return gives a
@@ -297,7 +297,7 @@ namespace TorvoNex.ViewModels
                 else
                 {
                     // A chosen return date is taken as is and not checked against the departure.
-                    RetDate = DATE_PARSE;
+                    RetDate = date;
                 }
             }
         }
