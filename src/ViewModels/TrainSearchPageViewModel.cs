@@ -42,7 +42,7 @@ namespace TorvoNex.ViewModels
 
         private DelegateCommand<string> _selectStationCommand;
         private DelegateCommand<string> _calendarSelection;
-        private DelegateCommand _switchFlight;
+        private DelegateCommand _switchStation;
         private DelegateCommand _trainSearchSubmit;
         private DelegateCommand _purcaseHistoryAction;
 
@@ -132,14 +132,14 @@ namespace TorvoNex.ViewModels
             _navigationService.NavigateAsync("CalendarSelectorPage", parameters);
         }
 
-        public DelegateCommand SwitchFlight =>
-                   _switchFlight ?? (_switchFlight = new DelegateCommand(ExecuteSwitchFlight));
+        public DelegateCommand SwitchStation =>
+                   _switchStation ?? (_switchStation = new DelegateCommand(ExecuteSwitchStation));
 
         /// <summary>
         /// Only the flag flips and the station objects stay where they are. IsReversed decides
         /// which one is the origin at submit and which one a returned station replaces.
         /// </summary>
-        void ExecuteSwitchFlight()
+        void ExecuteSwitchStation()
         {
             IsReversed = !IsReversed;
         }
