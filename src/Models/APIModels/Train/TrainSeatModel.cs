@@ -17,10 +17,10 @@ namespace TorvoNex.Models.APIModels.Train
         public TrainSeatQueries Queries { get; set; }
 
         /// <summary>
-        /// Seat is an interface, so reading it needs a converter or type handling that picks a
-        /// concrete ISeat.
+        /// The departure and return seat maps. TrainSeats is a plain class, so Json.NET reads it
+        /// without a converter.
         /// </summary>
         [JsonProperty("seat")]
-        public ISeat Seat { get; set; }
+        public TrainSeats Seat { get; set; }
     }
 }

@@ -46,7 +46,7 @@ namespace TorvoNex.Models.APIModels.Train
         public string SelectedIDdep { get; set; }
     }
 
-    public partial class ISeat
+    public partial class TrainSeats
     {
         /// <summary>
         /// A key missing from the reply leaves the property null, so check Return before reading it
