@@ -44,8 +44,8 @@ namespace TorvoNex.Views.Train
             (sender as Xamarin.Forms.View).IsVisible = false;
             // The tapped control is hidden during the capture and shown again only after the bytes
             // are written, so it stays out of the image if it sits inside the captured view.
-            byte[] upload = await DependencyService.Get<ILocalFileProvider>().SaveImageFromView(TRAIN_INVOICE, DepartTicket);
-            File.WriteAllBytes(cached_out, upload);
+            byte[] bytes = await DependencyService.Get<ILocalFileProvider>().SaveImageFromView(TRAIN_INVOICE, DepartTicket);
+            File.WriteAllBytes(cached_out, bytes);
             (sender as Xamarin.Forms.View).IsVisible = true;
             DependencyService.Get<ILocalFileProvider>().ShareImage(cached_out, "Laporan Transaksi Kereta Api");
         }
@@ -59,8 +59,8 @@ namespace TorvoNex.Views.Train
                 File.Delete(cached_out);
             }
             (sender as Xamarin.Forms.View).IsVisible = false;
-            var upload = await DependencyService.Get<ILocalFileProvider>().SaveImageFromView(TRAIN_INVOICE, ReturnTicket);
-            File.WriteAllBytes(cached_out, upload);
+            var bytes = await DependencyService.Get<ILocalFileProvider>().SaveImageFromView(TRAIN_INVOICE, ReturnTicket);
+            File.WriteAllBytes(cached_out, bytes);
             (sender as Xamarin.Forms.View).IsVisible = true;
             DependencyService.Get<ILocalFileProvider>().ShareImage(cached_out, "Laporan Transaksi Kereta Api");
         }
