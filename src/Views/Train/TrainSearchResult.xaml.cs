@@ -16,20 +16,20 @@ namespace TorvoNex.Views.Train
         /// each tick, so setting it false stops the loop at the next tick.
         /// </summary>
         public bool IsAnimationRunning { get; set; } = true;
-        TrainSearchResultViewModel _bc;
+        TrainSearchResultViewModel _viewModel;
         public TrainSearchResult()
         {
             InitializeComponent();
 
             // Clearing the selection lets the same ticket be tapped again; the ItemTapped
             // behavior, not selection, carries the choice to the view model.
-            TicketLs.ItemSelected += (sndr, arg) => {
-                (sndr as ListView).SelectedItem = null;
+            TicketLs.ItemSelected += (sender, arg) => {
+                (sender as ListView).SelectedItem = null;
             };
 
             // Read right after InitializeComponent, so this holds whatever BindingContext is set
             // at that point; OnDisappearing dereferences it without a null check.
-            _bc = BindingContext as TrainSearchResultViewModel;
+            _viewModel = BindingContext as TrainSearchResultViewModel;
 
             PlayLoadingAnimation();
 
@@ -75,9 +75,9 @@ namespace TorvoNex.Views.Train
         protected override void OnDisappearing()
         {
             IsAnimationRunning = false;
-            if (_bc._ct != null)
+            if (_viewModel._ct != null)
             {
-                _bc._ct.Cancel();
+                _viewModel._ct.Cancel();
             }
             
             base.OnDisappearing();
