@@ -51,8 +51,8 @@ namespace TorvoNex.ViewModels.Tours
             var files = new List<string>();
             foreach (var img in Tour.ImgFiles)
             {
-                var fIn = string.Format("sap_image_{0}.jpg", img.FilePath.GetHashCode());
-                files.Add(await DependencyService.Get<ILocalFileProvider>().SaveFileToDisk(img.FilePath, fIn));
+                var fileName = string.Format("sap_image_{0}.jpg", img.FilePath.GetHashCode());
+                files.Add(await DependencyService.Get<ILocalFileProvider>().SaveFileToDisk(img.FilePath, fileName));
             }
             DependencyService.Get<IMessage>().Hide();
 
