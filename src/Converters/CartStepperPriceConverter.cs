@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using TorvoNex.Models.APIModels.Product;
 using Xamarin.Forms;
 
 namespace TorvoNex.Converters
@@ -15,9 +16,7 @@ namespace TorvoNex.Converters
         {
             if (value == null)
                 return "";
-            // dynamic: ProductCart is not in the build yet (see TorvoNex.csproj); once it is, this
-            // can read `(ProductCart)value` instead.
-            dynamic cart = value;
+            var cart = (ProductCart)value;
             return RupiahFormatConverter.Format(cart.ProductDetail.RealPrice * cart.Quantity);
         }
 
