@@ -81,9 +81,9 @@ namespace TorvoNex.ViewModels.Flight
         }
 
         public DelegateCommand<object> OnSearchbarChanged =>
-            _onSearchbarChanged ?? (_onSearchbarChanged = new DelegateCommand<object>(OnSearchCngaed));
+            _onSearchbarChanged ?? (_onSearchbarChanged = new DelegateCommand<object>(OnSearchbarChangedExecuted));
 
-        void OnSearchCngaed(object newText)
+        void OnSearchbarChangedExecuted(object newText)
         {
             string keyword = newText as string;
             // The match is a case-insensitive substring test on name, code or city. Empty text, or
