@@ -158,16 +158,16 @@ namespace TorvoNex.ViewModels.Flight
 
         private void OnClassClikcedExecuted(FareDom fare)
         {
-            FlightDom a = Flights.FirstOrDefault(x => x.FlightNo.Equals(fare.FlightNo));
+            FlightDom leg = Flights.FirstOrDefault(x => x.FlightNo.Equals(fare.FlightNo));
 
-            int index = Flights.IndexOf(a);
+            int index = Flights.IndexOf(leg);
 
-            Console.WriteLine($"{a.ScrollX} CLASS: {fare.ClassLabel} {fare.RealPrice} {fare.Ac} {a.AirlineName} -{fare.SelectedIDdep}- ");
-            FareDom newClass = a.Fares.FirstOrDefault(x => x.SelectedIDdep.Equals(fare.SelectedIDdep));
+            Console.WriteLine($"{leg.ScrollX} CLASS: {fare.ClassLabel} {fare.RealPrice} {fare.Ac} {leg.AirlineName} -{fare.SelectedIDdep}- ");
+            FareDom newClass = leg.Fares.FirstOrDefault(x => x.SelectedIDdep.Equals(fare.SelectedIDdep));
 
-            FareDom lastSelectedClass = a.Fares.FirstOrDefault(x => x.IsSelected == true);
-            int lastSelectedIndex = a.Fares.IndexOf(lastSelectedClass);
-            int newClassIndex = a.Fares.IndexOf(newClass);
+            FareDom lastSelectedClass = leg.Fares.FirstOrDefault(x => x.IsSelected == true);
+            int lastSelectedIndex = leg.Fares.IndexOf(lastSelectedClass);
+            int newClassIndex = leg.Fares.IndexOf(newClass);
 
             // Tapping the class that is already selected changes nothing. If the tapped fare is
             // not found and no fare is selected, both indexes are -1 and the method also stops
@@ -178,29 +178,29 @@ namespace TorvoNex.ViewModels.Flight
             // Removing and reinserting at the same index raises a collection change, so the bound
             // list redraws this fare row with its new selected state.
             newClass.IsSelected = !newClass.IsSelected;
-            a.Fares.RemoveAt(newClassIndex);
-            a.Fares.Insert(newClassIndex, newClass);
+            leg.Fares.RemoveAt(newClassIndex);
+            leg.Fares.Insert(newClassIndex, newClass);
 
             // The index is -1 when no fare on this leg was selected yet, so there is nothing to
             // clear.
             if (lastSelectedIndex >= 0)
             {
                 lastSelectedClass.IsSelected = false;
-                a.Fares.RemoveAt(lastSelectedIndex);
-                a.Fares.Insert(lastSelectedIndex, lastSelectedClass);
+                leg.Fares.RemoveAt(lastSelectedIndex);
+                leg.Fares.Insert(lastSelectedIndex, lastSelectedClass);
             }
 
 
             // The leg shows the price of the tapped fare, not of the copy found in the list.
-            a.SelectedPrice = fare.RealPrice;
+            leg.SelectedPrice = fare.RealPrice;
             // The leg row is replaced the same way as the fare row, so the outer list rebuilds it.
             Flights.RemoveAt(index);
-            Flights.Insert(index, a);
+            Flights.Insert(index, leg);
 
             // Rebuilding the row resets its horizontal scroll. The message key is the flight
             // number plus Std, and it carries the last recorded offset so the view for that leg
             // can scroll back.
-            Xamarin.Forms.MessagingCenter.Send(this, a.FlightNo + a.Std, LastScrollDdep);
+            Xamarin.Forms.MessagingCenter.Send(this, leg.FlightNo + leg.Std, LastScrollDep);
         }
 
 
@@ -214,18 +214,18 @@ namespace TorvoNex.ViewModels.Flight
 
         private void OnClassRetClikcedExecuted(FareDom fare)
         {
-            FlightDom a = FlightsReturn.FirstOrDefault(x => x.FlightNo.Equals(fare.FlightNo));
+            FlightDom leg = FlightsReturn.FirstOrDefault(x => x.FlightNo.Equals(fare.FlightNo));
 
-            int index = FlightsReturn.IndexOf(a);
+            int index = FlightsReturn.IndexOf(leg);
 
-            Console.WriteLine($"CLASS ret: {fare.ClassLabel} {fare.RealPrice} {fare.Ac} {a.AirlineName} {a.Fares.Count} -{fare.SelectedIDdep}- ");
+            Console.WriteLine($"CLASS ret: {fare.ClassLabel} {fare.RealPrice} {fare.Ac} {leg.AirlineName} {leg.Fares.Count} -{fare.SelectedIDdep}- ");
             // Return fares are matched by their return id, not by the departure id that the log
             // line above prints.
-            FareDom newClass = a.Fares.FirstOrDefault(x => x.SelectedIDRet.Equals(fare.SelectedIDRet));
+            FareDom newClass = leg.Fares.FirstOrDefault(x => x.SelectedIDRet.Equals(fare.SelectedIDRet));
 
-            FareDom lastSelectedClass = a.Fares.FirstOrDefault(x => x.IsSelected == true);
-            int lastSelectedIndex = a.Fares.IndexOf(lastSelectedClass);
-            int newClassIndex = a.Fares.IndexOf(newClass);
+            FareDom lastSelectedClass = leg.Fares.FirstOrDefault(x => x.IsSelected == true);
+            int lastSelectedIndex = leg.Fares.IndexOf(lastSelectedClass);
+            int newClassIndex = leg.Fares.IndexOf(newClass);
 
             if (newClassIndex == lastSelectedIndex)
                 return;
@@ -233,24 +233,24 @@ namespace TorvoNex.ViewModels.Flight
             // The same swap as on the departure side: the selected flag moves to the tapped fare,
             // and each changed row is reinserted so it redraws.
             newClass.IsSelected = !newClass.IsSelected;
-            a.Fares.RemoveAt(newClassIndex);
-            a.Fares.Insert(newClassIndex, newClass);
+            leg.Fares.RemoveAt(newClassIndex);
+            leg.Fares.Insert(newClassIndex, newClass);
 
             if (lastSelectedIndex >= 0)
             {
                 lastSelectedClass.IsSelected = false;
-                a.Fares.RemoveAt(lastSelectedIndex);
-                a.Fares.Insert(lastSelectedIndex, lastSelectedClass);
+                leg.Fares.RemoveAt(lastSelectedIndex);
+                leg.Fares.Insert(lastSelectedIndex, lastSelectedClass);
             }
 
 
-            a.SelectedPrice = fare.RealPrice;
+            leg.SelectedPrice = fare.RealPrice;
             FlightsReturn.RemoveAt(index);
-            FlightsReturn.Insert(index, a);
+            FlightsReturn.Insert(index, leg);
 
             // The return list sends the offset stored by ScrollClassRet under the same
             // flight-number-plus-Std key.
-            Xamarin.Forms.MessagingCenter.Send(this, a.FlightNo + a.Std, lastScrollRet);
+            Xamarin.Forms.MessagingCenter.Send(this, leg.FlightNo + leg.Std, lastScrollRet);
         }
 
 
@@ -270,10 +270,10 @@ namespace TorvoNex.ViewModels.Flight
             // This is an unboxing cast, so the command parameter must be a boxed double. An int or
             // a float throws here.
             double val = (double)obj;
-            LastScrollDdep = val;
+            LastScrollDep = val;
         }
 
-        public double LastScrollDdep { get; private set; }
+        public double LastScrollDep { get; private set; }
 
         private DelegateCommand _nextStep;
 
@@ -331,14 +331,14 @@ namespace TorvoNex.ViewModels.Flight
 
                 IsBusy = true;
                 LoadingTitle = "Mengambil Rincian Harga";
-                var driver = await _api.GetFares(searchTicket, Constants.Authorization, _ct.Token);
+                var fare = await _api.GetFares(searchTicket, Constants.Authorization, _ct.Token);
                 // The response can report a failure inside a successful HTTP reply, so its own
                 // status code is checked.
-                if (driver.Status.Code != 200)
+                if (fare.Status.Code != 200)
                 {
                     IsBusy = false;
                     await _dialogService.DisplayAlertAsync("KESALAHAN",
-                        driver.Status.Message[0] ?? "", "OK");
+                        fare.Status.Message[0] ?? "", "OK");
                 }
                 else
                 {
@@ -348,7 +348,7 @@ namespace TorvoNex.ViewModels.Flight
                     navigationParameters.Add(FlightSummaryPageViewModel.FLIGHT_QUERY_DOM, FlightQuery);
                     navigationParameters.Add(FlightSummaryPageViewModel.FLIGHT_DEP, Ticket);
                     navigationParameters.Add(FlightSummaryPageViewModel.FLIGHT_RET, TicketReturn);
-                    navigationParameters.Add(FlightSummaryPageViewModel.FLIGHT_FARE, driver);
+                    navigationParameters.Add(FlightSummaryPageViewModel.FLIGHT_FARE, fare);
                     IsBusy = false;
                     await _navigationService.NavigateAsync("FlightSummaryPage", navigationParameters);
                 }
@@ -484,7 +484,7 @@ namespace TorvoNex.ViewModels.Flight
                 return ticket;
             Console.WriteLine("LOLOS: " + (garudaSeq == null));
             // The request is always one-way. For the return leg it is adjusted below.
-            ScheduleClass dep = new ScheduleClass
+            ScheduleClass classQuery = new ScheduleClass
             {
                 Ac = "GA",
                 Org = FlightQuery.Origin,
@@ -500,32 +500,32 @@ namespace TorvoNex.ViewModels.Flight
                 // The departure ids of all legs are joined with commas. A leg that gave null makes
                 // this throw.
                 FareDom selectionGaruda = garudaSeq.Aggregate((i, j) => new FareDom { SelectedIDdep = i.SelectedIDdep + "," + j.SelectedIDdep, Ac = i.Ac });
-                dep.SelectedIDdep = selectionGaruda.SelectedIDdep;
+                classQuery.SelectedIDdep = selectionGaruda.SelectedIDdep;
             }
             else
             {
                 // For the return leg, origin and destination are swapped and the return date is
                 // used. The cast throws when the query has no return date.
-                dep.Org = FlightQuery.Destination;
-                dep.Des = FlightQuery.Origin;
-                dep.DepartDate = (DateTime)FlightQuery.ReturnDate;
+                classQuery.Org = FlightQuery.Destination;
+                classQuery.Des = FlightQuery.Origin;
+                classQuery.DepartDate = (DateTime)FlightQuery.ReturnDate;
                 FareDom selectionGaruda = garudaSeq.Aggregate((i, j) => new FareDom { SelectedIDRet = i.SelectedIDRet + "," + j.SelectedIDRet, Ac = i.Ac });
-                dep.SelectedIDdep = selectionGaruda.SelectedIDRet;  //use same variable name, just selectedIDret actually
+                classQuery.SelectedIDdep = selectionGaruda.SelectedIDRet;  //use same variable name, just selectedIDret actually
 
             }
 
             //get single garuda's class from Garuda's API
-            Console.WriteLine("REQ CLASS: " + JsonConvert.SerializeObject(dep));
+            Console.WriteLine("REQ CLASS: " + JsonConvert.SerializeObject(classQuery));
             try
             {
-                ScheduleDomesticModel garudaRet = await _api.GetScheduleClass(dep, Constants.Authorization, _ct.Token);
-                Console.WriteLine("CLASSES: ----- " + JsonConvert.SerializeObject(garudaRet));
+                ScheduleDomesticModel garudaReply = await _api.GetScheduleClass(classQuery, Constants.Authorization, _ct.Token);
+                Console.WriteLine("CLASSES: ----- " + JsonConvert.SerializeObject(garudaReply));
                 // A failure status shows the message and leaves this page, then the original
                 // ticket is still returned to the caller.
-                if (garudaRet.Status.Code != 200)
+                if (garudaReply.Status.Code != 200)
                 {
                     await _dialogService.DisplayAlertAsync("KESALAHAN",
-                        garudaRet.Status.Message[0] ?? "", "OK");
+                        garudaReply.Status.Message[0] ?? "", "OK");
                     await Xamarin.Forms.Application.Current.MainPage.Navigation.PopAsync();
                     return ticket;
 
@@ -533,9 +533,9 @@ namespace TorvoNex.ViewModels.Flight
                 else
                 {
                     if (mode == 2)
-                        garudaRet = JsonConvert.DeserializeObject<ScheduleDomesticModel>(JsonConvert.SerializeObject(garudaRet).Replace("selectedIDdep", "selectedIDret"));
+                        garudaReply = JsonConvert.DeserializeObject<ScheduleDomesticModel>(JsonConvert.SerializeObject(garudaReply).Replace("selectedIDdep", "selectedIDret"));
                     // Only the first departure schedule in the response becomes the ticket.
-                    FlightTicket gaTicket = new FlightTicket(garudaRet.Details.Schedule.Departure[0]);
+                    FlightTicket gaTicket = new FlightTicket(garudaReply.Details.Schedule.Departure[0]);
                     Console.WriteLine("NGGO RETURN: " + JsonConvert.SerializeObject(gaTicket));
                     return gaTicket;
                 }
