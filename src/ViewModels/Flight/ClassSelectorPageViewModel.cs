@@ -269,8 +269,7 @@ namespace TorvoNex.ViewModels.Flight
         {
             // This is an unboxing cast, so the command parameter must be a boxed double. An int or
             // a float throws here.
-            double val = (double)obj;
-            LastScrollDep = val;
+            LastScrollDep = (double)obj;
         }
 
         public double LastScrollDep { get; private set; }
@@ -396,8 +395,7 @@ namespace TorvoNex.ViewModels.Flight
 
         private void OnScrollClassRetExecuted(object obj)
         {
-            double val = (double)obj;
-            lastScrollRet = val;
+            lastScrollRet = (double)obj;
         }
 
         public double lastScrollRet { get; private set; }

@@ -490,9 +490,7 @@ namespace TorvoNex.ViewModels.Flight
             }
             LastSortSelectedIndex = newSortInt;
             // Sorting works on the current TikcetResults, so an applied filter is kept.
-            var stream = TicketSortir(newSortInt, TikcetResults);
-
-            TikcetResults = new ObservableCollection<FlightTicket>(stream);
+            TikcetResults = new ObservableCollection<FlightTicket>(TicketSortir(newSortInt, TikcetResults));
         }
 
         /// <summary>
