@@ -400,11 +400,11 @@ namespace TorvoNex.ViewModels.Flight
                 // 3 of 4 selected.
                 if (collection.Count(x => x.IsSelected) == collection.Count - 1 && !collection[0].IsSelected)
                 {
-                    var ali = collection[0];
+                    var allEntry = collection[0];
                     collection.RemoveAt(0);
                     collection.Insert(0, new AirlineFilter
                     {
-                        Name = ali.Name,
+                        Name = allEntry.Name,
                         IsSelected = true
                     });
 
@@ -412,11 +412,11 @@ namespace TorvoNex.ViewModels.Flight
                 }
                 else if (collection.Count(x => x.IsSelected) == collection.Count - 1 && collection[0].IsSelected)
                 {
-                    var ali = collection[0];
+                    var allEntry = collection[0];
                     collection.RemoveAt(0);
                     collection.Insert(0, new AirlineFilter
                     {
-                        Name = ali.Name,
+                        Name = allEntry.Name,
                         IsSelected = false
                     });
                 }
@@ -611,9 +611,9 @@ namespace TorvoNex.ViewModels.Flight
                 // is latest.
                 _ct = new CancellationTokenSource();
                 DependencyService.Get<IMessage>().Show("Mengambil Rincian Harga...");
-                // The airline codes and fare IDs below are written to myCloneIntl1, not to
+                // The airline codes and fare IDs below are written to fareQuery, not to
                 // globalsearch_intl, which goes to the summary page separately.
-                var myCloneIntl1 = FlightSearchPageViewModel.Clone(globalsearch_intl);
+                var fareQuery = FlightSearchPageViewModel.Clone(globalsearch_intl);
 
 
 
@@ -623,13 +623,13 @@ namespace TorvoNex.ViewModels.Flight
                 {
                     // Only the first FlightsIntl entry's fare ID is sent for each leg, so
                     // FlightsIntl must not be empty.
-                    var retIntDep = depart_selected_ticket.FlightsIntl[0].Fares;
-                    var retIntRet = flightTicket.FlightsIntl[0].Fares;
+                    var depFare = depart_selected_ticket.FlightsIntl[0].Fares;
+                    var retFare = flightTicket.FlightsIntl[0].Fares;
 
-                    myCloneIntl1.AcRet = Constants.AcGlobal(flightTicket.AirlineCode);
-                    myCloneIntl1.AcDep = Constants.AcGlobal(depart_selected_ticket.AirlineCode);
-                    myCloneIntl1.SelectedIDdep = retIntDep.FareID;
-                    myCloneIntl1.SelectedIDret = retIntRet.FareID;
+                    fareQuery.AcRet = Constants.AcGlobal(flightTicket.AirlineCode);
+                    fareQuery.AcDep = Constants.AcGlobal(depart_selected_ticket.AirlineCode);
+                    fareQuery.SelectedIDdep = depFare.FareID;
+                    fareQuery.SelectedIDret = retFare.FareID;
 
 
                     param.Add(FlightSummaryPageViewModel.FLIGHT_DEP, depart_selected_ticket);
@@ -639,17 +639,17 @@ namespace TorvoNex.ViewModels.Flight
                 }
                 else
                 {
-                    var retIntDep = flightTicket.FlightsIntl[0].Fares;
+                    var depFare = flightTicket.FlightsIntl[0].Fares;
 
-                    myCloneIntl1.AcDep = Constants.AcGlobal(flightTicket.AirlineCode);
-                    myCloneIntl1.SelectedIDdep = retIntDep.FareID;
+                    fareQuery.AcDep = Constants.AcGlobal(flightTicket.AirlineCode);
+                    fareQuery.SelectedIDdep = depFare.FareID;
 
                     param.Add(FlightSummaryPageViewModel.FLIGHT_DEP, flightTicket);
                 }
                 try
                 {
-                    Console.WriteLine("INTL FARE REQ: " + Newtonsoft.Json.JsonConvert.SerializeObject(myCloneIntl1));
-                    var response = await _api.GetFaresIntl(myCloneIntl1, Constants.Authorization, _ct.Token);
+                    Console.WriteLine("INTL FARE REQ: " + Newtonsoft.Json.JsonConvert.SerializeObject(fareQuery));
+                    var response = await _api.GetFaresIntl(fareQuery, Constants.Authorization, _ct.Token);
 
                     DependencyService.Get<IMessage>().Hide();
                     // The quote reports a failure inside a successful HTTP reply: its own status
@@ -729,10 +729,10 @@ namespace TorvoNex.ViewModels.Flight
                 var return_data = parameters.GetValue<List<FlightTicket>>(RETURN_FLIGHT_DATA);
                 depart_selected_ticket = parameters.GetValue<FlightTicket>(FlightSearchPageViewModel.FORM_FLIGHT_PARAMETER_DEPART);
 
-                object obj = parameters.GetValue<Object>(FlightSearchPageViewModel.FORM_FLIGHT_PARAMETER_MODEL);
-                if (obj is SearchDomestic)
+                object query = parameters.GetValue<Object>(FlightSearchPageViewModel.FORM_FLIGHT_PARAMETER_MODEL);
+                if (query is SearchDomestic)
                 {
-                    globalsearch_dom = (SearchDomestic)obj;
+                    globalsearch_dom = (SearchDomestic)query;
                     SearchQuery = globalsearch_dom;
                     // SearchQueryBak holds the same search with OrgAir and DesAir swapped, which
                     // describes the return leg.
@@ -742,7 +742,7 @@ namespace TorvoNex.ViewModels.Flight
                 }
                 else
                 {
-                    globalsearch_intl = (SearchIntl)obj;
+                    globalsearch_intl = (SearchIntl)query;
                     // The international search is copied into a SearchDomestic so a single
                     // SearchQuery type serves both kinds of search.
                     SearchQuery = new SearchDomestic
@@ -807,18 +807,18 @@ namespace TorvoNex.ViewModels.Flight
             }
             else
             {
-                var s = parameters.GetValue<SearchIntl>(FlightSearchPageViewModel.FORM_FLIGHT_PARAMETER_MODEL);
+                var query = parameters.GetValue<SearchIntl>(FlightSearchPageViewModel.FORM_FLIGHT_PARAMETER_MODEL);
                 SearchQuery = new SearchDomestic
                 {
-                    Origin = s.Origin,
-                    Destination = s.Destination,
-                    DepartDate = s.DepartDate,
-                    Flight = s.Flight,
-                    Adult = s.Adult,
-                    Child = s.Child,
-                    Infant = s.Infant,
-                    OrgAir = s.OrgAir,
-                    DesAir = s.DesAir
+                    Origin = query.Origin,
+                    Destination = query.Destination,
+                    DepartDate = query.DepartDate,
+                    Flight = query.Flight,
+                    Adult = query.Adult,
+                    Child = query.Child,
+                    Infant = query.Infant,
+                    OrgAir = query.OrgAir,
+                    DesAir = query.DesAir
                 };
                 SearchQueryBak = FlightSearchPageViewModel.Clone(SearchQuery);
                 try
@@ -827,7 +827,7 @@ namespace TorvoNex.ViewModels.Flight
                     // the main thread.
                     Device.BeginInvokeOnMainThread(() =>
                     {
-                        CariInternasional(s);
+                        CariInternasional(query);
                     });
 
                 }
@@ -919,16 +919,16 @@ namespace TorvoNex.ViewModels.Flight
 
                 foreach (var item in responseCasted.Details.Schedule.Departure)
                 {
-                    var fare = new FlightTicket(item);
-                    TikcetResults.Add(fare);
+                    var ticket = new FlightTicket(item);
+                    TikcetResults.Add(ticket);
 
                     var airlineFilter = new AirlineFilter
                     {
-                        Name = fare.AirlineName,
+                        Name = ticket.AirlineName,
                         IsSelected = true
                     };
 
-                    if (!AirlinesFilter.Any(x => x.Name.Equals(fare.AirlineName)))
+                    if (!AirlinesFilter.Any(x => x.Name.Equals(ticket.AirlineName)))
                     {
                         AirlinesFilter.Add(airlineFilter);
                     }
@@ -1038,19 +1038,19 @@ namespace TorvoNex.ViewModels.Flight
                 {
                     foreach (var item in responseCasted.Details.Schedule.Departure)
                     {
-                        var fare = new FlightTicket(item);
+                        var ticket = new FlightTicket(item);
                         // AirlineCodeReal comes from the Ac of the response for this airline's
                         // call.
-                        fare.AirlineCodeReal = responseCasted.Details.Ac;
-                        TikcetResults.Add(fare);
+                        ticket.AirlineCodeReal = responseCasted.Details.Ac;
+                        TikcetResults.Add(ticket);
 
                         var airlineFilter = new AirlineFilter
                         {
-                            Name = fare.AirlineName,
+                            Name = ticket.AirlineName,
                             IsSelected = true
                         };
 
-                        if (!AirlinesFilter.Any(x => x.Name.Equals(fare.AirlineName)))
+                        if (!AirlinesFilter.Any(x => x.Name.Equals(ticket.AirlineName)))
                         {
                             AirlinesFilter.Add(airlineFilter);
                         }
