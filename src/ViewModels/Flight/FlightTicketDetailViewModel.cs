@@ -34,9 +34,9 @@ namespace TorvoNex.ViewModels.Flight
         /// Each collection starts with one itinerary whose total price and commission are zero. The
         /// constructor replaces both collections before the view model is handed out.
         /// </summary>
-        private ObservableCollection<ReportItinerary> _depInter = new ObservableCollection<ReportItinerary> { new ReportItinerary {
+        private ObservableCollection<ReportItinerary> _depIter = new ObservableCollection<ReportItinerary> { new ReportItinerary {
                 TotalPrice=0, Commission = new Models.APIModels.Flight.TransactionCommission { Member=0, Nrc = 0 } } };
-        private ObservableCollection<ReportItinerary> _retInter = new ObservableCollection<ReportItinerary> { new ReportItinerary {
+        private ObservableCollection<ReportItinerary> _retIter = new ObservableCollection<ReportItinerary> { new ReportItinerary {
                 TotalPrice=0, Commission = new Models.APIModels.Flight.TransactionCommission { Member=0, Nrc = 0 } } };
         
         public FlightTicketDetailViewModel(INavigationService navigationService,IPageDialogService dialogService) {
@@ -86,13 +86,13 @@ namespace TorvoNex.ViewModels.Flight
         }
         public ObservableCollection<ReportItinerary> DepIter
         {
-            get => _depInter;
-            set => SetProperty(ref _depInter, value);
+            get => _depIter;
+            set => SetProperty(ref _depIter, value);
         }
         public ObservableCollection<ReportItinerary> RetIter
         {
-            get => _retInter;
-            set => SetProperty(ref _retInter, value);
+            get => _retIter;
+            set => SetProperty(ref _retIter, value);
         }
 
         public bool ReturnMode
