@@ -206,7 +206,7 @@ namespace TorvoNex.ViewModels.Flight
         async void SaveFormActionCommand()
         {
             // The index read here is written back to Title only after every check passes.
-            int selectedTitle = Convert.ToInt32(CurrentTitleIndex);
+            int selectedTitle = CurrentTitleIndex;
 
             #region VALIDATIONCONTROL
 

@@ -79,7 +79,7 @@ namespace TorvoNex.Models.APIModels.Flight
         /// 1050000.5 becomes 1050000.
         /// </summary>
         [JsonIgnore]
-        public long RealPrice => System.Convert.ToInt64((EstimationPrice > 0 && EstimationPrice < TotalAmount)? EstimationPrice : (double) TotalAmount);
+        public long RealPrice => System.Convert.ToInt64((EstimationPrice > 0 && EstimationPrice < TotalAmount)? EstimationPrice : TotalAmount);
 
         /// <summary>
         /// Same test as RealPrice; keep the two in step so this is true exactly when RealPrice is
