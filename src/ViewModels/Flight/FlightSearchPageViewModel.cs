@@ -60,7 +60,7 @@ namespace TorvoNex.ViewModels.Flight
         /// Adults and children together may not exceed this; FlightSearchPage's steppers use the
         /// same cap.
         /// </summary>
-        private const int MaxSeatedPassengers = 7;
+        internal const int MaxSeatedPassengers = 7;
 
         static readonly JsonSerializerSettings CloneSettings = new JsonSerializerSettings
         {

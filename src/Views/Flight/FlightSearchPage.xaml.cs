@@ -44,8 +44,8 @@ namespace TorvoNex.Views.Flight
             // recalculated.
             StepperAdult.ValueChanged += (object sender, ValueChangedEventArgs arg) =>
             {
-                var availAdult = 7 - StepperAdult.Value;
-                var availChild = 7 - StepperChild.Value;
+                var availAdult = FlightSearchPageViewModel.MaxSeatedPassengers - StepperAdult.Value;
+                var availChild = FlightSearchPageViewModel.MaxSeatedPassengers - StepperChild.Value;
                 if (availAdult == 0)
                 {
                     return;
@@ -77,8 +77,8 @@ namespace TorvoNex.Views.Flight
             // changes.
             StepperChild.ValueChanged += (object sender, ValueChangedEventArgs arg) =>
             {
-                var availAdult = 7 - StepperAdult.Value;
-                var availChild = 7 - StepperChild.Value;
+                var availAdult = FlightSearchPageViewModel.MaxSeatedPassengers - StepperAdult.Value;
+                var availChild = FlightSearchPageViewModel.MaxSeatedPassengers - StepperChild.Value;
                 if (availAdult == 0)
                 {
                     return;
