@@ -500,43 +500,43 @@ namespace TorvoNex.ViewModels.Flight
         /// </summary>
         private IEnumerable<FlightTicket> TicketSortir(int idx, IEnumerable<FlightTicket> data)
         {
-            IEnumerable<FlightTicket> temp = null;
+            IEnumerable<FlightTicket> sorted = null;
             switch (idx)
             {
                 case 0:
-                    temp = data.OrderBy(x => x.Price);
+                    sorted = data.OrderBy(x => x.Price);
                     Console.WriteLine("=== TERMURAH");
                     break;
                 case 1:
-                    temp = data.OrderByDescending(x => x.Price);
+                    sorted = data.OrderByDescending(x => x.Price);
                     Console.WriteLine("=== TERMAHAL");
                     break;
                 case 2:
-                    temp = data.OrderBy(x => x.BoardingTime);
+                    sorted = data.OrderBy(x => x.BoardingTime);
                     Console.WriteLine("=== BERANGKAT DULUAN");
                     break;
                 case 3:
-                    temp = data.OrderByDescending(x => x.BoardingTime);
+                    sorted = data.OrderByDescending(x => x.BoardingTime);
                     Console.WriteLine("=== BERANGKAT BELAKANGAN");
                     break;
                 case 4:
-                    temp = data.OrderBy(x => x.DepartureTime);
+                    sorted = data.OrderBy(x => x.DepartureTime);
                     Console.WriteLine("=== TIBA DULUAN");
                     break;
                 case 5:
-                    temp = data.OrderByDescending(x => x.DepartureTime);
+                    sorted = data.OrderByDescending(x => x.DepartureTime);
                     Console.WriteLine("=== TIBA BELAKANGAN");
                     break;
                 case 6:
-                    temp = data.OrderBy(x => x.Duration);
+                    sorted = data.OrderBy(x => x.Duration);
                     Console.WriteLine("=== TERCEPAT");
                     break;
                 case 7:
-                    temp = data.OrderByDescending(x => x.Duration);
+                    sorted = data.OrderByDescending(x => x.Duration);
                     Console.WriteLine("=== TERLAMBAT");
                     break;
             }
-            return temp;
+            return sorted;
 
         }
         private DelegateCommand<FlightTicket> _flightOptions;
