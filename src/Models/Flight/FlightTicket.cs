@@ -59,7 +59,7 @@ namespace TorvoNex.Models.Flight
             if (flight.Fares.Count < flight.Flights.Count)
             {
                 var refill = flight.Flights.Count - flight.Fares.Count;
-                var clone = new List<List<FareDom>>();
+                var paddedFares = new List<List<FareDom>>();
                 for (var i = 0; i < refill; i++)
                 {
                     var fareList = FlightSearchPageViewModel.Clone(flight.Fares[0]);
@@ -72,10 +72,10 @@ namespace TorvoNex.Models.Flight
                     fareItem.IsEmpty = true;
                     fareList.Clear();
                     fareList.Add(fareItem);
-                    clone.Add(fareList);
+                    paddedFares.Add(fareList);
                 }
-                clone.Add(flight.Fares[0]);
-                flight.Fares = clone;
+                paddedFares.Add(flight.Fares[0]);
+                flight.Fares = paddedFares;
             }
             long sumEstPrice = 0;
             long sumTotalPrice = 0;
